@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Both Start and Update are empty, so this component does nothing at runtime.
+/// </summary>
+public class SimulatedIncrease : MonoBehaviour 
+{
+
+	// Use this for initialization
+	void Start () 
+	{
+	
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+	
+	}
+}

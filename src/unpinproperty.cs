@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class unpinproperty : ScriptStep
+{
+
+
+    // Set Custom Script Arguments Heres
+    public string Target = string.Empty;
+   
+
+    public override void Begin()
+    {
+        // Target is handed over as given.
+        IndustrialUI.Unpin(Target);
+        Finished();
+    }
+
+}
