@@ -22,7 +22,7 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
 	/// </summary>
 	static public void Pin(string S)
 	{
-		SharedVariable V = InteractionSystem.GetProp(S);
+		SharedVariable V = InteractionSystem.GetProp(S) as SharedVariable;
 		if (V != null)
 		{
 			IndustrialUI ControlScript = Camera.main.GetComponent<IndustrialUI>(); 
@@ -43,7 +43,7 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
 		}
 		else
 		{
-			SharedVariable V = InteractionSystem.GetProp(S);
+			SharedVariable V = InteractionSystem.GetProp(S) as SharedVariable;
 			if (V != null && ControlScript.Pinned.Contains(V))
 			{
 				ControlScript.Pinned.Remove(V); 

@@ -1,0 +1,30 @@
+// Stand-in for Unity's Standard Assets CharacterMotor script, which cannot be had: it moves its transform each frame along inputMoveDirection at a walking speed, keeping the height unless flying.
+using UnityEngine;
+
+public class CharacterMotor : MonoBehaviour
+{
+	public class CharacterMotorMovement
+	{
+		public float maxForwardSpeed = 6;
+		public float gravity = 20;
+		public Vector3 velocity;
+	}
+
+	public Vector3 inputMoveDirection = Vector3.zero;
+	public bool inputJump;
+	public bool flying;
+	public CharacterMotorMovement movement = new CharacterMotorMovement();
+
+	public void SetVelocity(Vector3 velocity)
+	{
+		movement.velocity = velocity;
+	}
+
+	void Update()
+	{
+		Vector3 step = inputMoveDirection * movement.maxForwardSpeed;
+		if(!flying) step.y = 0;
+		movement.velocity = step;
+		transform.position += step * Time.deltaTime;
+	}
+}
