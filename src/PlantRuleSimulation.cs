@@ -381,7 +381,7 @@ public class PlantRuleSimulation : MonoBehaviour
 		}
 		public void Removed()
 		{
-			if (Act == ActionType.calculation)
+			if (Act == ActionType.calculation && Properties != null)
 			{
 				foreach (SharedProperty prop in Properties)
 				{

@@ -109,9 +109,10 @@ namespace UnityEngine
 			public string Kind;
 			public string Text;
 			public Rect Rect;
+			public string Style;
 			public override string ToString()
 			{
-				return Kind + " [" + Mathf.RoundToInt(Rect.x) + "," + Mathf.RoundToInt(Rect.y) + " " + Mathf.RoundToInt(Rect.width) + "x" + Mathf.RoundToInt(Rect.height) + "] " + Text;
+				return Kind + " [" + Mathf.RoundToInt(Rect.x) + "," + Mathf.RoundToInt(Rect.y) + " " + Mathf.RoundToInt(Rect.width) + "x" + Mathf.RoundToInt(Rect.height) + "] " + Text + (string.IsNullOrEmpty(Style) ? "" : " <" + Style + ">");
 			}
 		}
 
@@ -158,25 +159,25 @@ namespace UnityEngine
 
 		static Vector2 Pointer { get { return new Vector2(Input.Mouse.x, Screen.height - Input.Mouse.y); } }
 
-		static Rect Draw(string kind, Rect r, string text)
+		static Rect Draw(string kind, Rect r, string text, GUIStyle style = null)
 		{
 			Rect s = ToScreen(r);
-			Record.Add(new Drawn { Kind = kind, Text = text ?? "", Rect = s });
+			Record.Add(new Drawn { Kind = kind, Text = text ?? "", Rect = s, Style = style == null || style == skin.button || style == skin.box || style == skin.label ? null : style.name });
 			return s;
 		}
 
 		static string Text(GUIContent c) { return c.text != "" || c.image == null ? c.text : c.image.name; }
 
 		public static void Label(Rect r, string text) { Draw("Label", r, text); }
-		public static void Label(Rect r, string text, GUIStyle style) { Draw("Label", r, text); }
+		public static void Label(Rect r, string text, GUIStyle style) { Draw("Label", r, text, style); }
 		public static void Label(Rect r, GUIContent content) { Draw("Label", r, Text(content)); }
-		public static void Label(Rect r, GUIContent content, GUIStyle style) { Draw("Label", r, Text(content)); }
+		public static void Label(Rect r, GUIContent content, GUIStyle style) { Draw("Label", r, Text(content), style); }
 		public static void Label(Rect r, Texture image) { Draw("Label", r, image != null ? image.name : ""); }
 
 		public static void Box(Rect r, string text) { Draw("Box", r, text); }
-		public static void Box(Rect r, string text, GUIStyle style) { Draw("Box", r, text); }
+		public static void Box(Rect r, string text, GUIStyle style) { Draw("Box", r, text, style); }
 		public static void Box(Rect r, GUIContent content) { Draw("Box", r, Text(content)); }
-		public static void Box(Rect r, GUIContent content, GUIStyle style) { Draw("Box", r, Text(content)); }
+		public static void Box(Rect r, GUIContent content, GUIStyle style) { Draw("Box", r, Text(content), style); }
 		public static void Box(Rect r, Texture image) { Draw("Box", r, image != null ? image.name : ""); }
 
 		public static bool Button(Rect r, string text) { return Button(r, new GUIContent(text), skin.button); }
@@ -186,7 +187,7 @@ namespace UnityEngine
 		public static bool Button(Rect r, GUIContent content) { return Button(r, content, skin.button); }
 		public static bool Button(Rect r, GUIContent content, GUIStyle style)
 		{
-			Rect s = Draw("Button", r, Text(content));
+			Rect s = Draw("Button", r, Text(content), style);
 			if(!enabled || clickUsed || !Input.ButtonsUp[0] || !s.Contains(Pointer)) return false;
 			clickUsed = true;
 			return true;

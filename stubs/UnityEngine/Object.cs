@@ -49,7 +49,10 @@ namespace UnityEngine
 		public static Object[] FindObjectsOfType(Type type)
 		{
 			if(typeof(GameObject).IsAssignableFrom(type)) return Scene.Objects.Where(g => g.activeInHierarchy).ToArray();
-			return Scene.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c)).ToArray();
+			Component[] found = Scene.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
+			Array typed = Array.CreateInstance(type, found.Length);
+			Array.Copy(found, typed, found.Length);
+			return (Object[])typed;
 		}
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 	}
@@ -317,7 +320,8 @@ namespace UnityEngine
 			}
 			catch(TargetInvocationException e)
 			{
-				Debug.LogError(e.InnerException.GetType().Name + " in " + c.GetType().Name + "." + name + ": " + e.InnerException.Message + "\n" + e.InnerException.StackTrace);
+				string at = (e.InnerException.StackTrace ?? "").Split('\n')[0].Trim();
+				Debug.LogError(e.InnerException.GetType().Name + " in " + c.GetType().Name + "." + name + ": " + e.InnerException.Message + " (" + at + ")");
 			}
 			return true;
 		}

@@ -1,0 +1,249 @@
+// The plant scene, built as a Unity author would lay it out in the editor: objects, components, inspector settings,
+// one shared GUISkin and blank placeholder textures and materials. The only place where scene setup lives.
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+
+public static class PlantScene
+{
+	public class Settings
+	{
+		public bool CompiledRules;
+		public bool ClickUI;
+	}
+
+	public static Settings Options = new Settings();
+	public const string Name = "Plant";
+
+	public static GUISkin Skin;
+	public static Material Diffuse, Steel, Brick;
+
+	/// <summary>Builds the scene from scratch (the program's start, a test, or Application.LoadLevel).</summary>
+	public static void Build()
+	{
+		Host.LoadLevel = level => { Host.BeginScene(level); Populate(); Host.EndScene(); };
+		Host.NewScene(Name);
+		Populate();
+		Host.EndScene();
+	}
+
+	static void Populate()
+	{
+		Assets();
+		GameObject camera = MainCamera();
+		Plant();
+		Rules();
+	}
+
+	public static Texture2D Blank(string name, int w = 32, int h = 32) { return new Texture2D(w, h) { name = name }; }
+
+	static Material Mat(string name, params string[] colours)
+	{
+		Material m = new Material(Shader.Find("Diffuse")) { name = name };
+		foreach(string c in colours) m.SetColor(c, Color.white);
+		return m;
+	}
+
+	static void Assets()
+	{
+		Diffuse = Mat("Default-Diffuse");
+		Steel = Mat("Steel");
+		Brick = Mat("Refractory Brick");
+		string[] styles = { "ActiveButton", "BubbleButton", "IsolationPoint", "Popup", "PopupLabel", "PopupTag", "SearchResultDesc",
+			"SearchResults", "TabButtonOpen", "TabButtonClose", "ViewDetail", "ViewName", "Expandable", "Contractable" };
+		Skin = new GUISkin { name = "PlantSkin" };
+		Skin.customStyles = styles.Select(s => new GUIStyle { name = s }).ToArray();
+		Skin.GetStyle("BubbleButton").fixedHeight = 30;
+	}
+
+	static GameObject Obj(string name, Vector3 position, Transform parent = null)
+	{
+		GameObject g = new GameObject(name);
+		if(parent != null) g.transform.parent = parent;
+		g.transform.position = position;
+		return g;
+	}
+
+	/// <summary>A visible, clickable box: mesh, renderer with the material, box collider.</summary>
+	static GameObject Solid(string name, Vector3 position, Vector3 size, Material material, Transform parent = null)
+	{
+		GameObject g = Obj(name, position, parent);
+		g.transform.localScale = size;
+		g.AddComponent<MeshFilter>().sharedMesh = Cube;
+		g.AddComponent<MeshRenderer>().sharedMaterial = material;
+		g.AddComponent<BoxCollider>();
+		return g;
+	}
+
+	static Mesh cube;
+	static Mesh Cube
+	{
+		get
+		{
+			if(cube == null)
+			{
+				GameObject p = GameObject.CreatePrimitive(PrimitiveType.Cube);
+				cube = p.GetComponent<MeshFilter>().sharedMesh;
+				Object.Destroy(p);
+			}
+			return cube;
+		}
+	}
+
+	public static SharedVariable Var(GameObject g, string name, string value, string format, float min, float max)
+	{
+		SharedVariable v = g.AddComponent<SharedVariable>();
+		v.Name = name;
+		v.Value = value;
+		v.Format = format;
+		v.Minimum = min;
+		v.Maximum = max;
+		return v;
+	}
+
+	static void Ident(GameObject g, string name, string description)
+	{
+		Identity i = g.AddComponent<Identity>();
+		i.Name = name;
+		i.Description = description;
+	}
+
+	static GameObject MainCamera()
+	{
+		GameObject cam = Obj("Main Camera", new Vector3(0, 2, -25));
+		cam.tag = "MainCamera";
+		cam.AddComponent<Camera>();
+		cam.AddComponent<InteractionSystem>();
+		cam.AddComponent<CharacterController>();
+		cam.AddComponent<CharacterMotor>();
+		CameraAndMovement move = cam.AddComponent<CameraAndMovement>();
+		move.MoveOverlayTexture = Blank("MoveOverlay");
+		move.AutoMouseCursor = CameraAndMovement.MouseCursorState.whenlocked;
+		cam.AddComponent<Escapable>().OnLastEscape = Escapable.EscapeOptions.exitapplication;
+		ScriptSystemUI ssui = cam.AddComponent<ScriptSystemUI>();
+		ssui.Skin = Skin;
+		ssui.Black = Blank("Black");
+		ssui.NextImage = Blank("Next");
+		DisplayModeBase dmb = cam.AddComponent<DisplayModeBase>();
+		dmb.Skin = Skin;
+		dmb.Black = Blank("Black");
+		dmb.FlareTexture = Blank("Flare");
+		dmb.PointerTexture = Blank("Pointer");
+		dmb.OtherMaterial = Mat("Other", "_Color");
+		dmb.DefaultVariableMaterial = Mat("Variable", "_Color", "_Level");
+		dmb.DisplayModes = new[]
+		{
+			new DisplayModeInfo { Name = "Temperature", Title = "Thermal View", Hotkey = KeyCode.F5, Overlay = DisplayModeInfo.OverlayMode.scale, ScaleImage = Blank("Thermal Scale") },
+			new DisplayModeInfo { Name = "Flow Rate", Title = "Flow View", Hotkey = KeyCode.F6, Slide = DisplayModeInfo.TextureSlide.xaxis },
+			new DisplayModeInfo { Name = "Valve State", Title = "Valve View", Hotkey = KeyCode.F7 },
+			new DisplayModeInfo { Name = "Alarms", Title = "Alarm View", Hotkey = KeyCode.F8 },
+			new DisplayModeInfo { Name = "Contents", Title = "Pipework View", Hotkey = KeyCode.F9 },
+		};
+		cam.AddComponent<IndicatorVis>();
+		if(Options.ClickUI)
+		{
+			ClickUI click = cam.AddComponent<ClickUI>();
+			click.ColliderLayer = Physics.DefaultRaycastLayers;
+		}
+		else
+		{
+			IndustrialUI ui = cam.AddComponent<IndustrialUI>();
+			ui.Mode = IndustrialUI.UsageMode.click;
+			ui.ColliderLayer = Physics.DefaultRaycastLayers;
+			ui.Black = Blank("Black");
+			ui.Crosshair = Blank("Crosshair");
+			ui.ActiveCrosshair = Blank("ActiveCrosshair");
+			ui.Pointer = Blank("Pointer");
+			ui.Skin = Skin;
+			ui.HighResSkin = Skin;
+			ui.Distance = 40;
+		}
+		SideSlideMenu menu = cam.AddComponent<SideSlideMenu>();
+		menu.Skin = Skin;
+		menu.Tab = Blank("Tab", 40, 40);
+		menu.NavMaterial = Mat("Navigation", "_Color");
+		menu.BlankTex = Blank("Blank");
+		cam.AddComponent<SearchIndex>();
+		IntroDisplay intro = cam.AddComponent<IntroDisplay>();
+		intro.Skin = Skin;
+		intro.ControlLogo = Blank("Controls");
+		intro.Controls = new[] { "Introduction", "Indicators", "Pipework View", "Thermal View", "Flow View", "Valve View", "Fly" }
+			.Select((n, i) => new ControlInfo { Name = n, Key = "F" + (i + 1), Image = Blank(n) }).ToArray();
+		cam.AddComponent<GUISystem>().Skin = Skin;
+		Animation anim = cam.AddComponent<Animation>();
+		anim.Clips = new[] { new AnimationClip { name = "Camera Bob", length = 1 } };
+		return cam;
+	}
+
+	static readonly float[] StoveX = { -20, 0, 20 };
+
+	static void Plant()
+	{
+		GameObject floor = Solid("Floor", new Vector3(0, -0.05f, 0), new Vector3(200, 0.1f, 200), Diffuse);
+		string[] temps = { "1500", "1800", "2000" };
+		for(int i = 0; i < 3; i++)
+		{
+			int n = i + 1;
+			float x = StoveX[i];
+			GameObject stove = Solid("Stove " + n, new Vector3(x, 15, 25), new Vector3(8, 30, 8), Brick);
+			stove.tag = "Visualisation";
+			Var(stove, "Temperature", temps[i], "{0} Deg C", 800, 2000);
+			Ident(stove, "Stove " + n, "Hot blast stove " + n + ": heats the cold blast on its way to the furnace");
+			GameObject valve = Solid("Stove " + n + " Hot Blast Valve", new Vector3(x, 3, 15), new Vector3(2, 2, 2), Steel);
+			valve.tag = "Visualisation";
+			Var(valve, "Valve State", i == 0 ? "1" : "0", "|0=Closed|1=Open", 0, 1);
+			Ident(valve, "Stove " + n + " Hot Blast Valve", "Lets the hot blast of stove " + n + " into the hot blast main");
+			GameObject outlet = Solid("Stove " + n + " Hot Blast Outlet", new Vector3(x, 3, 10), new Vector3(1.5f, 1.5f, 4), Steel);
+			outlet.tag = "Visualisation";
+			Var(outlet, "Flow Rate", i == 0 ? "80" : "0", "{0} m3/h", 0, 100);
+			Var(outlet, "Temperature", "1500", "{0} Deg C", 800, 2000);
+			Ident(outlet, "Stove " + n + " Hot Blast Outlet", "Hot blast leaving stove " + n);
+		}
+		GameObject cold = Solid("Cold Blast", new Vector3(0, 3, 0), new Vector3(50, 1.5f, 1.5f), Steel);
+		cold.tag = "Visualisation";
+		Var(cold, "Flow Rate", "40", "{0} m3/h", 0, 200);
+		Ident(cold, "Cold Blast", "Cold blast main from the blowers to the stoves and the mixer");
+		GameObject positioner = Solid("Positioner", new Vector3(30, 2, 5), new Vector3(2, 4, 2), Steel);
+		positioner.tag = "Visualisation";
+		Var(positioner, "Cold Air Mix", "20", "{0} %", 0, 100);
+		Var(positioner, "Cold Blast Flow Rate", "40", "{0} m3/h", 0, 200);
+		Ident(positioner, "Positioner", "Cold air mixing valve positioner: trims the hot blast temperature");
+	}
+
+	static void Rules()
+	{
+		GameObject rules = Obj("Plant Rules", Vector3.zero);
+		if(Options.CompiledRules)
+		{
+			rules.AddComponent<PlantRules>();
+			rules.AddComponent<ValveLogic>();
+		}
+		else rules.AddComponent<PlantRuleSimulation>();
+	}
+
+	/// <summary>Every shared property of the plant as Object.Name = value.</summary>
+	public static IEnumerable<string> Values()
+	{
+		return Host.Objects.SelectMany(g => g.GetComponents<SharedProperty>()).Select(p => p.gameObject.name + "." + p.Name + " = " + p.Value);
+	}
+
+	/// <summary>Active objects: name, position, mesh vertex and triangle counts and bounds, material names.</summary>
+	public static IEnumerable<string> Describe()
+	{
+		foreach(GameObject g in Host.Objects)
+		{
+			string s = g.name + " at " + g.transform.position;
+			MeshFilter f = g.GetComponent<MeshFilter>();
+			if(f != null && f.sharedMesh != null)
+				s += ", mesh " + f.sharedMesh.vertexCount + " vertices " + f.sharedMesh.triangles.Length / 3 + " triangles";
+			Renderer r = g.GetComponent<Renderer>();
+			if(r != null)
+			{
+				Bounds b = r.bounds;
+				s += ", bounds " + b.min + " to " + b.max + ", materials " + string.Join(", ", r.sharedMaterials.Select(m => m == null ? "none" : m.name)) + (r.enabled ? "" : " (hidden)");
+			}
+			yield return s;
+		}
+	}
+}

@@ -1,0 +1,26 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the example's plant scene as the program does, and reads what it shows.</summary>
+public static class Scene
+{
+	public static void Start(bool compiled = false, bool clickUI = false)
+	{
+		PlantScene.Options = new PlantScene.Settings { CompiledRules = compiled, ClickUI = clickUI };
+		PlantScene.Build();
+	}
+
+	public static string Value(string name) { return InteractionSystem.GetValue(name); }
+	public static float Number(string name) { return float.Parse(InteractionSystem.GetValue(name)); }
+	public static bool Shows(string text) { return Host.Screen.Any(d => d.Text == text); }
+	public static GUI.Drawn Find(string text) { return Host.Screen.First(d => d.Text == text); }
+	public static void Click(string text)
+	{
+		Rect r = Find(text).Rect;
+		Host.Click(r.center.x, r.center.y);
+	}
+	public static GameObject Object(string name) { return GameObject.Find(name); }
+}
