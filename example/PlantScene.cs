@@ -34,6 +34,7 @@ public static class PlantScene
 		GameObject camera = MainCamera();
 		Plant();
 		Rules();
+		Logic();
 	}
 
 	public static Texture2D Blank(string name, int w = 32, int h = 32) { return new Texture2D(w, h) { name = name }; }
@@ -220,6 +221,83 @@ public static class PlantScene
 			rules.AddComponent<ValveLogic>();
 		}
 		else rules.AddComponent<PlantRuleSimulation>();
+	}
+
+	static BasicCondition[] When(params string[] pairs)
+	{
+		return Enumerable.Range(0, pairs.Length / 2).Select(i => new BasicCondition { Variable = pairs[2 * i], Value = pairs[2 * i + 1] }).ToArray();
+	}
+
+	public static InteractionLink[] If(params string[] pairs)
+	{
+		return Enumerable.Range(0, pairs.Length / 2).Select(i => new InteractionLink { Variable = pairs[2 * i], Value = pairs[2 * i + 1] }).ToArray();
+	}
+
+	/// <summary>The plant's derived values: the blast status board, the alarm latch, the hot blast main and the gauges.</summary>
+	static void Logic()
+	{
+		GameObject status = Obj("Blast Status", new Vector3(-30, 2, 0));
+		Var(status, "Any Stove On Blast", "Yes", "", 0, 1);
+		Var(status, "Stoves Cycling", "Yes", "", 0, 1);
+		Var(status, "All Stoves Heating", "No", "", 0, 1);
+		string[] valves = { "Stove 1 Hot Blast Valve.Valve State", "1", "Stove 2 Hot Blast Valve.Valve State", "1", "Stove 3 Hot Blast Valve.Valve State", "1" };
+		BasicLogic any = status.AddComponent<BasicLogic>();
+		any.VariableName = "Any Stove On Blast";
+		any.Comparison = BasicLogic.Expression.or;
+		any.ValueIfTrue = "Yes";
+		any.ValueIfFalse = "No";
+		any.Conditions = When(valves);
+		BasicLogic changeover = status.AddComponent<BasicLogic>();
+		changeover.VariableName = "Stoves Cycling";
+		changeover.Comparison = BasicLogic.Expression.xor;
+		changeover.ValueIfTrue = "Yes";
+		changeover.ValueIfFalse = "No";
+		changeover.Conditions = When(valves);
+		CalculatedSharedProperty heating = status.AddComponent<CalculatedSharedProperty>();
+		heating.VariableName = "All Stoves Heating";
+		heating.ValueIfTrue = "Yes";
+		heating.ValueIfFalse = "No";
+		heating.Conditions = When("Stove 1 Hot Blast Valve.Valve State", "0", "Stove 2 Hot Blast Valve.Valve State", "0", "Stove 3 Hot Blast Valve.Valve State", "0");
+
+		GameObject alarms = Obj("Alarms", new Vector3(-30, 2, 5));
+		Var(alarms, "Stove 1 Off Blast", "0", "|0=Normal|1=Alarm", 0, 1);
+		SetResetResponse latch = alarms.AddComponent<SetResetResponse>();
+		latch.VariableName = "Alarms.Stove 1 Off Blast";
+		latch.SetValue = "1";
+		latch.ResetValue = "0";
+		latch.OnSetVariable = "Stove 1 Hot Blast Valve.Valve State";
+		latch.OnSetValue = "0";
+		latch.OnResetVariable = "Stove 1 Hot Blast Valve.Valve State";
+		latch.OnResetValue = "1";
+
+		GameObject main = Solid("Hot Blast Main", new Vector3(0, 3, 6), new Vector3(50, 2, 2), Steel);
+		Ident(main, "Hot Blast Main", "Carries the hot blast from the stoves to the furnace bustle pipe");
+		SharedVariable mainTemp = Var(main, "Temperature", "1500", "{0} Deg C", 800, 2000);
+		SharedVariable mainFlow = Var(main, "Flow Rate", "80", "{0} m3/h", 0, 100);
+		for(int i = 1; i <= 3; i++)
+		{
+			ConditionalVariableCopy copy = main.AddComponent<ConditionalVariableCopy>();
+			copy.Variable = mainTemp;
+			copy.Source = GameObject.Find("Stove " + i + " Hot Blast Outlet");
+			copy.SourceVariable = "Temperature";
+			copy.Conditions = If("Stove " + i + " Hot Blast Valve.Valve State", "1");
+		}
+		ConditionalVariableValue shut = main.AddComponent<ConditionalVariableValue>();
+		shut.Variable = mainFlow;
+		shut.Value = 0;
+		shut.Conditions = If("Blast Status.All Stoves Heating", "Yes");
+
+		GameObject gauge = Obj("Cold Blast Gauge", new Vector3(-10, 4, 0));
+		SimulatedFlowVariable coldGauge = gauge.AddComponent<SimulatedFlowVariable>();
+		coldGauge.From = GameObject.Find("Cold Blast");
+		coldGauge.Name = "Flow Rate";
+		GameObject mixGauge = Obj("Positioner Gauge", new Vector3(30, 4, 5));
+		Var(mixGauge, "Cold Air Mix", "20", "{0} %", 0, 100);
+		SimulatedVariableFlow mixFlow = mixGauge.AddComponent<SimulatedVariableFlow>();
+		mixFlow.From = GameObject.Find("Positioner");
+		mixFlow.Name = "Cold Air Mix";
+		GameObject panel = Obj("Stove 1 Panel", new Vector3(-20, 2, 12));
+		panel.AddComponent<SimulatedVariableFlowAll>().From = GameObject.Find("Stove 1");
 	}
 
 	/// <summary>Every shared property of the plant as Object.Name = value.</summary>

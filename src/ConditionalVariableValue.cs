@@ -11,6 +11,14 @@ public class ConditionalVariableValue : ComplexResponse
 
 	private bool Active;
 
+	void Update ()
+	{
+		if (Active)
+		{
+			Variable.Value = Value.ToString();
+		}
+	}
+
 	public override void StatusChanged (bool f)
 	{
 		// Only ever sets Active to true; a false status does not clear it.

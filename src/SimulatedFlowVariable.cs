@@ -6,7 +6,6 @@ public class SimulatedFlowVariable : SharedVariable
 
 	public GameObject From;
 
-	public string Name;
 
 	private SharedVariable Frm;
 	// Use this for initialization

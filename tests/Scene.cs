@@ -11,6 +11,7 @@ public static class Scene
 	{
 		PlantScene.Options = new PlantScene.Settings { CompiledRules = compiled, ClickUI = clickUI };
 		PlantScene.Build();
+		Host.Frame();
 	}
 
 	public static string Value(string name) { return InteractionSystem.GetValue(name); }
