@@ -35,6 +35,7 @@ public static class PlantScene
 		Plant();
 		Rules();
 		Logic();
+		Interactions();
 	}
 
 	public static Texture2D Blank(string name, int w = 32, int h = 32) { return new Texture2D(w, h) { name = name }; }
@@ -121,6 +122,7 @@ public static class PlantScene
 		CameraAndMovement move = cam.AddComponent<CameraAndMovement>();
 		move.MoveOverlayTexture = Blank("MoveOverlay");
 		move.AutoMouseCursor = CameraAndMovement.MouseCursorState.whenlocked;
+		move.Mode = CameraAndMovement.ControlMethod.MouseClick;
 		cam.AddComponent<Escapable>().OnLastEscape = Escapable.EscapeOptions.exitapplication;
 		ScriptSystemUI ssui = cam.AddComponent<ScriptSystemUI>();
 		ssui.Skin = Skin;
@@ -146,6 +148,10 @@ public static class PlantScene
 		{
 			ClickUI click = cam.AddComponent<ClickUI>();
 			click.ColliderLayer = Physics.DefaultRaycastLayers;
+			click.Black = Blank("Black");
+			click.Skin = Skin;
+			click.HighResSkin = Skin;
+			click.Distance = 40;
 		}
 		else
 		{
@@ -195,13 +201,13 @@ public static class PlantScene
 			valve.tag = "Visualisation";
 			Var(valve, "Valve State", i == 0 ? "1" : "0", "|0=Closed|1=Open", 0, 1);
 			Ident(valve, "Stove " + n + " Hot Blast Valve", "Lets the hot blast of stove " + n + " into the hot blast main");
-			GameObject outlet = Solid("Stove " + n + " Hot Blast Outlet", new Vector3(x, 3, 10), new Vector3(1.5f, 1.5f, 4), Steel);
+			GameObject outlet = Solid("Stove " + n + " Hot Blast Outlet", new Vector3(x, 6, 10), new Vector3(1.5f, 1.5f, 4), Steel);
 			outlet.tag = "Visualisation";
 			Var(outlet, "Flow Rate", i == 0 ? "80" : "0", "{0} m3/h", 0, 100);
 			Var(outlet, "Temperature", "1500", "{0} Deg C", 800, 2000);
 			Ident(outlet, "Stove " + n + " Hot Blast Outlet", "Hot blast leaving stove " + n);
 		}
-		GameObject cold = Solid("Cold Blast", new Vector3(0, 3, 0), new Vector3(50, 1.5f, 1.5f), Steel);
+		GameObject cold = Solid("Cold Blast", new Vector3(0, 3, 35), new Vector3(50, 1.5f, 1.5f), Steel);
 		cold.tag = "Visualisation";
 		Var(cold, "Flow Rate", "40", "{0} m3/h", 0, 200);
 		Ident(cold, "Cold Blast", "Cold blast main from the blowers to the stoves and the mixer");
@@ -270,7 +276,7 @@ public static class PlantScene
 		latch.OnResetVariable = "Stove 1 Hot Blast Valve.Valve State";
 		latch.OnResetValue = "1";
 
-		GameObject main = Solid("Hot Blast Main", new Vector3(0, 3, 6), new Vector3(50, 2, 2), Steel);
+		GameObject main = Solid("Hot Blast Main", new Vector3(0, 8, 5), new Vector3(50, 2, 2), Steel);
 		Ident(main, "Hot Blast Main", "Carries the hot blast from the stoves to the furnace bustle pipe");
 		SharedVariable mainTemp = Var(main, "Temperature", "1500", "{0} Deg C", 800, 2000);
 		SharedVariable mainFlow = Var(main, "Flow Rate", "80", "{0} m3/h", 0, 100);
@@ -300,6 +306,87 @@ public static class PlantScene
 		panel.AddComponent<SimulatedVariableFlowAll>().From = GameObject.Find("Stove 1");
 	}
 
+	public static AnimationClip Clip(GameObject g, string name, float length)
+	{
+		AnimationClip clip = new AnimationClip { name = name, length = length };
+		Animation a = g.GetComponent<Animation>() ?? g.AddComponent<Animation>();
+		a.Clips = new[] { clip };
+		return clip;
+	}
+
+	static T Offer<T>(GameObject g, string name, Interaction.ConditionType action, params string[] conditions) where T : Interaction
+	{
+		T i = g.AddComponent<T>();
+		i.Name = name;
+		i.Action = action;
+		i.Conditions = If(conditions);
+		return i;
+	}
+
+	/// <summary>What the user can do to plant objects: valve switches, the guard rail, the bleeder, the positioner's tools, the main's purge.</summary>
+	static void Interactions()
+	{
+		for(int n = 1; n <= 3; n++)
+		{
+			GameObject valve = GameObject.Find("Stove " + n + " Hot Blast Valve");
+			Switch sw = valve.AddComponent<Switch>();
+			sw.VariableName = "Valve State";
+			sw.Anim = Clip(valve, "Valve Stroke", 1);
+		}
+
+		GameObject platform = Solid("Maintenance Platform", new Vector3(-26, 1, 25), new Vector3(4, 0.5f, 8), Steel);
+		Ident(platform, "Maintenance Platform", "Access platform beside stove 1");
+		Var(platform, "Guard Rail", "0", "|0=Stowed|1=Raised", 0, 1);
+		GameObject rail = Solid("Guard Rail", new Vector3(-26, 2, 25), new Vector3(0.2f, 1.5f, 8), Steel);
+		Clip(rail, "Rail Rise", 1);
+		rail.SetActive(false);
+		Appear appear = Offer<Appear>(platform, "", Interaction.ConditionType.all);
+		appear.Target = rail;
+		appear.Anim = rail.animation.clip;
+		appear.VariableName = "Guard Rail";
+		appear.AppearText = "Raise Guard Rail";
+		appear.DisappearText = "Stow Guard Rail";
+
+		GameObject bleeder = Solid("Cold Blast Bleeder", new Vector3(-15, 5, 0), new Vector3(1, 2, 1), Steel);
+		Ident(bleeder, "Cold Blast Bleeder", "Vents cold blast to atmosphere");
+		Var(bleeder, "Position", "Closed", "", 0, 1);
+		AnimationClip stroke = Clip(bleeder, "Bleeder Stroke", 2);
+		AnimateAndSet open = Offer<AnimateAndSet>(bleeder, "Open Bleeder", Interaction.ConditionType.all, "Position", "Closed");
+		open.Anim = stroke;
+		open.VariableName = "Position";
+		open.VariableValue = "Open";
+		AnimateAndSet close = Offer<AnimateAndSet>(bleeder, "Close Bleeder", Interaction.ConditionType.all, "Position", "Open");
+		close.Anim = stroke;
+		close.VariableName = "Position";
+		close.VariableValue = "Closed";
+
+		GameObject positioner = GameObject.Find("Positioner");
+		Var(positioner, "Calibrated", "No", "", 0, 1);
+		ScriptAndSet calibrate = Offer<ScriptAndSet>(positioner, "Calibrate Positioner", Interaction.ConditionType.any, "Stove 2 Hot Blast Valve.Valve State", "0", "Stove 3 Hot Blast Valve.Valve State", "0");
+		calibrate.Before = "<comment text=\"Calibrating the positioner\"/><delay duration=\"1\"/>";
+		calibrate.After = "<comment text=\"Positioner calibrated\"/><delay duration=\"1\"/>";
+		calibrate.Variable = "Calibrated";
+		calibrate.Value = "Yes";
+		ScreenFade reset = Offer<ScreenFade>(positioner, "Reset Positioner", Interaction.ConditionType.none, "Blast Status.Any Stove On Blast", "Yes");
+		reset.VariableName = "Cold Air Mix";
+		reset.VariableValue = "0";
+		reset.Black = Blank("Black");
+		Documentation docs = Offer<Documentation>(positioner, "Documents", Interaction.ConditionType.all);
+		docs.Documents = new[]
+		{
+			new DocumentationDoc { Name = "Positioner Manual", URL = "file:///plant/docs/positioner-manual.pdf" },
+			new DocumentationDoc { Name = "Calibration Sheet", URL = "file:///plant/docs/positioner-calibration.pdf" },
+		};
+
+		GameObject main = GameObject.Find("Hot Blast Main");
+		ScreenFade purge = Offer<ScreenFade>(main, "Purge Main", Interaction.ConditionType.all, "Blast Status.All Stoves Heating", "Yes");
+		purge.VariableName = "Temperature";
+		purge.VariableValue = "20";
+		purge.Black = Blank("Black");
+		Documentation mainDocs = Offer<Documentation>(main, "Main Documents", Interaction.ConditionType.remaining);
+		mainDocs.Documents = new[] { new DocumentationDoc { Name = "Main Layout", URL = "file:///plant/docs/hot-blast-main.pdf" } };
+	}
+
 	/// <summary>Every shared property of the plant as Object.Name = value.</summary>
 	public static IEnumerable<string> Values()
 	{
@@ -312,6 +399,8 @@ public static class PlantScene
 		foreach(GameObject g in Host.Objects)
 		{
 			string s = g.name + " at " + g.transform.position;
+			Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
+			if(p.z > 0) s += ", screen (" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(Screen.height - p.y) + ")";
 			MeshFilter f = g.GetComponent<MeshFilter>();
 			if(f != null && f.sharedMesh != null)
 				s += ", mesh " + f.sharedMesh.vertexCount + " vertices " + f.sharedMesh.triangles.Length / 3 + " triangles";

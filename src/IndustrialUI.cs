@@ -219,7 +219,7 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
             }
 
 		}
-		else if (MouseHover != null || Interacting)
+		if (MouseHover != null || Interacting)
 		{
 
 
@@ -515,7 +515,7 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
 			Pinned.Clear(); 
 		}
 		
-		bool Mouse = false; 
+		bool Mouse = Mode == UsageMode.view; 
 
 
         if (Mode == UsageMode.view)

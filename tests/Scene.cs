@@ -24,4 +24,22 @@ public static class Scene
 		Host.Click(r.center.x, r.center.y);
 	}
 	public static GameObject Object(string name) { return GameObject.Find(name); }
+
+	/// <summary>Clicks an object where the camera shows it.</summary>
+	public static void ClickOn(string name)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(Object(name).transform.position);
+		Host.Click(p.x, UnityEngine.Screen.height - p.y);
+	}
+
+	/// <summary>Everything logged while the action runs.</summary>
+	public static string Log(System.Action action)
+	{
+		System.Text.StringBuilder log = new System.Text.StringBuilder();
+		System.Action<string> was = Debug.Output;
+		Debug.Output = s => log.AppendLine(s);
+		try { action(); }
+		finally { Debug.Output = was; }
+		return log.ToString();
+	}
 }

@@ -100,12 +100,11 @@ namespace UnityEngine
 			Frame();
 		}
 
-		/// <summary>Presses the left button at a point for one frame and releases it in the next.</summary>
+		/// <summary>Moves the pointer there (a frame) if it is elsewhere, presses the button for one frame and releases it in the next.</summary>
 		public static void Click(float x, float y, int button = 0)
 		{
 			Vector3 p = new Vector3(x, UnityEngine.Screen.height - y, 0);
-			Input.MouseDelta = p - Input.Mouse;
-			Input.Mouse = p;
+			if(p != Input.Mouse) Mouse(x, y);
 			Input.Buttons[button] = true;
 			Input.ButtonsDown[button] = true;
 			Frame();

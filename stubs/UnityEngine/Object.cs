@@ -111,6 +111,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
+			if(c is MonoBehaviour) Scene.Defaults(c, 0);
 			Attach(c);
 			foreach(RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 				if(GetComponent(r.requiredType) == null) AddComponent(r.requiredType);
@@ -382,6 +383,29 @@ namespace UnityEngine
 			DestroyQueue.Clear();
 			foreach(Object o in queue) if(!o.destroyed) o.DestroyNow();
 		}
+
+		/// <summary>As the inspector does: serialized fields left null get an empty string, array or list, or a new serializable object.</summary>
+		internal static void Defaults(object o, int depth)
+		{
+			if(depth > 7) return;
+			for(Type t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+				foreach(FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if(f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(o) != null) continue;
+					Type ft = f.FieldType;
+					if(ft == typeof(string)) f.SetValue(o, "");
+					else if(ft.IsArray && Serialized(ft.GetElementType())) f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+					else if(ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serialized(ft.GetGenericArguments()[0])) f.SetValue(o, Activator.CreateInstance(ft));
+					else if(Plain(ft))
+					{
+						object v = Activator.CreateInstance(ft);
+						Defaults(v, depth + 1);
+						f.SetValue(o, v);
+					}
+				}
+		}
+		static bool Plain(Type t) { return t.IsClass && !t.IsAbstract && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null && !t.IsArray && t != typeof(string); }
+		static bool Serialized(Type t) { return t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType || typeof(Object).IsAssignableFrom(t) || Plain(t); }
 
 		internal static Object Clone(Object original)
 		{

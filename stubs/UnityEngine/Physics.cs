@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine (not rebuilt): colliders, ray casts, triggers, and a navigation stand-in whose walkable surface is the plane y = 0.
+// Stand-in for Unity's UnityEngine (not rebuilt): colliders, ray casts (a ray that starts inside a collider does not hit it), triggers, and a navigation stand-in whose walkable surface is the plane y = 0.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -56,8 +56,8 @@ namespace UnityEngine
 				near = Mathf.Max(near, Mathf.Min(a, b));
 				far = Mathf.Min(far, Mathf.Max(a, b));
 			}
-			if(near > far || far < 0) return false;
-			Vector3 hit = transform.TransformPoint(center + o + d * Mathf.Max(near, 0));
+			if(near > far || near < 0) return false;
+			Vector3 hit = transform.TransformPoint(center + o + d * near);
 			distance = Vector3.Distance(ray.origin, hit);
 			return true;
 		}
@@ -123,12 +123,9 @@ namespace UnityEngine
 			Vector3 oc = ray.origin - c;
 			float b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r, disc = b * b - q;
 			distance = 0;
-			if(disc < 0) return false;
-			float s = Mathf.Sqrt(disc), t = -b - s;
-			if(t < 0) t = -b + s;
-			if(t < 0) return false;
-			distance = q <= 0 ? 0 : t;
-			return true;
+			if(disc < 0 || q <= 0) return false;
+			distance = -b - Mathf.Sqrt(disc);
+			return distance >= 0;
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
