@@ -36,6 +36,7 @@ public static class PlantScene
 		Rules();
 		Logic();
 		Interactions();
+		ScriptProps();
 	}
 
 	public static Texture2D Blank(string name, int w = 32, int h = 32) { return new Texture2D(w, h) { name = name }; }
@@ -175,8 +176,10 @@ public static class PlantScene
 		IntroDisplay intro = cam.AddComponent<IntroDisplay>();
 		intro.Skin = Skin;
 		intro.ControlLogo = Blank("Controls");
-		intro.Controls = new[] { "Introduction", "Indicators", "Pipework View", "Thermal View", "Flow View", "Valve View", "Fly" }
-			.Select((n, i) => new ControlInfo { Name = n, Key = "F" + (i + 1), Image = Blank(n) }).ToArray();
+		string[,] controls = { { "Introduction", "I" }, { "Indicators", "RightShift" }, { "Pipework View", "F9" }, { "Thermal View", "F5" },
+			{ "Flow View", "F6" }, { "Valve View", "F7" }, { "Fly", "LeftControl" } };
+		intro.Controls = Enumerable.Range(0, controls.GetLength(0))
+			.Select(i => new ControlInfo { Name = controls[i, 0], Key = controls[i, 1], Image = Blank(controls[i, 0]) }).ToArray();
 		cam.AddComponent<GUISystem>().Skin = Skin;
 		Animation anim = cam.AddComponent<Animation>();
 		anim.Clips = new[] { new AnimationClip { name = "Camera Bob", length = 1 } };
@@ -363,8 +366,8 @@ public static class PlantScene
 		GameObject positioner = GameObject.Find("Positioner");
 		Var(positioner, "Calibrated", "No", "", 0, 1);
 		ScriptAndSet calibrate = Offer<ScriptAndSet>(positioner, "Calibrate Positioner", Interaction.ConditionType.any, "Stove 2 Hot Blast Valve.Valve State", "0", "Stove 3 Hot Blast Valve.Valve State", "0");
-		calibrate.Before = "<comment text=\"Calibrating the positioner\"/><delay duration=\"1\"/>";
-		calibrate.After = "<comment text=\"Positioner calibrated\"/><delay duration=\"1\"/>";
+		calibrate.Before = "<comment text=\"Calibrating the positioner\"/><delay duration=\"1\"/><cancel/>";
+		calibrate.After = "<comment text=\"Positioner calibrated\"/><delay duration=\"1\"/><cancel/>";
 		calibrate.Variable = "Calibrated";
 		calibrate.Value = "Yes";
 		ScreenFade reset = Offer<ScreenFade>(positioner, "Reset Positioner", Interaction.ConditionType.none, "Blast Status.Any Stove On Blast", "Yes");
@@ -385,6 +388,17 @@ public static class PlantScene
 		purge.Black = Blank("Black");
 		Documentation mainDocs = Offer<Documentation>(main, "Main Documents", Interaction.ConditionType.remaining);
 		mainDocs.Documents = new[] { new DocumentationDoc { Name = "Main Layout", URL = "file:///plant/docs/hot-blast-main.pdf" } };
+	}
+
+	/// <summary>What the scripts name: an inactive marker to clone, a burner's particle system.</summary>
+	static void ScriptProps()
+	{
+		GameObject markers = Obj("Markers", new Vector3(0, -10, 0));
+		GameObject arrow = Solid("Arrow", new Vector3(0, -10, 0), new Vector3(0.5f, 1, 0.5f), Mat("Marker", "_Color"), markers.transform);
+		Object.Destroy(arrow.GetComponent<BoxCollider>());
+		arrow.SetActive(false);
+		GameObject burner = Obj("Stove 1 Burner", new Vector3(-20, 1, 20));
+		burner.AddComponent<ParticleSystem>().duration = 1;
 	}
 
 	/// <summary>Every shared property of the plant as Object.Name = value.</summary>

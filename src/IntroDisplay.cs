@@ -39,6 +39,10 @@ public class IntroDisplay : MonoBehaviour,EscapableAction {
 	}
 
 	void OnGUI () {
+		GUI.skin=Skin;
+		for (int i=0;i<Controls.Length;i++) {
+			if (GUI.Button(new Rect(10,60+i*35,200,30),Controls[i].Name+" ("+Controls[i].Key+")")) ButtonPress(Controls[i].Name);
+		}
 	}
 
 	void ButtonPress(string S) {

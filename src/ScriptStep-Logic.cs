@@ -7,6 +7,11 @@ public class SubScriptStep : ScriptStep {
 	public ScriptSystem Script;
 	
 	
+	public override bool AllowChildren ()
+	{
+		return false;
+	}
+
 	public override void Begin ()
 	{
 		// The sub-script leaves the camera where it ends instead of restoring it.
@@ -24,9 +29,9 @@ public class SubScriptStep : ScriptStep {
 
 public class setvalue : ScriptStep {
 	
-	private string Target = string.Empty;
-	private string Property = string.Empty;
-	private string Value = string.Empty;
+	public string Target = string.Empty;
+	public string Property = string.Empty;
+	public string Value = string.Empty;
 	private string OldValue = string.Empty;
 	protected BindingReflectionOptions T;
 	

@@ -527,6 +527,7 @@ public class ScriptSystem : MonoBehaviour
 		
 			ThisStep = ob as ScriptStep;
 			ThisStep.Parent = this;
+			if (ThisStep is SubScriptStep) ((SubScriptStep)ThisStep).Node = CurrentNode;
 			
 			Active.Add (ThisStep);
 			
@@ -558,7 +559,7 @@ public class ScriptSystem : MonoBehaviour
 		
 		if(NN == null)
 		{
-			if(CN.ParentNode != null && CN.ParentNode.Name != "script")
+			if(CN.ParentNode != null && CN.ParentNode != StepList[0].ParentNode)
 			{
 				ScriptStep SS = Parents[Parents.Count-1];
 				Parents.RemoveAt(Parents.Count-1);
