@@ -37,6 +37,7 @@ public static class PlantScene
 		Logic();
 		Interactions();
 		ScriptProps();
+		Vision();
 	}
 
 	public static Texture2D Blank(string name, int w = 32, int h = 32) { return new Texture2D(w, h) { name = name }; }
@@ -138,13 +139,15 @@ public static class PlantScene
 		dmb.DefaultVariableMaterial = Mat("Variable", "_Color", "_Level");
 		dmb.DisplayModes = new[]
 		{
-			new DisplayModeInfo { Name = "Temperature", Title = "Thermal View", Hotkey = KeyCode.F5, Overlay = DisplayModeInfo.OverlayMode.scale, ScaleImage = Blank("Thermal Scale") },
+			new DisplayModeInfo { Name = "Temperature", Title = "Thermal View", Hotkey = KeyCode.F5, Overlay = DisplayModeInfo.OverlayMode.scale, ScaleImage = Blank("Thermal Scale"), Logo = Blank("Thermal Logo", 64, 16) },
 			new DisplayModeInfo { Name = "Flow Rate", Title = "Flow View", Hotkey = KeyCode.F6, Slide = DisplayModeInfo.TextureSlide.xaxis },
 			new DisplayModeInfo { Name = "Valve State", Title = "Valve View", Hotkey = KeyCode.F7 },
 			new DisplayModeInfo { Name = "Alarms", Title = "Alarm View", Hotkey = KeyCode.F8 },
 			new DisplayModeInfo { Name = "Contents", Title = "Pipework View", Hotkey = KeyCode.F9 },
 		};
-		cam.AddComponent<IndicatorVis>();
+		cam.AddComponent<IndicatorVis>().Visible = true;
+		cam.AddComponent<GlowEffect>();
+		cam.AddComponent<DisplayModeSwitch>();
 		if(Options.ClickUI)
 		{
 			ClickUI click = cam.AddComponent<ClickUI>();
@@ -188,37 +191,100 @@ public static class PlantScene
 
 	static readonly float[] StoveX = { -20, 0, 20 };
 
+	public static Material Thermal;
+
+	static Transform Region(string name, string regionName)
+	{
+		GameObject g = Obj(name, Vector3.zero);
+		g.AddComponent<DisplayRegion>().Name = regionName;
+		return g.transform;
+	}
+
+	static DisplayMode Mode(GameObject g, string name, DisplayMode.Visibility visible, Material mat = null)
+	{
+		g.tag = "Visualisation";
+		DisplayMode m = g.AddComponent<DisplayMode>();
+		m.Name = name;
+		m.Visible = visible;
+		m.Mat = mat;
+		return m;
+	}
+
 	static void Plant()
 	{
 		GameObject floor = Solid("Floor", new Vector3(0, -0.05f, 0), new Vector3(200, 0.1f, 200), Diffuse);
+		Thermal = Mat("Thermal", "_Color", "_Level");
+		Transform stoves = Region("Stove Area", "Stoves");
+		Transform coldArea = Region("Cold Blast Area", "Cold Blast");
 		string[] temps = { "1500", "1800", "2000" };
 		for(int i = 0; i < 3; i++)
 		{
 			int n = i + 1;
 			float x = StoveX[i];
-			GameObject stove = Solid("Stove " + n, new Vector3(x, 15, 25), new Vector3(8, 30, 8), Brick);
+			GameObject stove = Solid("Stove " + n, new Vector3(x, 15, 25), new Vector3(8, 30, 8), Brick, stoves);
 			stove.tag = "Visualisation";
 			Var(stove, "Temperature", temps[i], "{0} Deg C", 800, 2000);
+			Var(stove, "Alarms", "0", "|0=Normal|1=Alarm", 0, 1);
+			Mode(stove, "Temperature", DisplayMode.Visibility.always, Thermal);
 			Ident(stove, "Stove " + n, "Hot blast stove " + n + ": heats the cold blast on its way to the furnace");
-			GameObject valve = Solid("Stove " + n + " Hot Blast Valve", new Vector3(x, 3, 15), new Vector3(2, 2, 2), Steel);
+			GameObject valve = Solid("Stove " + n + " Hot Blast Valve", new Vector3(x, 3, 15), new Vector3(2, 2, 2), Steel, stoves);
 			valve.tag = "Visualisation";
 			Var(valve, "Valve State", i == 0 ? "1" : "0", "|0=Closed|1=Open", 0, 1);
 			Ident(valve, "Stove " + n + " Hot Blast Valve", "Lets the hot blast of stove " + n + " into the hot blast main");
-			GameObject outlet = Solid("Stove " + n + " Hot Blast Outlet", new Vector3(x, 6, 10), new Vector3(1.5f, 1.5f, 4), Steel);
+			GameObject outlet = Solid("Stove " + n + " Hot Blast Outlet", new Vector3(x, 6, 10), new Vector3(1.5f, 1.5f, 4), Steel, stoves);
 			outlet.tag = "Visualisation";
 			Var(outlet, "Flow Rate", i == 0 ? "80" : "0", "{0} m3/h", 0, 100);
 			Var(outlet, "Temperature", "1500", "{0} Deg C", 800, 2000);
+			Var(outlet, "Contents", "2", "|0=Empty|1=Cold Air|2=Hot Blast", 0, 2);
 			Ident(outlet, "Stove " + n + " Hot Blast Outlet", "Hot blast leaving stove " + n);
 		}
-		GameObject cold = Solid("Cold Blast", new Vector3(0, 3, 35), new Vector3(50, 1.5f, 1.5f), Steel);
+		GameObject cold = Solid("Cold Blast", new Vector3(0, 3, 35), new Vector3(50, 1.5f, 1.5f), Steel, coldArea);
 		cold.tag = "Visualisation";
 		Var(cold, "Flow Rate", "40", "{0} m3/h", 0, 200);
+		Var(cold, "Contents", "1", "|0=Empty|1=Cold Air|2=Hot Blast", 0, 2);
 		Ident(cold, "Cold Blast", "Cold blast main from the blowers to the stoves and the mixer");
-		GameObject positioner = Solid("Positioner", new Vector3(30, 2, 5), new Vector3(2, 4, 2), Steel);
+		GameObject positioner = Solid("Positioner", new Vector3(30, 2, 5), new Vector3(2, 4, 2), Steel, coldArea);
 		positioner.tag = "Visualisation";
 		Var(positioner, "Cold Air Mix", "20", "{0} %", 0, 100);
 		Var(positioner, "Cold Blast Flow Rate", "40", "{0} m3/h", 0, 200);
 		Ident(positioner, "Positioner", "Cold air mixing valve positioner: trims the hot blast temperature");
+	}
+
+	/// <summary>What the vision modes show: cutaway, stairs, a flow arrow, a heat-mapped dome, the indicators.</summary>
+	static void Vision()
+	{
+		Transform stoves = GameObject.Find("Stove Area").transform;
+		Mode(Solid("Stove 2 Cutaway", new Vector3(0, 15, 20.9f), new Vector3(7, 28, 0.2f), Brick, stoves), "*", DisplayMode.Visibility.alternateonly);
+		Mode(Solid("Stairs", new Vector3(-26, 5, 20), new Vector3(2, 10, 4), Steel, stoves), "*", DisplayMode.Visibility.normalonly);
+		GameObject arrow = Solid("Hot Blast Flow Arrow", new Vector3(0, 10, 5), new Vector3(40, 0.5f, 0.5f), Mat("Flow Arrow", "_Color"));
+		Object.Destroy(arrow.GetComponent<BoxCollider>());
+		Mode(arrow, "Flow Rate", DisplayMode.Visibility.alternateonly).ActiveBehaviours = new MonoBehaviour[] { arrow.AddComponent<XTextureSlide>() };
+
+		GameObject dome = Solid("Stove 3 Dome", new Vector3(20, 31, 25), new Vector3(8, 2, 8), Brick, stoves);
+		Mode(dome, "Temperature", DisplayMode.Visibility.always, Thermal);
+		HeatMap map = dome.AddComponent<HeatMap>();
+		map.AverageAmbient = true;
+		map.Points = new[] { Layer("Burner Side", 1400, false), Layer("Far Side", 1900, true) };
+
+		Material indicator = Mat("Indicator", "_MainColor");
+		for(int n = 1; n <= 3; n++)
+		{
+			GameObject g = Solid("Stove " + n + " Flow Indicator", new Vector3(StoveX[n - 1], 8, 10), new Vector3(0.5f, 1, 0.5f), indicator);
+			Object.Destroy(g.GetComponent<BoxCollider>());
+			g.tag = "Indicator";
+		}
+	}
+
+	/// <summary>A heat map layer whose weight runs across the texture (u from 0 to 1, or back).</summary>
+	static HeatMapLayer Layer(string name, float value, bool reversed)
+	{
+		Texture2D tex = Blank(name + " Map", 8, 1);
+		for(int x = 0; x < 8; x++)
+		{
+			float w = reversed ? x / 7f : 1 - x / 7f;
+			tex.SetPixel(x, 0, new Color(w, w, w));
+		}
+		return new HeatMapLayer { Name = name, Tex = tex, Value = value };
 	}
 
 	static void Rules()

@@ -11,13 +11,13 @@ public class DisplayModeSwitch : MonoBehaviour {
 			// Toggles the thermal view by name on the main camera's display controller, which
 			// applies it on its next Update.
 			DisplayModeBase S = Camera.main.GetComponent<DisplayModeBase>();
-			if(S.ModeName == "Thermal")
+			if(S.ModeName == "Temperature")
 			{
 				S.ModeName = "None";
 			}
 			else
 			{
-				S.ModeName = "Thermal";
+				S.ModeName = "Temperature";
 			}
 		}
 	}

@@ -74,6 +74,7 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Shader shader;
+		internal Renderer Owner;
 		internal Dictionary<string, Color> Colors = new Dictionary<string, Color>();
 		internal Dictionary<string, float> Floats = new Dictionary<string, float>();
 		internal Dictionary<string, Texture> Textures = new Dictionary<string, Texture>();
@@ -115,7 +116,6 @@ namespace UnityEngine
 	{
 		bool enabledValue = true;
 		Material[] shared = new Material[0];
-		bool instanced;
 
 		public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
 		public bool castShadows = true;
@@ -124,27 +124,26 @@ namespace UnityEngine
 		public Material sharedMaterial
 		{
 			get { return shared.Length > 0 ? shared[0] : null; }
-			set { shared = new[] { value }; instanced = false; }
+			set { shared = new[] { value }; }
 		}
-		public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); instanced = false; } }
+		public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); } }
 
+		/// <summary>As in Unity: reading gives this renderer's own copies, made from any material it does not own yet.</summary>
 		public Material[] materials
 		{
 			get
 			{
-				if(!instanced)
-				{
-					shared = shared.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
-					instanced = true;
-				}
+				for(int i = 0; i < shared.Length; i++)
+					if(shared[i] != null && shared[i].Owner != this)
+						shared[i] = new Material(shared[i]) { name = shared[i].name + " (Instance)", Owner = this };
 				return (Material[])shared.Clone();
 			}
-			set { shared = (Material[])value.Clone(); instanced = true; }
+			set { shared = (Material[])value.Clone(); }
 		}
 		public Material material
 		{
 			get { Material[] m = materials; return m.Length > 0 ? m[0] : null; }
-			set { materials = new[] { value }; }
+			set { shared = new[] { value }; }
 		}
 
 		public Bounds bounds
