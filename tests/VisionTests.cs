@@ -21,7 +21,7 @@ public class VisionTests
 		Assert.Equal("Variable (Instance)", Material("Stove 1 Hot Blast Outlet"));
 		Assert.InRange(Scene.Object("Stove 1").renderer.sharedMaterial.GetFloat("_Level"), 0.01f, 0.99f);
 		Assert.Equal("Other", Material("Stove 1 Hot Blast Valve"));
-		Assert.Equal(2, Vision.Regions.Count);
+		Assert.Equal("Stoves", Vision.Regions.Single().Region.Name);
 		Host.Scroll(2);
 		Assert.Equal(0.02f, Scene.Object("Positioner").renderer.sharedMaterial.GetColor("_TintColor").a, 3);
 		InteractionSystem.SetValue("Stove 1.Temperature", "900");
@@ -98,6 +98,7 @@ public class VisionTests
 		Assert.False(stairs.renderer.enabled);
 		Assert.True(arrow.renderer.enabled);
 		Assert.True(slide.enabled);
+		Assert.Equal(2, Vision.Regions.Count);
 		Host.Key(KeyCode.F6);
 		Host.Run(1);
 		Assert.False(cutaway.renderer.enabled);
