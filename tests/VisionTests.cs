@@ -23,7 +23,9 @@ public class VisionTests
 		Assert.Equal("Other", Material("Stove 1 Hot Blast Valve"));
 		Assert.Equal("Stoves", Vision.Regions.Single().Region.Name);
 		Host.Scroll(2);
-		Assert.Equal(0.02f, Scene.Object("Positioner").renderer.sharedMaterial.GetColor("_TintColor").a, 3);
+		float alpha = Scene.Object("Positioner").renderer.sharedMaterial.GetColor("_TintColor").a;
+		Host.Scroll(-1);
+		Assert.Equal(alpha - 0.01f, Scene.Object("Positioner").renderer.sharedMaterial.GetColor("_TintColor").a, 3);
 		InteractionSystem.SetValue("Stove 1.Temperature", "900");
 		Host.Run(2.5f);
 		Assert.Equal("900 Deg C - 2000 Deg C", Range);
