@@ -38,6 +38,7 @@ public static class PlantScene
 		Interactions();
 		ScriptProps();
 		Vision();
+		Connections();
 	}
 
 	public static Texture2D Blank(string name, int w = 32, int h = 32) { return new Texture2D(w, h) { name = name }; }
@@ -125,6 +126,7 @@ public static class PlantScene
 		move.MoveOverlayTexture = Blank("MoveOverlay");
 		move.AutoMouseCursor = CameraAndMovement.MouseCursorState.whenlocked;
 		move.Mode = CameraAndMovement.ControlMethod.MouseClick;
+		move.Convertible = true;
 		cam.AddComponent<Escapable>().OnLastEscape = Escapable.EscapeOptions.exitapplication;
 		ScriptSystemUI ssui = cam.AddComponent<ScriptSystemUI>();
 		ssui.Skin = Skin;
@@ -273,6 +275,38 @@ public static class PlantScene
 			Object.Destroy(g.GetComponent<BoxCollider>());
 			g.tag = "Indicator";
 		}
+	}
+
+	static ConnectedTo Link(GameObject from, string name, ConnectedTo.ConnectionType type, string to, Material active)
+	{
+		ConnectedTo c = from.AddComponent<ConnectedTo>();
+		c.Name = name;
+		c.CType = type;
+		c.To = GameObject.Find(to);
+		c.ActiveMaterial = active;
+		return c;
+	}
+
+	/// <summary>Stove 2's connections: its feeds and isolation points, shown, labelled and found by route.</summary>
+	static void Connections()
+	{
+		GameObject stove = GameObject.Find("Stove 2");
+		Solid("Stove 2 Cold Blast Valve", new Vector3(0, 3, 31), new Vector3(1.5f, 1.5f, 1.5f), Steel, GameObject.Find("Stove Area").transform);
+		Material highlight = Mat("Connection", "_Color");
+		Link(stove, "Cutaway", ConnectedTo.ConnectionType.component, "Stove 2 Cutaway", null);
+		Link(stove, "Hot Blast Outlet", ConnectedTo.ConnectionType.feed, "Stove 2 Hot Blast Outlet", highlight);
+		Link(stove, "Cold Blast Main", ConnectedTo.ConnectionType.feed, "Cold Blast", highlight);
+		Link(stove, "Hot Blast Valve", ConnectedTo.ConnectionType.isolationpoint, "Stove 2 Hot Blast Valve", highlight);
+		Link(stove, "Cold Blast Valve", ConnectedTo.ConnectionType.isolationpoint, "Stove 2 Cold Blast Valve", highlight);
+		ShowConnected show = Offer<ShowConnected>(stove, "Show Connections", Interaction.ConditionType.all);
+		show.OtherObjectMaterial = Mat("Faded", "_Color");
+		show.Skin = Skin;
+		show.DetailPointer = Blank("Detail Pointer");
+		Offer<FindConnected>(stove, "Show Isolation Points", Interaction.ConditionType.all).Skin = Skin;
+		FindObjectViaNav find = Offer<FindObjectViaNav>(stove, "Find...", Interaction.ConditionType.all);
+		find.Indicator = Mat("Route", "_Color", "_MainColor");
+		find.Black = Blank("Black");
+		find.Skin = Skin;
 	}
 
 	/// <summary>A heat map layer whose weight runs across the texture (u from 0 to 1, or back).</summary>

@@ -200,9 +200,13 @@ public class CameraAndMovement : MonoBehaviour
 
 
     public static void UILock(GameObject G) {
+        CameraAndMovement NCam = Camera.main.GetComponent<CameraAndMovement>();
+        if (!NCam.UILocks.Contains(G))
+            NCam.UILocks.Add(G);
     }
 
     public static void UIUnlock(GameObject G) {
+        Camera.main.GetComponent<CameraAndMovement>().UILocks.Remove(G);
     }
 
 

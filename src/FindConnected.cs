@@ -54,6 +54,10 @@ public class FindConnected : Interaction
 	
 	void Update()
 	{
+		if (Tmr != null && Tmr.Update() && Tmr.State == Timer.TimerState.high)
+		{
+			Tmr.Downwards();
+		}
 	}
 	
 	void OnGUI()

@@ -18,10 +18,11 @@ public static class Scene
 	public static float Number(string name) { return float.Parse(InteractionSystem.GetValue(name)); }
 	public static bool Shows(string text) { return Host.Screen.Any(d => d.Text == text); }
 	public static GUI.Drawn Find(string text) { return Host.Screen.First(d => d.Text == text); }
-	public static void Click(string text)
+	public static void Click(string text, int which = 0)
 	{
-		Rect r = Find(text).Rect;
+		Rect r = Host.Screen.Where(d => d.Text == text).ElementAt(which).Rect;
 		Host.Click(r.center.x, r.center.y);
+		Host.Frame();
 	}
 	public static GameObject Object(string name) { return GameObject.Find(name); }
 

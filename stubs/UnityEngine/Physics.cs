@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine (not rebuilt): colliders, ray casts (a ray that starts inside a collider does not hit it), triggers, and a navigation stand-in whose walkable surface is the plane y = 0.
+// Stand-in for Unity's UnityEngine (not rebuilt): colliders, ray casts (a ray that starts inside a collider does not hit it), triggers, and a navigation stand-in whose walkable surface is the plane y = 0 less what stands on it; paths are straight lines.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -199,10 +199,26 @@ namespace UnityEngine
 
 	public static class NavMesh
 	{
+		/// <summary>The nearest walkable point: on the ground plane, outside the footprint of anything standing on it lower than head height.</summary>
 		public static bool SamplePosition(Vector3 source, out NavMeshHit hit, float maxDistance, int areaMask)
 		{
-			float d = Mathf.Abs(source.y);
-			hit = new NavMeshHit { position = new Vector3(source.x, 0, source.z), distance = d, hit = d <= maxDistance };
+			Vector3 p = new Vector3(source.x, 0, source.z);
+			List<Bounds> obstacles = Scene.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>())
+				.Where(c => c.enabled && !c.isTrigger && !(c is CharacterController)).Select(c => c.bounds)
+				.Where(b => b.max.y > 0.05f && b.min.y < 2.1f).ToList();
+			for(int pass = 0; pass < 4; pass++)
+				foreach(Bounds b in obstacles)
+				{
+					if(p.x <= b.min.x || p.x >= b.max.x || p.z <= b.min.z || p.z >= b.max.z) continue;
+					float[] push = { p.x - b.min.x, b.max.x - p.x, p.z - b.min.z, b.max.z - p.z };
+					int side = System.Array.IndexOf(push, push.Min());
+					if(side == 0) p.x = b.min.x - 0.5f;
+					else if(side == 1) p.x = b.max.x + 0.5f;
+					else if(side == 2) p.z = b.min.z - 0.5f;
+					else p.z = b.max.z + 0.5f;
+				}
+			float d = Vector3.Distance(source, p);
+			hit = new NavMeshHit { position = p, distance = d, hit = !float.IsNaN(d) && d <= maxDistance };
 			if(!hit.hit) hit.position = Vector3.zero;
 			return hit.hit;
 		}
