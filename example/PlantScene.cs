@@ -39,6 +39,7 @@ public static class PlantScene
 		ScriptProps();
 		Vision();
 		Connections();
+		Pipework();
 	}
 
 	public static Texture2D Blank(string name, int w = 32, int h = 32) { return new Texture2D(w, h) { name = name }; }
@@ -307,6 +308,81 @@ public static class PlantScene
 		find.Indicator = Mat("Route", "_Color", "_MainColor");
 		find.Black = Blank("Black");
 		find.Skin = Skin;
+	}
+
+	/// <summary>The placeholder for the missing pipe-section model: an open tube along y from 0 to 1, seams at both ends.</summary>
+	public static Mesh Section(int sides, float radius)
+	{
+		List<Vector3> v = new List<Vector3>();
+		List<Vector2> uv = new List<Vector2>();
+		List<int> t = new List<int>();
+		for(int ring = 0; ring < 2; ring++)
+			for(int i = 0; i < sides; i++)
+			{
+				float a = Mathf.PI * 2 * i / sides;
+				v.Add(new Vector3(radius * Mathf.Cos(a), ring, radius * Mathf.Sin(a)));
+				uv.Add(new Vector2((float)i / sides, ring));
+			}
+		for(int i = 0; i < sides; i++)
+		{
+			int j = (i + 1) % sides;
+			t.AddRange(new[] { i, sides + i, j, j, sides + i, sides + j });
+		}
+		Mesh m = new Mesh { name = "Pipe Section" };
+		m.vertices = v.ToArray();
+		m.uv = uv.ToArray();
+		m.triangles = t.ToArray();
+		m.normals = v.Select(p => new Vector3(p.x, 0, p.z).normalized).ToArray();
+		return m;
+	}
+
+	/// <summary>Generated pipework: the cross-over main between stoves 1 and 2, a spline pipe, a replicated and a spline-replicated line.</summary>
+	static void Pipework()
+	{
+		Material pipe = Mat("Pipe", "_Color");
+		GameObject crossover = Obj("Crossover Main", new Vector3(-20, 0, 20));
+		DynamicPipeline line = crossover.AddComponent<DynamicPipeline>();
+		line.Radius = 0.75f;
+		line.Pieces = 8;
+		line.CornerPieces = 4;
+		line.ChosenMaterial = pipe;
+		line.PipePoints = new[]
+		{
+			new PipePointInfo { size = 8 },
+			new PipePointInfo { size = 2, segmentstyle = PipePointInfo.Style.ninety },
+			new PipePointInfo { size = 16 },
+		};
+
+		GameObject bypass = Obj("Bypass Pipe", Vector3.zero);
+		DynamicPipeline2 spline = bypass.AddComponent<DynamicPipeline2>();
+		spline.Radius = 0.5f;
+		spline.ChosenMaterial = pipe;
+		Vector3[] at = { new Vector3(25, 1, 0), new Vector3(28, 4, 10), new Vector3(25, 6, 20) };
+		spline.PipePoints = at.Select((p, i) =>
+		{
+			DynamicPipeworkPoint point = Obj("Bypass Point " + (i + 1), p, bypass.transform).AddComponent<DynamicPipeworkPoint>();
+			point.Parent = spline;
+			return point;
+		}).ToArray();
+
+		Mesh section = Section(8, 0.4f);
+		GameObject gas = Obj("Gas Main", new Vector3(-30, 0.5f, -5));
+		DynamicReplication rep = gas.AddComponent<DynamicReplication>();
+		rep.MeshToReplicate = section;
+		rep.RepPoint = new[] { new ReplicationPoint { size = 5 }, new ReplicationPoint { size = 3, segmentstyle = ReplicationPoint.Style.ninety } };
+		gas.AddComponent<MeshRenderer>().sharedMaterial = pipe;
+
+		GameObject air = Obj("Combustion Air Main", Vector3.zero);
+		DynamicSplineReplication srep = air.AddComponent<DynamicSplineReplication>();
+		srep.MeshToReplicate = section;
+		Vector3[] route = { new Vector3(-35, 1, 30), new Vector3(-35, 1, 40), new Vector3(-25, 1, 45) };
+		srep.RepPoint = route.Select((p, i) =>
+		{
+			DynamicReplicationPoint point = Obj("Air Point " + (i + 1), p, air.transform).AddComponent<DynamicReplicationPoint>();
+			point.Parent = srep;
+			return point;
+		}).ToArray();
+		air.AddComponent<MeshRenderer>().sharedMaterial = pipe;
 	}
 
 	/// <summary>A heat map layer whose weight runs across the texture (u from 0 to 1, or back).</summary>

@@ -964,7 +964,7 @@ public class DynamicReplication : MonoBehaviour
 			// them.
 			if (SUVs.Length > 1)
 			{
-				NewMesh.uv1 = UVs.ToArray();
+				NewMesh.uv = UVs.ToArray();
 				RecalculateTangents(ref NewMesh);
 			}
 		}

@@ -196,13 +196,12 @@ namespace UnityEngine
 		List<int[]> subMeshes = new List<int[]> { new int[0] };
 		public Vector2[] uv = new Vector2[0];
 		public Vector2[] uv2 = new Vector2[0];
-		public Vector2[] uv1 { get { return uv2; } set { uv2 = value; } }
 		public Vector3[] normals = new Vector3[0];
 		public Vector4[] tangents = new Vector4[0];
 		public Color[] colors = new Color[0];
 		public Bounds bounds;
 
-		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
+		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); RecalculateBounds(); } }
 		public int vertexCount { get { return verts.Length; } }
 		public int[] triangles
 		{
