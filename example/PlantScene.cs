@@ -40,6 +40,8 @@ public static class PlantScene
 		Vision();
 		Connections();
 		Pipework();
+		Responses();
+		Helpers();
 	}
 
 	public static Texture2D Blank(string name, int w = 32, int h = 32) { return new Texture2D(w, h) { name = name }; }
@@ -187,6 +189,9 @@ public static class PlantScene
 		intro.Controls = Enumerable.Range(0, controls.GetLength(0))
 			.Select(i => new ControlInfo { Name = controls[i, 0], Key = controls[i, 1], Image = Blank(controls[i, 0]) }).ToArray();
 		cam.AddComponent<GUISystem>().Skin = Skin;
+		LenticularSnapshot snap = cam.AddComponent<LenticularSnapshot>();
+		snap.Folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "plant-snapshots") + "/";
+		snap.Shots = 4;
 		Animation anim = cam.AddComponent<Animation>();
 		anim.Clips = new[] { new AnimationClip { name = "Camera Bob", length = 1 } };
 		return cam;
@@ -383,6 +388,80 @@ public static class PlantScene
 			return point;
 		}).ToArray();
 		air.AddComponent<MeshRenderer>().sharedMaterial = pipe;
+	}
+
+	static GameObject Text(string name, Vector3 local, Transform parent, string text)
+	{
+		GameObject g = Obj(name, Vector3.zero, parent);
+		g.transform.localPosition = local;
+		g.AddComponent<TextMesh>().text = text;
+		return g;
+	}
+
+	/// <summary>What follows the plant: a valve stem, the positioner arm, the burner fan's sounds, the gauge board over stove 1.</summary>
+	static void Responses()
+	{
+		for(int n = 1; n <= 3; n++)
+		{
+			GameObject stem = Solid("Stove " + n + " Valve Stem", new Vector3(StoveX[n - 1], 5, 15), new Vector3(0.3f, 2, 0.3f), Steel, GameObject.Find("Stove " + n + " Hot Blast Valve").transform);
+			AnimateResponse open = stem.AddComponent<AnimateResponse>();
+			open.Anim = Clip(stem, "Stem Travel", 1);
+			open.VarName = "Stove " + n + " Hot Blast Valve.Valve State";
+			open.VarValue = "1";
+		}
+		GameObject arm = Solid("Positioner Arm", new Vector3(30, 4.5f, 5), new Vector3(0.3f, 1, 2), Steel, GameObject.Find("Positioner").transform);
+		AnalogAnimateResponse follow = arm.AddComponent<AnalogAnimateResponse>();
+		follow.Anim = Clip(arm, "Arm Swing", 2);
+		follow.VarName = "Positioner.Cold Air Mix";
+
+		GameObject fan = Solid("Stove 2 Burner Fan", new Vector3(5, 1.5f, 20), new Vector3(2, 3, 2), Steel, GameObject.Find("Stove Area").transform);
+		Ident(fan, "Stove 2 Burner Fan", "Combustion air fan of stove 2's burner: runs while the stove is on gas");
+		AudioActiveWhen sound = fan.AddComponent<AudioActiveWhen>();
+		sound.PropertyName = "Stove 2 Hot Blast Valve.Valve State";
+		sound.OnValue = "0";
+		sound.StartupSound = Resources.Load<AudioClip>("Sounds/fan-start");
+		sound.RunningSound = Resources.Load<AudioClip>("Sounds/fan-run");
+		sound.ShutdownSound = Resources.Load<AudioClip>("Sounds/fan-stop");
+
+		GameObject board = Obj("Stove 1 Gauge Board", new Vector3(-20, 12, 20));
+		board.AddComponent<FaceCamera>();
+		VariableIndicator gauge = board.AddComponent<VariableIndicator>();
+		gauge.Source = GameObject.Find("Stove 1");
+		gauge.Name = "Temperature";
+		gauge.Title = Text("Gauge Title", new Vector3(0, 1, 0), board.transform, "").GetComponent<TextMesh>();
+		gauge.Value = Text("Gauge Value", Vector3.zero, board.transform, "").GetComponent<TextMesh>();
+		gauge.Bar = Solid("Gauge Bar", new Vector3(-18, 12, 20), new Vector3(0.2f, 2, 0.2f), Mat("Gauge", "_Color"), board.transform);
+	}
+
+	/// <summary>Scene helpers: shadows, flow arrows, mobile variants, the inspection torch, the alarm overlay.</summary>
+	static void Helpers()
+	{
+		GameObject shadow = Solid("Stove 1 Shadow", new Vector3(-20, 0.02f, 25), new Vector3(10, 0.01f, 10), Mat("Shadow", "_Color"));
+		Object.Destroy(shadow.GetComponent<BoxCollider>());
+		shadow.AddComponent<ShadowPlane>();
+		GameObject arrow = Solid("Cold Blast Flow Arrow", new Vector3(0, 4.5f, 35), new Vector3(40, 0.3f, 0.3f), Mat("Cold Arrow", "_Color"));
+		Object.Destroy(arrow.GetComponent<BoxCollider>());
+		arrow.AddComponent<YTextureSlide>().Speed = 0.5f;
+
+		Material glass = Mat("Glass", "_Color"), glassMobile = Mat("Glass Mobile", "_Color");
+		GameObject room = Solid("Control Room", new Vector3(-40, 2, -10), new Vector3(6, 4, 6), glass);
+		Ident(room, "Control Room", "Where the stove operators work");
+		room.AddComponent<MobileMaterial>().Swap = new[] { new SwapMat { Desktop = glass, Mobile = glassMobile } };
+		GameObject hints = Text("Touch Hints", new Vector3(-40, 5, -13), null, "Drag to look, tap to use");
+		hints.AddComponent<FaceCamera>();
+		hints.AddComponent<DisableForMobile>().Behaviours = new[] { "Face Camera" };
+		Text("Keyboard Help", new Vector3(-40, 6, -13), null, "W A S D to walk, Tab for the menu").AddComponent<NotOnMobile>();
+		Text("Touch Pad Help", new Vector3(-40, 7, -13), null, "Use the pad to walk").AddComponent<OnlyOnMobile>();
+
+		GameObject lamp = Obj("Inspection Lamp", new Vector3(-20, 3, 12));
+		lamp.AddComponent<Light>().enabled = false;
+		GameObject zone = Obj("Inspection Torch Zone", new Vector3(-20, 2, 10));
+		BoxCollider box = zone.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = new Vector3(6, 4, 6);
+		zone.AddComponent<TorchHit>().TargetLight = lamp;
+
+		GameObject.Find("Alarms").AddComponent<OverlayAlarmDetail>().Objects = new[] { "Stove 1", "Stove 2", "Stove 3" }.Select(GameObject.Find).ToArray();
 	}
 
 	/// <summary>A heat map layer whose weight runs across the texture (u from 0 to 1, or back).</summary>

@@ -38,7 +38,7 @@ public class LenticularSnapshot : MonoBehaviour {
 			
 			// The second argument is the supersize factor, so the image is six times the screen
 			// resolution.
-			Application.CaptureScreenshot("c:\\dell\\snapshot" + SnapSequence + ".png", 6);
+			Application.CaptureScreenshot(Folder + "snapshot" + SnapSequence + ".png", 6);
 			SnapSequence++;
 		}        
         if (Input.GetKeyDown(KeyCode.F10))

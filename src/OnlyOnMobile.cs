@@ -15,5 +15,6 @@ public class OnlyOnMobile : MonoBehaviour {
 	}
 	
 	void Start () {
+		if (Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer) DestroyAllChildren(gameObject);
 	}
 }
