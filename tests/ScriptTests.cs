@@ -187,6 +187,7 @@ public class ScriptTests
 		Assert.True(Scene.Shows("Welcome to the hot blast plant: three stoves heat the cold blast for the furnace in turn."));
 		Assert.Null(Scene.Object("Plant Rules"));
 		Assert.False(Camera.main.GetComponent<CharacterMotor>().enabled);
+		Host.Key(KeyCode.Space);
 		Host.Run(2);
 		Assert.NotEqual(start, Camera.main.transform.position);
 		Assert.True(Scene.Shows("Stove 1 is on blast: its hot blast valve is open and it cools as its brickwork heats the blast."));
