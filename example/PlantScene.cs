@@ -497,6 +497,16 @@ public static class PlantScene
 		return Enumerable.Range(0, pairs.Length / 2).Select(i => new InteractionLink { Variable = pairs[2 * i], Value = pairs[2 * i + 1] }).ToArray();
 	}
 
+	static void Board(GameObject g, string name, BasicLogic.Expression comparison, string[] conditions)
+	{
+		BasicLogic logic = g.AddComponent<BasicLogic>();
+		logic.VariableName = name;
+		logic.Comparison = comparison;
+		logic.ValueIfTrue = "Yes";
+		logic.ValueIfFalse = "No";
+		logic.Conditions = When(conditions);
+	}
+
 	/// <summary>The plant's derived values: the blast status board, the alarm latch, the hot blast main and the gauges.</summary>
 	static void Logic()
 	{
@@ -505,18 +515,8 @@ public static class PlantScene
 		Var(status, "Stoves Cycling", "Yes", "", 0, 1);
 		Var(status, "All Stoves Heating", "No", "", 0, 1);
 		string[] valves = { "Stove 1 Hot Blast Valve.Valve State", "1", "Stove 2 Hot Blast Valve.Valve State", "1", "Stove 3 Hot Blast Valve.Valve State", "1" };
-		BasicLogic any = status.AddComponent<BasicLogic>();
-		any.VariableName = "Any Stove On Blast";
-		any.Comparison = BasicLogic.Expression.or;
-		any.ValueIfTrue = "Yes";
-		any.ValueIfFalse = "No";
-		any.Conditions = When(valves);
-		BasicLogic changeover = status.AddComponent<BasicLogic>();
-		changeover.VariableName = "Stoves Cycling";
-		changeover.Comparison = BasicLogic.Expression.xor;
-		changeover.ValueIfTrue = "Yes";
-		changeover.ValueIfFalse = "No";
-		changeover.Conditions = When(valves);
+		Board(status, "Any Stove On Blast", BasicLogic.Expression.or, valves);
+		Board(status, "Stoves Cycling", BasicLogic.Expression.xor, valves);
 		CalculatedSharedProperty heating = status.AddComponent<CalculatedSharedProperty>();
 		heating.VariableName = "All Stoves Heating";
 		heating.ValueIfTrue = "Yes";
