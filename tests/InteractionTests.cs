@@ -82,6 +82,12 @@ public class InteractionTests
 		Assert.Equal("0", Scene.Value("Maintenance Platform.Guard Rail"));
 		Assert.Null(Scene.Object("Guard Rail"));
 
+		Switch latch = Scene.Object("Alarms").AddComponent<Switch>();
+		latch.VariableName = "Stove 1 Off Blast";
+		Host.Frame();
+		new Interactor(Scene.Object("Alarms")).Interact("Turn On");
+		Assert.Equal("1", Scene.Value("Alarms.Stove 1 Off Blast"));
+
 		Interactor bleeder = new Interactor(Scene.Object("Cold Blast Bleeder"));
 		Assert.Equal(new[] { "Open Bleeder" }, bleeder.Interactions);
 		bleeder.Interact("Open Bleeder");
@@ -200,5 +206,13 @@ public class InteractionTests
 		Assert.False(Scene.Shows("Cancel"));
 		Host.Key(KeyCode.W, 0.5f);
 		Assert.NotEqual(before, Camera.main.transform.position);
+
+		Camera.main.transform.position = new Vector3(-20, 2, 0);
+		Camera.main.transform.rotation = Quaternion.identity;
+		Vector3 p = Camera.main.WorldToScreenPoint(Scene.Object("Stove 1 Hot Blast Valve").transform.position);
+		Host.Touch(5, TouchPhase.Began, p.x, 768 - p.y);
+		Host.Touch(5, TouchPhase.Ended, p.x, 768 - p.y);
+		Host.Run(1.1f);
+		Assert.Equal("1", Scene.Value("Stove 1 Hot Blast Valve.Valve State"));
 	}
 }
