@@ -472,6 +472,8 @@ namespace UnityEngine
 						}
 						v = a;
 					}
+					else if(v is List<AnimationState>)
+						v = ((List<AnimationState>)v).Select(a => new AnimationState { clip = a.clip, name = a.name, time = a.time, speed = a.speed, weight = a.weight, playing = a.playing }).ToList();
 					f.SetValue(to, v);
 				}
 		}
