@@ -123,7 +123,7 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string file) { CaptureScreenshot(file, 1); }
 		public static void CaptureScreenshot(string file, int superSize)
 		{
-			file = file.Replace('\\', '/');
+			file = Path.GetFullPath(file.Replace('\\', '/'));
 			string dir = Path.GetDirectoryName(file);
 			if(!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
 			int f = Math.Max(1, superSize);

@@ -91,9 +91,9 @@ namespace UnityEngine
 		public void SetActive(bool value)
 		{
 			if(value == activeSelfValue) return;
-			List<Behaviour> before = Scene.Live(this).ToList();
+			List<Behaviour> before = transform.SelfAndDescendants().SelectMany(t => Scene.Live(t.gameObject)).ToList();
 			activeSelfValue = value;
-			List<Behaviour> after = Scene.Live(this).ToList();
+			List<Behaviour> after = transform.SelfAndDescendants().SelectMany(t => Scene.Live(t.gameObject)).ToList();
 			foreach(Behaviour b in before.Except(after)) Scene.Call(b, "OnDisable");
 			foreach(Behaviour b in after.Except(before)) Scene.Enable(b);
 		}
