@@ -74,9 +74,20 @@ namespace UnityEngine
 			}
 		}
 
+		static int Frames(float seconds) { return Mathf.Max(1, Mathf.RoundToInt(seconds / Time.deltaTime)); }
+
+		/// <summary>A GUI point (origin top left) as Input sees it (origin bottom left).</summary>
+		static Vector3 FromTop(float x, float y) { return new Vector3(x, UnityEngine.Screen.height - y, 0); }
+
+		static void Point(Vector3 p)
+		{
+			Input.MouseDelta = p - Input.Mouse;
+			Input.Mouse = p;
+		}
+
 		public static void Run(float seconds)
 		{
-			int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / Time.deltaTime));
+			int frames = Frames(seconds);
 			for(int i = 0; i < frames && !QuitRequested; i++) Frame();
 		}
 
@@ -85,7 +96,7 @@ namespace UnityEngine
 		{
 			Input.Held.Add(key);
 			Input.Down.Add(key);
-			int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / Time.deltaTime));
+			int frames = Frames(seconds);
 			for(int i = 0; i < frames; i++) Frame();
 			Input.Held.Remove(key);
 			Input.Up.Add(key);
@@ -94,17 +105,14 @@ namespace UnityEngine
 		/// <summary>Moves the pointer to screen coordinates with the origin at the top left, as the GUI sees them.</summary>
 		public static void Mouse(float x, float y)
 		{
-			Vector3 p = new Vector3(x, UnityEngine.Screen.height - y, 0);
-			Input.MouseDelta = p - Input.Mouse;
-			Input.Mouse = p;
+			Point(FromTop(x, y));
 			Frame();
 		}
 
 		/// <summary>Moves the pointer there (a frame) if it is elsewhere, presses the button for one frame and releases it in the next.</summary>
 		public static void Click(float x, float y, int button = 0)
 		{
-			Vector3 p = new Vector3(x, UnityEngine.Screen.height - y, 0);
-			if(p != Input.Mouse) Mouse(x, y);
+			if(FromTop(x, y) != Input.Mouse) Mouse(x, y);
 			Input.Buttons[button] = true;
 			Input.ButtonsDown[button] = true;
 			Frame();
@@ -116,15 +124,13 @@ namespace UnityEngine
 		/// <summary>Drags with a button held from where the pointer is to a point, over the seconds given.</summary>
 		public static void Drag(float x, float y, float seconds, int button = 0)
 		{
-			Vector3 from = Input.Mouse, to = new Vector3(x, UnityEngine.Screen.height - y, 0);
+			Vector3 from = Input.Mouse, to = FromTop(x, y);
 			Input.Buttons[button] = true;
 			Input.ButtonsDown[button] = true;
-			int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / Time.deltaTime));
+			int frames = Frames(seconds);
 			for(int i = 1; i <= frames; i++)
 			{
-				Vector3 p = Vector3.Lerp(from, to, (float)i / frames);
-				Input.MouseDelta = p - Input.Mouse;
-				Input.Mouse = p;
+				Point(Vector3.Lerp(from, to, (float)i / frames));
 				Frame();
 			}
 			Input.Buttons[button] = false;
@@ -147,7 +153,7 @@ namespace UnityEngine
 
 		public static void Touch(int id, TouchPhase phase, float x, float y)
 		{
-			Vector2 p = new Vector2(x, UnityEngine.Screen.height - y);
+			Vector2 p = FromTop(x, y);
 			int i = Input.Touches.FindIndex(t => t.fingerId == id);
 			Touch touch = i >= 0 ? Input.Touches[i] : new Touch { fingerId = id, position = p };
 			touch.deltaPosition = p - touch.position;
