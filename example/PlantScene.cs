@@ -15,6 +15,8 @@ public static class PlantScene
 
 	public static Settings Options = new Settings();
 	public const string Name = "Plant";
+	/// <summary>The layer of the objects that carry an Identity: the only one IndustrialUI's popup ray sees.</summary>
+	public const int PlantLayer = 8;
 
 	public static GUISkin Skin;
 	public static Material Diffuse, Steel, Brick;
@@ -115,6 +117,7 @@ public static class PlantScene
 		Identity i = g.AddComponent<Identity>();
 		i.Name = name;
 		i.Description = description;
+		g.layer = PlantLayer;
 	}
 
 	static GameObject MainCamera()
@@ -166,7 +169,7 @@ public static class PlantScene
 		{
 			IndustrialUI ui = cam.AddComponent<IndustrialUI>();
 			ui.Mode = IndustrialUI.UsageMode.click;
-			ui.ColliderLayer = Physics.DefaultRaycastLayers;
+			ui.ColliderLayer = 1 << PlantLayer;
 			ui.Black = Blank("Black");
 			ui.Crosshair = Blank("Crosshair");
 			ui.ActiveCrosshair = Blank("ActiveCrosshair");
@@ -297,7 +300,10 @@ public static class PlantScene
 	static void Connections()
 	{
 		GameObject stove = GameObject.Find("Stove 2");
-		Solid("Stove 2 Cold Blast Valve", new Vector3(0, 3, 31), new Vector3(1.5f, 1.5f, 1.5f), Steel, GameObject.Find("Stove Area").transform);
+		GameObject coldValve = Solid("Stove 2 Cold Blast Valve", new Vector3(0, 3, 31), new Vector3(1.5f, 1.5f, 1.5f), Steel, GameObject.Find("Stove Area").transform);
+		Var(coldValve, "Valve State", "1", "|0=Closed|1=Open", 0, 1);
+		Ident(coldValve, "Stove 2 Cold Blast Valve", "Isolates stove 2 from the cold blast main");
+		coldValve.AddComponent<Switch>().VariableName = "Valve State";
 		Material highlight = Mat("Connection", "_Color");
 		Link(stove, "Cutaway", ConnectedTo.ConnectionType.component, "Stove 2 Cutaway", null);
 		Link(stove, "Hot Blast Outlet", ConnectedTo.ConnectionType.feed, "Stove 2 Hot Blast Outlet", highlight);
@@ -422,6 +428,17 @@ public static class PlantScene
 		sound.StartupSound = Resources.Load<AudioClip>("Sounds/fan-start");
 		sound.RunningSound = Resources.Load<AudioClip>("Sounds/fan-run");
 		sound.ShutdownSound = Resources.Load<AudioClip>("Sounds/fan-stop");
+
+		GameObject fan3 = Solid("Stove 3 Burner Fan", new Vector3(25, 1.5f, 20), new Vector3(2, 3, 2), Steel, GameObject.Find("Stove Area").transform);
+		Ident(fan3, "Stove 3 Burner Fan", "Combustion air fan of stove 3's burner: runs while the stove is on gas");
+		Clip(fan3, "Fan Spin Up", 2);
+		Clip(fan3, "Fan Run Down", 2);
+		AudioActiveWhen spin = fan3.AddComponent<AudioActiveWhen>();
+		spin.PropertyName = "Stove 3 Hot Blast Valve.Valve State";
+		spin.OnValue = "0";
+		spin.RunningSound = sound.RunningSound;
+		spin.StartupAnim = Obj("Fan Spin Up", fan3.transform.position, fan3.transform).AddComponent<Animation>();
+		spin.ShutdownAnim = Obj("Fan Run Down", fan3.transform.position, fan3.transform).AddComponent<Animation>();
 
 		GameObject board = Obj("Stove 1 Gauge Board", new Vector3(-20, 12, 20));
 		board.AddComponent<FaceCamera>();

@@ -50,6 +50,8 @@ public class AnimateAndSet : Interaction {
             if (WasAnimating) {
                 Prop.Set(VariableValue);
                 Running = false;
+                WasAnimating = false;
+                State = null;
             }
         }
     }

@@ -43,6 +43,7 @@ public class Appear : Interaction {
         WasAnimating = false;
         Target.animation.Play(Anim.name);
         State = Target.animation[Anim.name];
+        Running = true;
 
         if (Prop.Value == AppearValue) {
             if (AnimationTurnsOff) {

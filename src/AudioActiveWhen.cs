@@ -29,6 +29,8 @@ public class AudioActiveWhen : MonoBehaviour, ISharedPropertyUser {
         SoundSource = this.gameObject.AddComponent<AudioSource>();
         if (Prop.Value == OnValue)
         {
+            WasActive = true;
+            SoundSource.loop = true;
             SoundSource.clip = RunningSound;
             if (RunningSound!=null)
             {

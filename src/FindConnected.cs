@@ -24,6 +24,7 @@ public class FindConnected : Interaction
 	public override void Interact(Interactor I)
 	{
 		ConnectedTo[] Targets = gameObject.GetComponents<ConnectedTo>();
+		IPO.Clear();
 		foreach (ConnectedTo T in Targets)
 		{
 			if (T.CType == ConnectedTo.ConnectionType.isolationpoint)
@@ -32,8 +33,6 @@ public class FindConnected : Interaction
 			}
 		}
 		
-		// IPO is never cleared, so each interaction appends the same points again and labels
-		// repeat.
 		if (IPO.Count > 0)
 		{
 			Active = true;
@@ -95,7 +94,7 @@ public class FindConnected : Interaction
 				{
 					if ((P.y > 0) && (P.y < Screen.height))
 					{
-						GUI.color = Color.black;
+						GUI.color = new Color(0, 0, 0, GUI.color.a);
 						Vector2 Size = new Vector2(GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name)).x, GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name)).y);
 						// GUI.Label uses screen space with y down, while WorldToScreenPoint gives
 						// y up, so y is flipped and the label sits 20 pixels above the point.

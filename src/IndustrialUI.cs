@@ -151,10 +151,11 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
             OldIdent = Ident;
         }
 
+        if (!Interacting) Escapable.AddEscapable(this);
         Interacting = true;
-        Escapable.AddEscapable(this);
 
         Properties = Target.GetComponents<SharedVariable>();
+        HoverProperties = Properties.Length == 0 ? null : Properties;
 
         if(Tmr == null)
         {
@@ -392,7 +393,7 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
                         Rect SubRect = new Rect(PopupRect.x + PopupRect.width - 25, PopupY, PopupRect.width, (Int.Subs.Count + 1) * ButtonStyle.fixedHeight);
                         // Flips the sub-menu to the left of the popup when it would run off the
                         // right edge.
-                        if (PopupRect.x + PopupRect.width > Screen.width)
+                        if (SubRect.x + SubRect.width > Screen.width)
                         {
                             SubRect = new Rect(PopupRect.x - PopupRect.width + 25, PopupY, PopupRect.width, (Int.Subs.Count + 1) * ButtonStyle.fixedHeight);
                         }
@@ -569,11 +570,12 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
                 {
                     if (!CameraAndMovement.isUIActive())
                     {
+                        if (!Interacting) Escapable.AddEscapable(this);
                         Interacting = true;
                         LockPosition = Ident.transform.position;
-                        Escapable.AddEscapable(this);
 
                         Properties = Target.GetComponents<SharedVariable>();
+                        HoverProperties = Properties.Length == 0 ? null : Properties;
                         OptionFade.Upwards();
                     }
                 }
@@ -631,10 +633,10 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
                                 OldIdent = Ident;
                             }
 
+                            if (!Interacting) Escapable.AddEscapable(this);
                             Interacting = true;
 
                             LockPosition = Hit.point;
-                            Escapable.AddEscapable(this);
 
                             Properties = Target.GetComponents<SharedVariable>();
 

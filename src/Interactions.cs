@@ -49,22 +49,21 @@ public abstract class Interaction : MonoBehaviour
                 IL.Prop = InteractionSystem.Link(this.gameObject, IL.Variable);
                 if (IL.Prop == null) Debug.Log("Unable To Find Property " + IL.Variable);
             }
-            // Only equal is evaluated; every other comparison leaves Result unchanged, and a
-            // missing property counts as passing.
+            // Only equal is evaluated; every other comparison passes, and a missing property counts
+            // as passing.
+            bool Pass = true;
             switch (IL.Comparison)
             {
                 case InteractionLink.ComparisonType.equal:
-                    // Result is never reset within the loop, so once one condition fails every
-                    // later one also counts as failing.
-                    if (IL.Prop != null && IL.Value != IL.Prop.Value) Result = false;
+                    if (IL.Prop != null && IL.Value != IL.Prop.Value) Pass = Result = false;
                     break;        
             }
 
             if (Action == ConditionType.any)
             {
-                if (Result) return true; // we only need to return true once
+                if (Pass) return true; // we only need to return true once
             }
-            if (Result) Accu++;
+            if (Pass) Accu++;
         }
         // With all, one failure anywhere makes this false.
         if (Action == ConditionType.all)
@@ -73,8 +72,7 @@ public abstract class Interaction : MonoBehaviour
         }
         if (Action == ConditionType.none) // if we've never navigated a variable where the result is true, that must be our result
         {
-            // Accu counts conditions that were still passing, so none is true only when the first
-            // condition has already failed.
+            // Accu counts the conditions that pass, so none is true only when every condition fails.
             if (Accu == 0) return true;
         }
        // for remaining, we couldn't really process this until we've gone through all condition types so we ignore it!

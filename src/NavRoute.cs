@@ -155,7 +155,7 @@ public class NavRoute : MonoBehaviour, EscapableAction {
 	public void Escaped() {
 		if (Obj !=null) {
 			Destroy(Obj);	
-			Escapable.RemoveEscapable (this);	
 		}
+		Escapable.RemoveEscapable (this);	
 	}	
 }

@@ -8,6 +8,9 @@ public class InteractionTests
 	public void ClickingAValveOpensItsPopupAndTurnOnFlipsItWhenTheClipEnds()
 	{
 		Scene.Start();
+		string log = Scene.Log(() => { Scene.ClickOn("Floor"); Host.Frame(); });
+		Assert.DoesNotContain("Exception", log);
+		Assert.False(Scene.Shows("Cancel / Close"));
 		Scene.ClickOn("Stove 2 Hot Blast Valve");
 		Host.Frame();
 		Assert.Equal("Popup", Scene.Find("Stove 2 Hot Blast Valve").Style == "PopupTag" ? "Popup" : "");
@@ -26,21 +29,27 @@ public class InteractionTests
 		Scene.ClickOn("Stove 2 Hot Blast Valve");
 		Host.Frame();
 		Assert.True(Scene.Shows("Turn Off"));
+		Scene.ClickOn("Stove 2 Hot Blast Outlet");
+		Host.Frame();
 		Host.Key(KeyCode.Escape);
 		Host.Frame();
-		Assert.False(Scene.Shows("Turn Off"));
+		Assert.False(Scene.Shows("Cancel / Close"));
 		Assert.False(Host.QuitRequested);
+		Host.Key(KeyCode.Escape);
+		Assert.True(Host.QuitRequested);
 	}
 
 	[Fact]
 	public void DocumentationListsItsDocumentsAndOpensTheChosenOne()
 	{
 		Scene.Start();
+		Camera.main.transform.LookAt(Scene.Object("Positioner").transform);
 		Scene.ClickOn("Positioner");
 		Host.Frame();
 		Scene.Click("Documents");
 		Host.Frame();
 		Assert.True(Scene.Shows("Positioner Manual"));
+		Assert.All(Host.Screen.Where(d => d.Style == "Popup"), d => Assert.InRange(d.Rect.xMax, 0, 1024));
 		string log = Scene.Log(() => Scene.Click("Calibration Sheet"));
 		Assert.Contains("OpenURL: file:///plant/docs/positioner-calibration.pdf", log);
 		Host.Frame();
@@ -74,6 +83,8 @@ public class InteractionTests
 		Assert.Equal(new[] { "Raise Guard Rail" }, platform.Interactions);
 		platform.Interact("Raise Guard Rail");
 		Assert.NotNull(Scene.Object("Guard Rail"));
+		platform.GetInteractions(Scene.Object("Maintenance Platform"));
+		Assert.Empty(platform.Interactions);
 		Host.Run(1.1f);
 		Assert.Equal("1", Scene.Value("Maintenance Platform.Guard Rail"));
 		platform.GetInteractions(Scene.Object("Maintenance Platform"));
@@ -82,11 +93,8 @@ public class InteractionTests
 		Assert.Equal("0", Scene.Value("Maintenance Platform.Guard Rail"));
 		Assert.Null(Scene.Object("Guard Rail"));
 
-		Switch latch = Scene.Object("Alarms").AddComponent<Switch>();
-		latch.VariableName = "Stove 1 Off Blast";
-		Host.Frame();
-		new Interactor(Scene.Object("Alarms")).Interact("Turn On");
-		Assert.Equal("1", Scene.Value("Alarms.Stove 1 Off Blast"));
+		new Interactor(Scene.Object("Stove 2 Cold Blast Valve")).Interact("Turn Off");
+		Assert.Equal("0", Scene.Value("Stove 2 Cold Blast Valve.Valve State"));
 
 		Interactor bleeder = new Interactor(Scene.Object("Cold Blast Bleeder"));
 		Assert.Equal(new[] { "Open Bleeder" }, bleeder.Interactions);
@@ -98,6 +106,12 @@ public class InteractionTests
 		Assert.Equal("Open", Scene.Value("Cold Blast Bleeder.Position"));
 		bleeder.GetInteractions(Scene.Object("Cold Blast Bleeder"));
 		Assert.Equal(new[] { "Close Bleeder" }, bleeder.Interactions);
+		bleeder.Interact("Close Bleeder");
+		Host.Run(2.1f);
+		bleeder.GetInteractions(Scene.Object("Cold Blast Bleeder"));
+		bleeder.Interact("Open Bleeder");
+		Host.Run(2.1f);
+		Assert.Equal("Open", Scene.Value("Cold Blast Bleeder.Position"));
 
 		Interactor positioner = new Interactor(Scene.Object("Positioner"));
 		positioner.Interact("Calibrate Positioner");
@@ -122,9 +136,11 @@ public class InteractionTests
 		GameObject positioner = Scene.Object("Positioner");
 		Assert.Equal(new[] { "Calibrate Positioner", "Documents", "Reset Positioner" }, new Interactor(positioner).Interactions);
 		InteractionSystem.SetValue("Stove 2 Hot Blast Valve.Valve State", "1");
+		Assert.Equal(new[] { "Calibrate Positioner", "Documents" }, new Interactor(positioner).Interactions);
+		InteractionSystem.SetValue("Stove 3 Hot Blast Valve.Valve State", "1");
 		Assert.Equal(new[] { "Documents" }, new Interactor(positioner).Interactions);
 		InteractionSystem.SetValue("Stove 2 Hot Blast Valve.Valve State", "0");
-		InteractionSystem.SetValue("Stove 3 Hot Blast Valve.Valve State", "1");
+		InteractionSystem.SetValue("Stove 1 Hot Blast Valve.Valve State", "1");
 		Assert.Equal(new[] { "Calibrate Positioner", "Documents" }, new Interactor(positioner).Interactions);
 	}
 

@@ -105,6 +105,17 @@ public class MenuTests
 		Search("stove 2 hot blast v");
 		Scene.Click("Stove 2 Hot Blast Valve");
 		Scene.Click("Find");
+		Scene.Click("Guide To");
+		Host.Run(1);
+		Host.Key(KeyCode.Escape);
+		Host.Frame();
+		Assert.Null(Scene.Object("Navigation Line Renderer"));
+		Assert.False(Host.QuitRequested);
+
+		Camera.main.transform.rotation = Quaternion.identity;
+		Search("stove 2 hot blast v");
+		Scene.Click("Stove 2 Hot Blast Valve");
+		Scene.Click("Find");
 		Quaternion before = Camera.main.transform.rotation;
 		Scene.Click("Guide To");
 		Host.Run(1);
@@ -116,16 +127,10 @@ public class MenuTests
 		Host.Key(KeyCode.W, 8);
 		Host.Run(2.5f);
 		Assert.Null(Scene.Object("Navigation Line Renderer"));
-
-		Search("stove 2 hot blast v");
-		Scene.Click("Stove 2 Hot Blast Valve");
-		Scene.Click("Find");
-		Scene.Click("Guide To");
-		Host.Run(1);
 		Host.Key(KeyCode.Escape);
-		Host.Frame();
-		Assert.Null(Scene.Object("Navigation Line Renderer"));
 		Assert.False(Host.QuitRequested);
+		Host.Key(KeyCode.Escape);
+		Assert.True(Host.QuitRequested);
 	}
 
 	[Fact]
@@ -169,6 +174,8 @@ public class MenuTests
 	public void PopupAndInteractFromTheSearchResult()
 	{
 		Scene.Start();
+		Scene.ClickOn("Stove 2");
+		Host.Key(KeyCode.Escape);
 		Search("bleeder");
 		Scene.Click("Cold Blast Bleeder");
 		Scene.Click("Interact");
@@ -182,6 +189,8 @@ public class MenuTests
 		Scene.Click("Popup");
 		Host.Run(0.5f);
 		Assert.True(Scene.Shows("Vents cold blast to atmosphere"));
+		Assert.True(Scene.Shows("Position = Open"));
+		Assert.DoesNotContain(Host.Screen, d => d.Text.StartsWith("Temperature = "));
 	}
 
 	[Fact]
@@ -223,6 +232,9 @@ public class MenuTests
 		Host.Run(2);
 		Assert.False(Scene.Shows("Hot Blast Valve"));
 		Assert.False(CameraAndMovement.isUIActive());
+		new Interactor(Scene.Object("Stove 2")).Interact("Show Isolation Points");
+		Host.Run(0.5f);
+		Assert.Single(Host.Screen, d => d.Text == "Hot Blast Valve");
 	}
 
 	[Fact]

@@ -42,7 +42,9 @@ public class ResponseTests
 		Scene.Object("Plant Rules").SetActive(false);
 		AudioSource fan = Scene.Object("Stove 2 Burner Fan").GetComponent<AudioSource>();
 		Assert.Equal("fan-run", fan.clip.name);
+		Assert.True(fan.loop);
 		InteractionSystem.SetValue("Stove 2 Hot Blast Valve.Valve State", "1");
+		Assert.Equal("fan-stop", fan.clip.name);
 		InteractionSystem.SetValue("Stove 2 Hot Blast Valve.Valve State", "0");
 		Host.Frame();
 		Assert.Equal("fan-start", fan.clip.name);
@@ -57,6 +59,18 @@ public class ResponseTests
 		Assert.Equal("fan-stop", fan.clip.name);
 		Host.Run(1.6f);
 		Assert.False(fan.enabled);
+
+		GameObject fan3 = Scene.Object("Stove 3 Burner Fan");
+		InteractionSystem.SetValue("Stove 3 Hot Blast Valve.Valve State", "1");
+		Host.Frame();
+		Assert.True(fan3.animation.IsPlaying("Fan Run Down"));
+		Host.Run(2.1f);
+		Assert.False(fan3.audio.enabled);
+		InteractionSystem.SetValue("Stove 3 Hot Blast Valve.Valve State", "0");
+		Host.Frame();
+		Assert.True(fan3.animation.IsPlaying("Fan Spin Up"));
+		Host.Run(2.1f);
+		Assert.True(fan3.audio.isPlaying && fan3.audio.loop);
 	}
 
 	[Fact]

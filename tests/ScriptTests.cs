@@ -152,7 +152,7 @@ public class ScriptTests
 		Assert.Equal("1000", Scene.Value("Stove 2.Temperature"));
 		Host.Run(1);
 		Assert.False(script.Playing);
-		Assert.Equal(0, Scene.Object("Cold Blast Bleeder").layer);
+		Assert.Equal(PlantScene.PlantLayer, Scene.Object("Cold Blast Bleeder").layer);
 
 		rules.SetActive(true);
 		Run("<enablevision target=\"Stove 2\"/><rulesystem on=\"no\"/>");
