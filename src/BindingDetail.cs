@@ -52,9 +52,9 @@ public class BindingDetail
 		else if (T == typeof(bool))
 		{
 			bool NewObject=false;
-			// Only "yes", "on" and "1" are true, in any letter case; all other text is false.
+			// Only "yes", "on", "1" and "true" are true, in any letter case; all other text is false.
 			S=S.ToLower();
-			if (S=="yes" ||S== "on" || S=="1")
+			if (S=="yes" ||S== "on" || S=="1" || S=="true")
 				NewObject=true;
 			return NewObject;
 		}

@@ -16,7 +16,7 @@ public class movecamera : ScriptStep {
 		GameObject O = Parent.GetObjectByName(Target);
 		if (O == null) {
 			Debug.LogWarning("Instruction System: Camera Target Object Not Found");
-			// The step does not finish here when the target is missing.
+			Finished();
 			return;
 		}
 		if (CameraTarget == null) {
@@ -208,6 +208,11 @@ public class MoveToWithFocus : MonoBehaviour {
 	private void Finish () {
 		if (WasLookEnabled) CameraAndMovement.Enable();
 		StartTime = -1;
+	}
+	
+	// A move turned off before its end finishes as one that ends by itself.
+	void OnDisable () {
+		if (StartTime != -1) Finish();
 	}
 	
 	private void Update () {

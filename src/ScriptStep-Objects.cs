@@ -5,7 +5,7 @@ public class moveobject : ScriptStep {
 	
 	public string Target;
 	public string To;
-	public string Offset;
+	public string Offset = string.Empty;
 	public float Timing = 2;
 	
 	
@@ -105,7 +105,7 @@ public class pointer : ScriptStep {
 	
 	public string Target;
 	public string Obj;
-	public string Offset;
+	public string Offset = string.Empty;
 	
 	
 	private Quaternion Start;

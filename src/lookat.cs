@@ -1,8 +1,7 @@
  using UnityEngine;
 
 /// <summary>
-/// Rotates Obj to face Target over Timing seconds; Start is read from the main camera, not from
-/// Obj.
+/// Rotates Obj to face Target over Timing seconds, starting from Obj's own rotation.
 /// </summary>
 public class lookat : ScriptStep
 {
@@ -17,11 +16,10 @@ public class lookat : ScriptStep
 	
 	public override void Begin ()
 	{
-		Start = Camera.main.transform.rotation;
-		
 		GameObject Targ = Parent.GetObjectByName(Target);
 		
 		Ob = Parent.GetObjectByName(Obj);
+		Start = Ob.transform.rotation;
 		Ob.transform.LookAt(Targ.transform);
 		
 		End = Ob.transform.rotation;

@@ -73,18 +73,25 @@ public class ScriptTests
 		Host.Run(0.7f);
 		Assert.True(Vector3.Angle(cam.forward, Scene.Object("Stove 1").transform.position - cam.position) < 1);
 		Run("<lookat target=\"Stove 3\" obj=\"Cold Blast Bleeder\" timing=\"0.5\"/><delay duration=\"2\"/>");
-		Host.Run(0.7f);
+		Host.Frame();
 		Transform bleeder = Scene.Object("Cold Blast Bleeder").transform;
+		Assert.True(Quaternion.Angle(bleeder.rotation, Quaternion.identity) < 5);
+		Host.Run(0.7f);
 		Assert.True(Vector3.Angle(bleeder.forward, Scene.Object("Stove 3").transform.position - bleeder.position) < 1);
+
+		ScriptSystem lost = Run("<movecamera target=\"No Such Part\"/><comment text=\"After\"/><waitforclick/>");
+		Host.Run(0.1f);
+		lost.Stop();
+		Assert.False(lost.Playing);
 	}
 
 	[Fact]
 	public void ObjectStepsMoveMarkActivateAndAnimateObjects()
 	{
 		Scene.Start();
-		Run("<moveobject target=\"Cold Blast Bleeder\" to=\"Positioner\" offset=\"0,3,0\" timing=\"0.5\"/><delay duration=\"2\"/>");
+		Run("<moveobject target=\"Cold Blast Bleeder\" to=\"Positioner\" timing=\"0.5\"/><delay duration=\"2\"/>");
 		Host.Run(0.7f);
-		Assert.Equal(new Vector3(30, 5, 5), Scene.Object("Cold Blast Bleeder").transform.position);
+		Assert.Equal(new Vector3(31, 3, 6), Scene.Object("Cold Blast Bleeder").transform.position);
 
 		ScriptSystem marks = Run("<pointat target=\"Stove 2 Hot Blast Valve\" with=\"Markers/Arrow\"/>" +
 			"<risingindicator target=\"Stove 3 Hot Blast Valve\" with=\"Markers/Arrow\" duration=\"1\"/>" +
@@ -134,7 +141,7 @@ public class ScriptTests
 		ScriptSystem script = Run("<setproperty target=\"Positioner.Calibrated\" value=\"Yes\"/>" +
 			"<animateproperty target=\"Stove 1.Temperature\" value=\"1000\" duration=\"1\"/>" +
 			"<animatepropertysmooth target=\"Stove 2.Temperature\" value=\"1000\" duration=\"1\"/>" +
-			"<setvalue target=\"Cold Blast Bleeder\" property=\"layer\" value=\"2\"/>" +
+			"<setvalue target=\"Cold Blast Bleeder\" property=\"layer\" value=\"2\"/><setvalue target=\"Cold Blast Bleeder\" property=\"renderer.enabled\" value=\"no\"/>" +
 			"<pinproperty target=\"Stove 3.Temperature\"/><pinproperty target=\"Cold Blast.Flow Rate\"/><unpinproperty target=\"Cold Blast.Flow Rate\"/>" +
 			"<indicators on=\"no\"/><visionmode name=\"Temperature\"/><disablevision target=\"Stove 2\"/><refreshvision/><block/>");
 		Host.Run(0.5f);
@@ -142,6 +149,7 @@ public class ScriptTests
 		Assert.InRange(Scene.Number("Stove 1.Temperature"), 1200, 1300);
 		Assert.True(Scene.Number("Stove 2.Temperature") > 1250);
 		Assert.Equal(2, Scene.Object("Cold Blast Bleeder").layer);
+		Assert.False(Scene.Object("Cold Blast Bleeder").renderer.enabled);
 		Assert.Contains(Host.Screen, d => d.Text.StartsWith("Stove 3 Temperature - "));
 		Assert.DoesNotContain(Host.Screen, d => d.Text.StartsWith("Cold Blast Flow Rate - "));
 		Assert.Equal("Temperature", Camera.main.GetComponent<DisplayModeBase>().ModeName);
@@ -153,12 +161,16 @@ public class ScriptTests
 		Host.Run(1);
 		Assert.False(script.Playing);
 		Assert.Equal(PlantScene.PlantLayer, Scene.Object("Cold Blast Bleeder").layer);
+		Assert.True(Scene.Object("Cold Blast Bleeder").renderer.enabled);
 
 		rules.SetActive(true);
 		Run("<enablevision target=\"Stove 2\"/><rulesystem on=\"no\"/>");
 		Host.Frame();
 		Assert.True(Scene.Object("Stove 2").GetComponent<SharedVariable>().Visible);
 		Assert.Null(Scene.Object("Plant Rules"));
+		Run("<rulesystem on=\"yes\"/>");
+		Host.Frame();
+		Assert.NotNull(Scene.Object("Plant Rules"));
 	}
 
 	[Fact]
@@ -191,10 +203,12 @@ public class ScriptTests
 		Host.Run(2);
 		Assert.NotEqual(start, Camera.main.transform.position);
 		Assert.True(Scene.Shows("Stove 1 is on blast: its hot blast valve is open and it cools as its brickwork heats the blast."));
+		Assert.Contains(Host.Screen, d => d.Text.StartsWith("Stove 1 Temperature - "));
 		Host.Key(KeyCode.Escape);
 		Host.Frame();
 		Assert.NotNull(Scene.Object("Plant Rules"));
 		Assert.True(Camera.main.GetComponent<CharacterMotor>().enabled);
+		Assert.True(CameraAndMovement.Active);
 		Assert.False(Scene.Shows("Stove 1 is on blast: its hot blast valve is open and it cools as its brickwork heats the blast."));
 		Assert.False(Host.QuitRequested);
 
