@@ -165,19 +165,17 @@ public static class PlantScene
 			click.HighResSkin = Skin;
 			click.Distance = 40;
 		}
-		else
-		{
-			IndustrialUI ui = cam.AddComponent<IndustrialUI>();
-			ui.Mode = IndustrialUI.UsageMode.click;
-			ui.ColliderLayer = 1 << PlantLayer;
-			ui.Black = Blank("Black");
-			ui.Crosshair = Blank("Crosshair");
-			ui.ActiveCrosshair = Blank("ActiveCrosshair");
-			ui.Pointer = Blank("Pointer");
-			ui.Skin = Skin;
-			ui.HighResSkin = Skin;
-			ui.Distance = 40;
-		}
+		IndustrialUI ui = cam.AddComponent<IndustrialUI>();
+		ui.enabled = !Options.ClickUI;
+		ui.Mode = IndustrialUI.UsageMode.click;
+		ui.ColliderLayer = 1 << PlantLayer;
+		ui.Black = Blank("Black");
+		ui.Crosshair = Blank("Crosshair");
+		ui.ActiveCrosshair = Blank("ActiveCrosshair");
+		ui.Pointer = Blank("Pointer");
+		ui.Skin = Skin;
+		ui.HighResSkin = Skin;
+		ui.Distance = 40;
 		SideSlideMenu menu = cam.AddComponent<SideSlideMenu>();
 		menu.Skin = Skin;
 		menu.Tab = Blank("Tab", 40, 40);

@@ -702,14 +702,15 @@ public class CameraAndMovement : MonoBehaviour
     }
 
     /// <summary>
-    /// Reloads pitch from the transform. Angles above 180 are folded, so 350 becomes 10.
+    /// Reloads pitch from the transform, whose x angle is minus the pitch. Angles above 180 are
+    /// folded, so 350 becomes a pitch of 10 (looking up) and 30 a pitch of -30 (looking down).
     /// </summary>
     public void Tare() {
-        rotationY = transform.localEulerAngles.x;
+        rotationY = -transform.localEulerAngles.x;
 
-        if (rotationY > 180)
+        if (rotationY < -180)
         {
-            rotationY = 360 - rotationY;
+            rotationY += 360;
         }
 
         

@@ -11,7 +11,7 @@ public class DisplayModeBase : MonoBehaviour {
 	// Private controls to track state changes and formats etc
 	private string DisplayFormat;
 	private string OldModeName = "None";
-	private List<OtherObject> OtherObjects;
+	private List<OtherObject> OtherObjects = new List<OtherObject>();
 	private GameObject[] List;
 	
 	public bool GlowOnEffect = true;
@@ -315,11 +315,12 @@ public class DisplayModeBase : MonoBehaviour {
 						LowPoint = ID;
 						LowValue = I.HMap.Minimum;
 					}
-					if(I.HMap.Maximum > HighValue)
+					// A heat map keeps its span in Maximum, so its top is Minimum + Maximum.
+					if(I.HMap.Minimum + I.HMap.Maximum > HighValue)
 					{
 						HighPos = I.HMap.transform.position;
 						HighPoint = ID;
-						HighValue = I.HMap.Maximum;
+						HighValue = I.HMap.Minimum + I.HMap.Maximum;
 					}
 					DisplayFormat = I.HMap.Format;
 					Visible = true;
@@ -540,9 +541,9 @@ public class DisplayModeBase : MonoBehaviour {
 			}
 			else
 			{
-				// Materials of other objects are only backed up when coming from no mode;
-				// switching between modes keeps the first backup.
-				if(ActiveMode == null)
+				// Materials of other objects are only backed up when coming from no mode, as
+				// the last flare's peak left it; switching between modes keeps the first backup.
+				if(!Active)
 					BackupNeeded = true;
 				else
 					BackupNeeded = false;
@@ -571,7 +572,7 @@ public class DisplayModeBase : MonoBehaviour {
 				{
 					FlareTiming = new LinearTimer( 0.5f );
 					FlareTiming.Start();
-					if(ActiveMode == null)
+					if(!Active)
 					{
 						BackupNeeded = true;
 					}

@@ -161,6 +161,7 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
         {
             Tmr = new LinearTimer(0.5f); 
             Tmr.Start(); 
+            OptionFade = new LinearTimer(0.5f);
         }
         Tmr.Upwards();
 

@@ -79,8 +79,6 @@ public class MenuOptions : MenuModule
 			}
 		}
 
-		// Lies at 90, below the 60 height this module reports, so it shows only where the group
-		// clip allows.
 		if(GUI.Button(new Rect(0,0+90,width,25), "Quit"))
 			Application.Quit();
 
@@ -89,7 +87,7 @@ public class MenuOptions : MenuModule
 
 	public override float GetHeight()
 	{
-		return 60;
+		return 120;
 	}
 }
 
@@ -150,6 +148,7 @@ public class MenuControl : MenuModule
 		if(GUI.Button(new Rect(0,0,width,25), "Mouse Control", s))
 		{
 			CM.Mode = CameraAndMovement.ControlMethod.MouseClick;
+			CM.Turning = false;
 		}
 
 		s = GUI.skin.button;
@@ -159,6 +158,7 @@ public class MenuControl : MenuModule
 		if(GUI.Button(new Rect(0,0+30,width,25), "Touch Control", s))
 		{
 			CM.Mode = CameraAndMovement.ControlMethod.Touchscreen2;
+			CM.Turning = true;
 		}
 
 		return 60;
@@ -268,13 +268,12 @@ public class MenuView : MenuModule
 				Base.ModeName = "Contents";
 		}
 		
-		// Draw spans 210 but GetHeight reports 180, so the last button is clipped by the group.
 		return 180+30;
 	}
 
 	public override float GetHeight()
 	{
-		return 180;
+		return 180+30;
 	}
 }
 
@@ -666,7 +665,8 @@ public class MenuSearch : MenuModule
 	}
 	
 	/// <summary>
-	/// Base height is 90 when an item is chosen; big and interactive items each add 30.
+	/// Base height is 90 when an item is chosen; the Find button of an item that is not big and
+	/// interactive items each add 30.
 	/// </summary>
 	public override float GetHeight ()
 	{
@@ -674,7 +674,7 @@ public class MenuSearch : MenuModule
 		{
 			float b = 90;
 			
-			if(ChosenIsBig)
+			if(!ChosenIsBig)
 				b += 30;
 			
 			if(IsInteractive)

@@ -30,6 +30,10 @@ public class CameraTests
 		Assert.Equal(0, Cam.eulerAngles.y, 1);
 		Host.Drag(430, 400, 0.2f);
 		Assert.Equal(8, Cam.eulerAngles.y, 1);
+		Cam.rotation = Quaternion.Euler(30, 8, 0);
+		Move.Tare();
+		Host.Drag(430, 401, 0.1f);
+		Assert.InRange(Cam.eulerAngles.x, 29, 31);
 		Host.Click(1004, 20);
 		Host.Run(1);
 		Host.Mouse(900, 600);

@@ -29,6 +29,13 @@ public class MenuTests
 		Host.Frame();
 	}
 
+	/// <summary>No two of the menu's buttons lie over each other.</summary>
+	static void NothingOverlaps()
+	{
+		var buttons = Host.Screen.Where(d => d.Kind == "Button" && d.Rect.x > 830).OrderBy(d => d.Rect.y).ToList();
+		for(int i = 1; i < buttons.Count; i++) Assert.True(buttons[i].Rect.y >= buttons[i - 1].Rect.yMax, buttons[i].Text);
+	}
+
 	[Fact]
 	public void TheTabOpensTheMenuWhoseSectionsDriveViewsOptionsAndControl()
 	{
@@ -49,8 +56,11 @@ public class MenuTests
 		Assert.False(IndicatorVis.IsVisible());
 		Scene.Click("Touch Control");
 		Assert.Equal(CameraAndMovement.ControlMethod.Touchscreen2, Camera.main.GetComponent<CameraAndMovement>().Mode);
+		Assert.True(Camera.main.GetComponent<CameraAndMovement>().Turning);
 		Scene.Click("Mouse Control");
+		Assert.False(Camera.main.GetComponent<CameraAndMovement>().Turning);
 		Section("Options");
+		NothingOverlaps();
 		foreach(string zoom in new[] { "100", "115", "125", "150" })
 			Scene.Click("UI Zoom: " + zoom + "%");
 		Assert.Equal(1, Camera.main.GetComponent<IndustrialUI>().ZoomLevel);
@@ -178,6 +188,7 @@ public class MenuTests
 		Host.Key(KeyCode.Escape);
 		Search("bleeder");
 		Scene.Click("Cold Blast Bleeder");
+		NothingOverlaps();
 		Scene.Click("Interact");
 		Host.Frame();
 		Assert.True(Scene.Shows("Open Bleeder"));
@@ -191,6 +202,15 @@ public class MenuTests
 		Assert.True(Scene.Shows("Vents cold blast to atmosphere"));
 		Assert.True(Scene.Shows("Position = Open"));
 		Assert.DoesNotContain(Host.Screen, d => d.Text.StartsWith("Temperature = "));
+	}
+
+	[Fact]
+	public void BesideClickUITheMenuZoomsAndOpensPopups()
+	{
+		Scene.Start(clickUI: true);
+		string log = Scene.Log(() => { Search("bleeder"); Scene.Click("Cold Blast Bleeder"); Scene.Click("Popup"); Host.Run(1); OpenMenu(); Section("Options"); });
+		Assert.DoesNotContain("Exception", log);
+		Assert.True(Scene.Shows("UI Zoom: 100%"));
 	}
 
 	[Fact]

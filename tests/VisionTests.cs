@@ -41,8 +41,11 @@ public class VisionTests
 	public void NextPreviousCancelAndTSwitchModes()
 	{
 		Scene.Start();
+		string log = Scene.Log(() => { Host.Key(KeyCode.F5); Host.Run(0.1f); Host.Key(KeyCode.F5); Host.Run(1.5f); });
+		Assert.DoesNotContain("Exception", log);
+		Assert.DoesNotContain(Host.Screen, d => d.Text == "Flare");
 		Host.Key(KeyCode.PageDown);
-		Host.Run(1);
+		Host.Run(0.1f);
 		Assert.Equal("Temperature", Vision.ModeName);
 		Host.Key(KeyCode.PageDown);
 		Host.Run(1);
@@ -54,6 +57,7 @@ public class VisionTests
 		Host.Run(1);
 		Assert.Equal("None", Vision.ModeName);
 		Assert.False(Vision.Active);
+		Assert.Equal("Steel (Instance)", Material("Positioner"));
 		Host.Key(KeyCode.T);
 		Host.Run(1);
 		Assert.True(Scene.Shows("Thermal View"));
@@ -124,6 +128,11 @@ public class VisionTests
 		Assert.Equal(1400, map.Minimum);
 		Assert.Equal(500, map.Maximum);
 		Assert.Equal("1400 Deg C", map.MinimumAsString());
+		Camera.main.transform.position = new Vector3(20, 25, 25);
+		Camera.main.transform.rotation = Quaternion.Euler(-90, 0, 0);
+		Host.Key(KeyCode.F5);
+		Host.Run(3);
+		Assert.Equal("1400 Deg C - 1900 Deg C", Range);
 		Mesh mesh = map.GetComponent<MeshFilter>().sharedMesh;
 		Vector2[] uv = mesh.uv;
 		for(int i = 0; i < uv.Length; i++)
