@@ -11,6 +11,9 @@ public static class PlantScene
 	{
 		public bool CompiledRules;
 		public bool ClickUI;
+		public bool View;
+		public bool Touchscreen1;
+		public bool GoToScene;
 	}
 
 	public static Settings Options = new Settings();
@@ -131,9 +134,11 @@ public static class PlantScene
 		CameraAndMovement move = cam.AddComponent<CameraAndMovement>();
 		move.MoveOverlayTexture = Blank("MoveOverlay");
 		move.AutoMouseCursor = CameraAndMovement.MouseCursorState.whenlocked;
-		move.Mode = CameraAndMovement.ControlMethod.MouseClick;
+		move.Mode = Options.View ? CameraAndMovement.ControlMethod.MouseMove : Options.Touchscreen1 ? CameraAndMovement.ControlMethod.Touchscreen1 : CameraAndMovement.ControlMethod.MouseClick;
 		move.Convertible = true;
-		cam.AddComponent<Escapable>().OnLastEscape = Escapable.EscapeOptions.exitapplication;
+		Escapable escape = cam.AddComponent<Escapable>();
+		escape.OnLastEscape = Options.GoToScene ? Escapable.EscapeOptions.gotoscene : Escapable.EscapeOptions.exitapplication;
+		escape.SceneName = Name;
 		ScriptSystemUI ssui = cam.AddComponent<ScriptSystemUI>();
 		ssui.Skin = Skin;
 		ssui.Black = Blank("Black");
@@ -167,7 +172,7 @@ public static class PlantScene
 		}
 		IndustrialUI ui = cam.AddComponent<IndustrialUI>();
 		ui.enabled = !Options.ClickUI;
-		ui.Mode = IndustrialUI.UsageMode.click;
+		ui.Mode = Options.View ? IndustrialUI.UsageMode.view : IndustrialUI.UsageMode.click;
 		ui.ColliderLayer = 1 << PlantLayer;
 		ui.Black = Blank("Black");
 		ui.Crosshair = Blank("Crosshair");
@@ -512,7 +517,7 @@ public static class PlantScene
 		return Enumerable.Range(0, pairs.Length / 2).Select(i => new InteractionLink { Variable = pairs[2 * i], Value = pairs[2 * i + 1] }).ToArray();
 	}
 
-	static void Board(GameObject g, string name, BasicLogic.Expression comparison, string[] conditions)
+	static BasicLogic Board(GameObject g, string name, BasicLogic.Expression comparison, string[] conditions)
 	{
 		BasicLogic logic = g.AddComponent<BasicLogic>();
 		logic.VariableName = name;
@@ -520,6 +525,7 @@ public static class PlantScene
 		logic.ValueIfTrue = "Yes";
 		logic.ValueIfFalse = "No";
 		logic.Conditions = When(conditions);
+		return logic;
 	}
 
 	/// <summary>The plant's derived values: the blast status board, the alarm latch, the hot blast main and the gauges.</summary>
@@ -529,9 +535,15 @@ public static class PlantScene
 		Var(status, "Any Stove On Blast", "Yes", "", 0, 1);
 		Var(status, "Stoves Cycling", "Yes", "", 0, 1);
 		Var(status, "All Stoves Heating", "No", "", 0, 1);
+		Var(status, "All Stoves On Blast", "No", "", 0, 1);
+		Var(status, "No Stove On Blast", "No", "", 0, 1);
+		Var(status, "Stove 3 Has Been On Blast", "No", "", 0, 1);
 		string[] valves = { "Stove 1 Hot Blast Valve.Valve State", "1", "Stove 2 Hot Blast Valve.Valve State", "1", "Stove 3 Hot Blast Valve.Valve State", "1" };
 		Board(status, "Any Stove On Blast", BasicLogic.Expression.or, valves);
 		Board(status, "Stoves Cycling", BasicLogic.Expression.xor, valves);
+		Board(status, "All Stoves On Blast", BasicLogic.Expression.and, valves);
+		Board(status, "No Stove On Blast", BasicLogic.Expression.nor, valves);
+		Board(status, "Stove 3 Has Been On Blast", BasicLogic.Expression.and, new[] { "Stove 3 Hot Blast Valve.Valve State", "1" }).SetIfFalse = false;
 		CalculatedSharedProperty heating = status.AddComponent<CalculatedSharedProperty>();
 		heating.VariableName = "All Stoves Heating";
 		heating.ValueIfTrue = "Yes";
@@ -540,6 +552,7 @@ public static class PlantScene
 
 		GameObject alarms = Obj("Alarms", new Vector3(-30, 2, 5));
 		Var(alarms, "Stove 1 Off Blast", "0", "|0=Normal|1=Alarm", 0, 1);
+		SharedVariable blastLost = Var(alarms, "Blast Lost", "0", "|0=Normal|1=Alarm", 0, 1);
 		SetResetResponse latch = alarms.AddComponent<SetResetResponse>();
 		latch.VariableName = "Alarms.Stove 1 Off Blast";
 		latch.SetValue = "1";
@@ -554,17 +567,18 @@ public static class PlantScene
 		SharedVariable mainTemp = Var(main, "Temperature", "1500", "{0} Deg C", 800, 2000);
 		SharedVariable mainFlow = Var(main, "Flow Rate", "80", "{0} m3/h", 0, 100);
 		for(int i = 1; i <= 3; i++)
-		{
-			ConditionalVariableCopy copy = main.AddComponent<ConditionalVariableCopy>();
-			copy.Variable = mainTemp;
-			copy.Source = GameObject.Find("Stove " + i + " Hot Blast Outlet");
-			copy.SourceVariable = "Temperature";
-			copy.Conditions = If("Stove " + i + " Hot Blast Valve.Valve State", "1");
-		}
-		ConditionalVariableValue shut = main.AddComponent<ConditionalVariableValue>();
-		shut.Variable = mainFlow;
-		shut.Value = 0;
-		shut.Conditions = If("Blast Status.All Stoves Heating", "Yes");
+			foreach(SharedVariable v in new[] { mainTemp, mainFlow })
+			{
+				ConditionalVariableCopy copy = main.AddComponent<ConditionalVariableCopy>();
+				copy.Variable = v;
+				copy.Source = GameObject.Find("Stove " + i + " Hot Blast Outlet");
+				copy.SourceVariable = v.Name;
+				copy.Conditions = If("Stove " + i + " Hot Blast Valve.Valve State", "1");
+			}
+		ConditionalVariableValue lost = alarms.AddComponent<ConditionalVariableValue>();
+		lost.Variable = blastLost;
+		lost.Value = 1;
+		lost.Conditions = If("Blast Status.All Stoves Heating", "Yes");
 
 		GameObject gauge = Obj("Cold Blast Gauge", new Vector3(-10, 4, 0));
 		SimulatedFlowVariable coldGauge = gauge.AddComponent<SimulatedFlowVariable>();
@@ -677,7 +691,8 @@ public static class PlantScene
 		return Host.Objects.SelectMany(g => g.GetComponents<SharedProperty>()).Select(p => p.gameObject.name + "." + p.Name + " = " + p.Value);
 	}
 
-	/// <summary>Active objects: name, position, mesh vertex and triangle counts and bounds, material names.</summary>
+	/// <summary>Active objects: name, position, mesh vertex and triangle counts and bounds, material names and texture offsets,
+	/// text, playing clip and sound, light.</summary>
 	public static IEnumerable<string> Describe()
 	{
 		foreach(GameObject g in Host.Objects)
@@ -692,8 +707,19 @@ public static class PlantScene
 			if(r != null)
 			{
 				Bounds b = r.bounds;
-				s += ", bounds " + b.min + " to " + b.max + ", materials " + string.Join(", ", r.sharedMaterials.Select(m => m == null ? "none" : m.name)) + (r.enabled ? "" : " (hidden)");
+				s += ", bounds " + b.min + " to " + b.max + ", materials " + string.Join(", ", r.sharedMaterials.Select(m => m == null ? "none"
+					: m.name + (m.mainTextureOffset != Vector2.zero ? " offset " + m.mainTextureOffset : ""))) + (r.enabled ? "" : " (hidden)");
 			}
+			TextMesh text = g.GetComponent<TextMesh>();
+			if(text != null) s += ", text \"" + text.text + "\"";
+			Animation a = g.GetComponent<Animation>();
+			if(a != null)
+				foreach(AnimationState state in a)
+					if(state.enabled) s += ", playing " + state.name + " at " + state.time.ToString("0.00") + " s";
+			AudioSource audio = g.GetComponent<AudioSource>();
+			if(audio != null && audio.isPlaying) s += ", sound " + audio.clip.name + (audio.loop ? " (looping)" : "");
+			Light light = g.GetComponent<Light>();
+			if(light != null) s += ", light " + (light.enabled ? "on" : "off");
 			yield return s;
 		}
 	}

@@ -12,6 +12,9 @@ public static class Program
 		{
 			CompiledRules = args.Contains("compiled"),
 			ClickUI = args.Contains("clickui"),
+			View = args.Contains("view"),
+			Touchscreen1 = args.Contains("touchscreen1"),
+			GoToScene = args.Contains("gotoscene"),
 		};
 		PlantScene.Build();
 		Console.WriteLine("Plant scene started (" + (PlantScene.Options.CompiledRules ? "compiled rules" : "rules file") + "). Commands: wait S, key K [S], mouse X Y, click X Y, drag X Y S, type TEXT, scroll N, touch ID began|moved|ended X Y, show, values, objects, quit");

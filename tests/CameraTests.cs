@@ -9,12 +9,13 @@ public class CameraTests
 	[Fact]
 	public void MouseMoveTurnsTheViewWithPitchClamped()
 	{
-		Scene.Start();
-		Move.Mode = CameraAndMovement.ControlMethod.MouseMove;
-		Move.Turning = true;
+		Scene.Start(new PlantScene.Settings { View = true });
+		Host.Frame();
+		Assert.Contains(Host.Screen, d => d.Text == "ActiveCrosshair" && d.Rect.center == new Vector2(512, 384));
 		Host.Mouse(512, 384);
+		float yaw = Cam.eulerAngles.y;
 		Host.Mouse(522, 384);
-		Assert.Equal(8, Cam.eulerAngles.y, 1);
+		Assert.Equal(yaw + 8, Cam.eulerAngles.y, 1);
 		Host.Mouse(522, 284);
 		Assert.Equal(360 - 60, Cam.eulerAngles.x, 1);
 		Host.Mouse(522, 684);
@@ -107,9 +108,7 @@ public class CameraTests
 	[Fact]
 	public void TouchscreenOneSteersWithADeadBandAndTouchscreenTwoUsesThePad()
 	{
-		Scene.Start();
-		Move.Mode = CameraAndMovement.ControlMethod.Touchscreen1;
-		Move.Turning = true;
+		Scene.Start(new PlantScene.Settings { Touchscreen1 = true });
 		Host.Touch(1, TouchPhase.Began, 500, 500);
 		Host.Touch(1, TouchPhase.Moved, 520, 490);
 		Assert.Equal(20, Cam.eulerAngles.y, 1);
@@ -144,9 +143,7 @@ public class CameraTests
 		Host.Key(KeyCode.Backspace);
 		Assert.True(Host.QuitRequested);
 
-		Scene.Start();
-		Escapable.Esc.OnLastEscape = Escapable.EscapeOptions.gotoscene;
-		Escapable.Esc.SceneName = "Plant";
+		Scene.Start(new PlantScene.Settings { GoToScene = true });
 		GameObject before = Scene.Object("Stove 1");
 		Host.Key(KeyCode.Escape);
 		Host.Frame();

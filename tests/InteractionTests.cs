@@ -87,6 +87,7 @@ public class InteractionTests
 		Assert.Empty(platform.Interactions);
 		Host.Run(1.1f);
 		Assert.Equal("1", Scene.Value("Maintenance Platform.Guard Rail"));
+		Assert.Equal(new Vector3(0.2f, 1.5f, 8), Scene.Object("Guard Rail").transform.lossyScale);
 		platform.GetInteractions(Scene.Object("Maintenance Platform"));
 		platform.Interact("Stow Guard Rail");
 		Host.Run(1.1f);
@@ -179,6 +180,7 @@ public class InteractionTests
 		ui.ZoomLevel = 1.25f;
 		Host.Frame();
 		Assert.Equal(1.25f * 30, Scene.Find("Turn On").Rect.height, 1);
+		Assert.Contains(Host.Screen, d => d.Style == "TabButtonOpen" && d.Rect == new Rect(984, 0, 40, 40));
 	}
 
 	[Fact]

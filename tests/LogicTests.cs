@@ -18,6 +18,7 @@ public class LogicTests
 		InteractionSystem.SetValue("Stove 2 Hot Blast Valve.Valve State", "1");
 		InteractionSystem.SetValue("Stove 1 Hot Blast Valve.Valve State", "0");
 		InteractionSystem.SetValue("Stove 2 Hot Blast Outlet.Temperature", "1700");
+		InteractionSystem.SetValue("Stove 2 Hot Blast Outlet.Flow Rate", "75");
 		InteractionSystem.SetValue("Cold Blast.Flow Rate", "55");
 		InteractionSystem.SetValue("Positioner.Cold Air Mix", "33");
 		InteractionSystem.SetValue("Stove 1.Temperature", "1999");
@@ -27,20 +28,28 @@ public class LogicTests
 		Assert.Equal("No", Scene.Value("Blast Status.All Stoves Heating"));
 		Assert.Equal("1", Scene.Value("Alarms.Stove 1 Off Blast"));
 		Assert.Equal("1700", Scene.Value("Hot Blast Main.Temperature"));
-		Assert.Equal("80", Scene.Value("Hot Blast Main.Flow Rate"));
+		Assert.Equal("75", Scene.Value("Hot Blast Main.Flow Rate"));
+		Assert.Equal("No", Scene.Value("Blast Status.All Stoves On Blast"));
+		Assert.Equal("No", Scene.Value("Blast Status.No Stove On Blast"));
 		Assert.Equal("55", Scene.Value("Cold Blast Gauge.Flow Rate"));
 		Assert.Equal("33", Scene.Value("Positioner Gauge.Cold Air Mix"));
 		Assert.Equal("1999", Scene.Object("Stove 1 Panel").GetComponent<SharedVariable>().Value);
+		Valves("1", "1", "1");
+		Assert.Equal("Yes", Scene.Value("Blast Status.All Stoves On Blast"));
+		Assert.Equal("Yes", Scene.Value("Blast Status.Stove 3 Has Been On Blast"));
 		Valves("0", "0", "0");
 		Host.Run(0.1f);
 		Assert.Equal("No", Scene.Value("Blast Status.Any Stove On Blast"));
 		Assert.Equal("No", Scene.Value("Blast Status.Stoves Cycling"));
 		Assert.Equal("Yes", Scene.Value("Blast Status.All Stoves Heating"));
-		Assert.Equal("0", Scene.Value("Hot Blast Main.Flow Rate"));
+		Assert.Equal("Yes", Scene.Value("Blast Status.No Stove On Blast"));
+		Assert.Equal("Yes", Scene.Value("Blast Status.Stove 3 Has Been On Blast"));
+		Assert.Equal("1", Scene.Value("Alarms.Blast Lost"));
 		InteractionSystem.SetValue("Stove 1 Hot Blast Valve.Valve State", "1");
 		Host.Run(0.1f);
 		Assert.Equal("0", Scene.Value("Alarms.Stove 1 Off Blast"));
-		Assert.Equal("0", Scene.Value("Hot Blast Main.Flow Rate"));
+		Assert.Equal("80", Scene.Value("Hot Blast Main.Flow Rate"));
+		Assert.Equal("1", Scene.Value("Alarms.Blast Lost"));
 	}
 
 	[Theory]

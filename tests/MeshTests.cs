@@ -18,8 +18,8 @@ public class MeshTests
 		foreach(Vector3 v in m.vertices.Take(16))
 			Assert.Equal(0.75f, new Vector2(v.x, v.z).magnitude, 3);
 		Assert.Equal(new Vector3(0, 8, 0), line.PipePoints[0].position);
-		Assert.Equal(new Vector3(0, 9, -1), line.PipePoints[1].position);
-		Assert.Equal(new Vector3(0, 9, -17), line.PipePoints[2].position);
+		Assert.Equal(new Vector3(0, 9, 1), line.PipePoints[1].position);
+		Assert.Equal(new Vector3(0, 9, 17), line.PipePoints[2].position);
 		foreach(Vector3 v in m.vertices.Skip(48))
 			Assert.Equal(0.75f, new Vector2(v.x, v.y - 9).magnitude, 3);
 	}
@@ -45,8 +45,8 @@ public class MeshTests
 		Assert.Equal(8, rep.WeldLookup.Count);
 		Assert.All(rep.WeldLookup, w => Assert.Equal(w.Key + 8, w.Value));
 		Mesh m = MeshOf("Gas Main");
-		Assert.Equal(0, m.bounds.min.z, 3);
-		Assert.Equal(5 + 3, m.bounds.max.z, 3);
+		Assert.Equal(-5 - 3, m.bounds.min.z, 3);
+		Assert.Equal(0, m.bounds.max.z, 3);
 		Assert.Equal(8 * (8 + 1), DistinctPositions(m));
 		Assert.Equal(m.vertexCount, m.uv.Length);
 	}

@@ -9,7 +9,11 @@ public static class Scene
 {
 	public static void Start(bool compiled = false, bool clickUI = false)
 	{
-		PlantScene.Options = new PlantScene.Settings { CompiledRules = compiled, ClickUI = clickUI };
+		Start(new PlantScene.Settings { CompiledRules = compiled, ClickUI = clickUI });
+	}
+	public static void Start(PlantScene.Settings options)
+	{
+		PlantScene.Options = options;
 		PlantScene.Build();
 		Host.Frame();
 	}

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,5 +13,13 @@ public class StartTests
 		Assert.Contains(Host.Screen, d => d.Kind == "Button" && d.Style == "TabButtonOpen");
 		Assert.Equal("1", Scene.Value("Stove 1 Hot Blast Valve.Valve State"));
 		Assert.NotNull(Camera.main.GetComponent<InteractionSystem>());
+		string[] objects = PlantScene.Describe().ToArray();
+		Assert.Contains(objects, o => o.StartsWith("Gauge Title at ") && o.EndsWith(", text \"Temperature\""));
+		Assert.Contains(objects, o => o.StartsWith("Cold Blast Flow Arrow at ") && o.Contains("materials Cold Arrow (Instance) offset (0.0, -0.5)"));
+		Assert.Contains(objects, o => o.StartsWith("Stove 3 Burner Fan at ") && o.EndsWith(", sound fan-run (looping)"));
+		Assert.Contains(objects, o => o.StartsWith("Inspection Lamp at ") && o.EndsWith(", light off"));
+		Host.Key(KeyCode.Alpha2);
+		Host.Run(0.5f);
+		Assert.Contains(PlantScene.Describe(), o => o.StartsWith("Stove 2 Valve Stem at ") && o.EndsWith(", playing Stem Travel at 0.52 s"));
 	}
 }

@@ -26,12 +26,13 @@ namespace UnityEngine
 		}
 		public static void EndScene() { Scene.EndLoading(); }
 
-		/// <summary>Resets the clock too: for a fresh start (a test, the program's start).</summary>
+		/// <summary>Resets the clock and the pointer too: for a fresh start (a test, the program's start).</summary>
 		public static void NewScene(string name)
 		{
 			BeginScene(name);
 			Time.time = 0;
 			Time.frameCount = 0;
+			Input.Mouse = Vector3.zero;
 		}
 
 		public static bool QuitRequested { get { return Application.QuitRequested; } }

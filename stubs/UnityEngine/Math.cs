@@ -213,7 +213,13 @@ namespace UnityEngine
 			Vector3 f = forward.normalized;
 			if(f.sqrMagnitude < 1e-10f) return identity;
 			Vector3 r = Vector3.Cross(up, f);
-			if(r.sqrMagnitude < 1e-10f) r = Vector3.Cross(Mathf.Abs(f.y) < 0.9f ? Vector3.up : Vector3.forward, f);
+			if(r.sqrMagnitude < 1e-10f)
+			{
+				// Forward along up: the rotation from Vector3.forward to forward, as Unity documents.
+				Vector3 axis = Vector3.Cross(Vector3.forward, f);
+				if(axis.sqrMagnitude < 1e-10f) return f.z > 0 ? identity : AngleAxis(180, Vector3.up);
+				return AngleAxis(Vector3.Angle(Vector3.forward, f), axis);
+			}
 			r = r.normalized;
 			Vector3 u = Vector3.Cross(f, r);
 			return FromBasis(r, u, f);

@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine (not rebuilt): the time-based parts (animation states, audio, particles) that the scripts wait on.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -38,8 +39,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class Animation : Behaviour, ITicking
+	public class Animation : Behaviour, ITicking, IEnumerable
 	{
+		public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
 		List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip;
 		public bool playAutomatically = true;

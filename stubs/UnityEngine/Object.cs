@@ -373,6 +373,7 @@ namespace UnityEngine
 					Awake(m);
 					Call(m, "Start");
 				}
+				if(method == "OnGUI") GUI.matrix = Matrix4x4.identity;
 				Call(m, method);
 			}
 		}

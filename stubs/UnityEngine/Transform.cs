@@ -18,11 +18,13 @@ namespace UnityEngine
 			get { return parentValue; }
 			set
 			{
-				Vector3 p = position;
+				Vector3 p = position, s = lossyScale;
 				Quaternion r = rotation;
 				SetParentLocal(value);
 				position = p;
 				rotation = r;
+				Vector3 ps = value == null ? Vector3.one : value.lossyScale;
+				localScale = new Vector3(s.x / ps.x, s.y / ps.y, s.z / ps.z);
 			}
 		}
 		public void SetParent(Transform p) { parent = p; }
