@@ -137,7 +137,6 @@ namespace UnityEngine
 			offsets.Clear();
 			clickUsed = false;
 			fieldIndex = 0;
-			matrix = Matrix4x4.identity;
 			color = Color.white;
 		}
 		internal static void Reset()
