@@ -129,7 +129,7 @@ public static class PlantScene
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<InteractionSystem>();
-		cam.AddComponent<CharacterController>();
+		cam.AddComponent<CharacterController>().height = 4;
 		cam.AddComponent<CharacterMotor>();
 		CameraAndMovement move = cam.AddComponent<CameraAndMovement>();
 		move.MoveOverlayTexture = Blank("MoveOverlay");

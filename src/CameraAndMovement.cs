@@ -355,6 +355,7 @@ public class CameraAndMovement : MonoBehaviour
                 else
                 {
                     Active = true;
+                    MovementTouchOrigin = Input.mousePosition;
                     if (AutoMouseCursor != MouseCursorState.never)
                         Screen.showCursor = false;
                 }
@@ -658,11 +659,10 @@ public class CameraAndMovement : MonoBehaviour
                        
 
                         float HorRotation = transform.localEulerAngles.y - touch.deltaPosition.x * TouchSensitivity.x;
-                        rotationY += touch.deltaPosition.y * TouchSensitivity.y;
+                        rotationY -= touch.deltaPosition.y * TouchSensitivity.y;
                         rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
-                        // Pitch is not negated here, unlike in the other modes, so dragging tilts
-                        // the view the other way.
-                        transform.localEulerAngles = new Vector3(rotationY, HorRotation, 0);
+                        // As in the other modes, the x angle is minus the pitch.
+                        transform.localEulerAngles = new Vector3(-rotationY, HorRotation, 0);
                     }
                 }
             }
@@ -704,9 +704,11 @@ public class CameraAndMovement : MonoBehaviour
     /// <summary>
     /// Reloads pitch from the transform, whose x angle is minus the pitch. Angles above 180 are
     /// folded, so 350 becomes a pitch of 10 (looking up) and 30 a pitch of -30 (looking down).
+    /// The pointer's position becomes the origin of the next turn.
     /// </summary>
     public void Tare() {
         rotationY = -transform.localEulerAngles.x;
+        MovementTouchOrigin = Input.mousePosition;
 
         if (rotationY < -180)
         {
@@ -725,6 +727,7 @@ public class CameraAndMovement : MonoBehaviour
 
         motor = GetComponent<CharacterMotor>();
         CameraAndMovement.Active = true; // It is active
+        MovementTouchOrigin = Input.mousePosition;
 
 
         // On iPhone and Android, the Mode set in the inspector is replaced by Touchscreen2.

@@ -63,6 +63,7 @@ public class movecamera : ScriptStep {
 	public override void Skip ()
 	{
 		Camera.main.transform.position = MT.Target.position;
+		Camera.main.transform.rotation = MT.Target.rotation;
 		MT.enabled = false;
 	}
 	

@@ -44,7 +44,8 @@ public class cameralookat : ScriptStep
 	
 	public override void Reset()
 	{
-		Cam.transform.rotation = Start;
+		if (Parent.CameraReturn == ScriptSystem.CameraOnFinish.restore)
+			Cam.transform.rotation = Start;
 	}
 	
 	public override void Skip ()

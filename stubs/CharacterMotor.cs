@@ -1,4 +1,4 @@
-// Stand-in for Unity's Standard Assets CharacterMotor script, which cannot be had: it moves its transform each frame along inputMoveDirection at a walking speed, keeping the height unless flying.
+// Stand-in for Unity's Standard Assets CharacterMotor script, which cannot be had: it moves its transform each frame along inputMoveDirection at a walking speed; unless flying, it falls by movement.gravity until its CharacterController stands on what lies below it.
 using UnityEngine;
 
 public class CharacterMotor : MonoBehaviour
@@ -23,7 +23,14 @@ public class CharacterMotor : MonoBehaviour
 	void Update()
 	{
 		Vector3 step = inputMoveDirection * movement.maxForwardSpeed;
-		if(!flying) step.y = 0;
+		if(!flying)
+		{
+			step.y = movement.velocity.y - movement.gravity * Time.deltaTime;
+			RaycastHit below;
+			float feet = GetComponent<CharacterController>().height / 2;
+			if(Physics.Raycast(transform.position, Vector3.down, out below) && below.distance - feet <= -step.y * Time.deltaTime)
+				step.y = (feet - below.distance) / Time.deltaTime;
+		}
 		movement.velocity = step;
 		transform.position += step * Time.deltaTime;
 	}

@@ -13,9 +13,16 @@ public class CameraTests
 		Host.Frame();
 		Assert.Contains(Host.Screen, d => d.Text == "ActiveCrosshair" && d.Rect.center == new Vector2(512, 384));
 		Host.Mouse(512, 384);
-		float yaw = Cam.eulerAngles.y;
+		Assert.Equal(0, Cam.eulerAngles.y, 1);
 		Host.Mouse(522, 384);
-		Assert.Equal(yaw + 8, Cam.eulerAngles.y, 1);
+		Assert.Equal(8, Cam.eulerAngles.y, 1);
+		Host.Key(KeyCode.Tab);
+		Host.Mouse(542, 384);
+		Host.Key(KeyCode.Tab);
+		Host.Run(0.1f);
+		Assert.Equal(8, Cam.eulerAngles.y, 1);
+		Host.Mouse(552, 384);
+		Assert.Equal(16, Cam.eulerAngles.y, 1);
 		Host.Mouse(522, 284);
 		Assert.Equal(360 - 60, Cam.eulerAngles.x, 1);
 		Host.Mouse(522, 684);
@@ -62,6 +69,8 @@ public class CameraTests
 		Assert.InRange(Cam.position.y, 4.7f, 5.3f);
 		Host.Key(KeyCode.LeftControl);
 		Assert.Equal(10, Camera.main.GetComponent<CharacterMotor>().movement.gravity);
+		Host.Run(2);
+		Assert.Equal(2, Cam.position.y, 3);
 	}
 
 	[Fact]
@@ -128,6 +137,13 @@ public class CameraTests
 		Host.Touch(2, TouchPhase.Began, 138, 768 - 250);
 		Host.Run(0.5f);
 		Assert.True(Cam.position.z > p.z + 1);
+		Host.Touch(2, TouchPhase.Ended, 138, 768 - 250);
+		Move.Turning = true;
+		Cam.rotation = Quaternion.Euler(30, 0, 0);
+		Move.Tare();
+		Host.Touch(3, TouchPhase.Began, 600, 300);
+		Host.Touch(3, TouchPhase.Moved, 600, 301);
+		Assert.InRange(Cam.eulerAngles.x, 29, 31);
 	}
 
 	[Fact]

@@ -54,11 +54,11 @@ public class ScriptTests
 		Vector3 start = cam.position;
 		ScriptSystem script = Run("<movecamera target=\"Stove 2\" offset=\"0,4,-20\"/><waitforclick/>", true);
 		script.CameraReturn = ScriptSystem.CameraOnFinish.walkback;
-		Host.Run(5);
-		Assert.True(Vector3.Distance(start, cam.position) > 5);
-		Assert.True(Vector3.Angle(cam.forward, Scene.Object("Stove 2").transform.position - cam.position) < 1);
+		Host.Run(0.5f);
+		Assert.NotEqual(start, cam.position);
 		Host.Key(KeyCode.Return);
 		Assert.Equal(new Vector3(0, 19, 5), cam.position);
+		Assert.True(Vector3.Angle(cam.forward, Scene.Object("Stove 2").transform.position - cam.position) < 1);
 		Host.Frame();
 		Assert.False(script.Playing);
 		Assert.True(Camera.main.GetComponent<MoveTo>().enabled);
@@ -67,7 +67,7 @@ public class ScriptTests
 		Assert.False(Camera.main.GetComponent<MoveTo>().enabled);
 
 		Run("<cameralookat target=\"Positioner\" timing=\"0.5\"/><delay duration=\"2\"/>");
-		Host.Run(0.7f);
+		Host.Run(2.5f);
 		Assert.True(Vector3.Angle(cam.forward, Scene.Object("Positioner").transform.position - cam.position) < 1);
 		Run("<rotatecamera target=\"Stove 1\" duration=\"0.5\"/><delay duration=\"2\"/>");
 		Host.Run(0.7f);

@@ -128,6 +128,7 @@ public class VisionTests
 		Assert.Equal(1400, map.Minimum);
 		Assert.Equal(500, map.Maximum);
 		Assert.Equal("1400 Deg C", map.MinimumAsString());
+		Camera.main.GetComponent<CharacterMotor>().flying = true;
 		Camera.main.transform.position = new Vector3(20, 25, 25);
 		Camera.main.transform.rotation = Quaternion.Euler(-90, 0, 0);
 		Host.Key(KeyCode.F5);

@@ -32,7 +32,7 @@ namespace UnityEngine
 			BeginScene(name);
 			Time.time = 0;
 			Time.frameCount = 0;
-			Input.Mouse = Vector3.zero;
+			Input.Mouse = new Vector3(UnityEngine.Screen.width / 2, UnityEngine.Screen.height / 2, 0);
 		}
 
 		public static bool QuitRequested { get { return Application.QuitRequested; } }
