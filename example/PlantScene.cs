@@ -171,9 +171,8 @@ public static class PlantScene
 			click.Distance = 40;
 		}
 		IndustrialUI ui = cam.AddComponent<IndustrialUI>();
-		ui.enabled = !Options.ClickUI;
 		ui.Mode = Options.View ? IndustrialUI.UsageMode.view : IndustrialUI.UsageMode.click;
-		ui.ColliderLayer = 1 << PlantLayer;
+		ui.ColliderLayer = Options.ClickUI ? 0 : 1 << PlantLayer;
 		ui.Black = Blank("Black");
 		ui.Crosshair = Blank("Crosshair");
 		ui.ActiveCrosshair = Blank("ActiveCrosshair");

@@ -161,7 +161,6 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
         {
             Tmr = new LinearTimer(0.5f); 
             Tmr.Start(); 
-            OptionFade = new LinearTimer(0.5f);
         }
         Tmr.Upwards();
 
@@ -172,15 +171,15 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
             MouseHover.Downwards(); 
         }      
 
-        // Computes a look-at rotation with roll removed and then restores the camera. Only
-        // DestinationRot is kept and the camera does not turn here.
+        // Computes a look-at rotation with roll removed and turns the camera to it.
         OriginRot = Camera.main.transform.rotation;
         Camera.main.transform.LookAt(Target.transform, Camera.main.transform.up); 
         DestinationRot = Camera.main.transform.rotation;
         Vector3 Eu = DestinationRot.eulerAngles;
         Vector3 Roll = new Vector3(Eu.x, Eu.y, 0);
         DestinationRot = Quaternion.Euler(Roll);
-        Camera.main.transform.rotation = OriginRot; 
+        Camera.main.transform.rotation = DestinationRot; 
+        Camera.main.GetComponent<CameraAndMovement>().Tare();
 
     }
 
@@ -580,6 +579,10 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
                         OptionFade.Upwards();
                     }
                 }
+            }
+            else if (!Interacting)
+            {
+                Mouse = false;
             }
         }
         else

@@ -80,6 +80,7 @@ public class NavRoute : MonoBehaviour, EscapableAction {
 	
 	public void Cancel() {
 		Destroy(Obj);	
+		Escapable.RemoveEscapable (this);
 	}
 	
 	//Create the path from various sources.  First...does it exist, second, use approx, and 

@@ -25,6 +25,8 @@ public class CameraTests
 		Assert.Equal(16, Cam.eulerAngles.y, 1);
 		Host.Mouse(522, 284);
 		Assert.Equal(360 - 60, Cam.eulerAngles.x, 1);
+		Host.Frame();
+		Assert.DoesNotContain(Host.Screen, d => d.Text == "ActiveCrosshair");
 		Host.Mouse(522, 684);
 		Assert.Equal(60, Cam.eulerAngles.x, 1);
 	}

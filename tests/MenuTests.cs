@@ -134,6 +134,11 @@ public class MenuTests
 		Assert.True(line.GetComponent<MeshFilter>().sharedMesh.vertexCount >= 4);
 		Assert.NotEqual(before, Camera.main.transform.rotation);
 		Assert.False(Scene.Shows("Overview"));
+		Search("stove 2 hot blast v");
+		Scene.Click("Stove 2 Hot Blast Valve");
+		Scene.Click("Find");
+		Scene.Click("Guide To");
+		Host.Run(1);
 		Host.Key(KeyCode.W, 8);
 		Host.Run(2.5f);
 		Assert.Null(Scene.Object("Navigation Line Renderer"));
@@ -208,9 +213,12 @@ public class MenuTests
 	public void BesideClickUITheMenuZoomsAndOpensPopups()
 	{
 		Scene.Start(clickUI: true);
-		string log = Scene.Log(() => { Search("bleeder"); Scene.Click("Cold Blast Bleeder"); Scene.Click("Popup"); Host.Run(1); OpenMenu(); Section("Options"); });
+		string log = Scene.Log(() => { Search("control room"); Scene.Click("Control Room"); Scene.Click("Popup"); Host.Run(1); OpenMenu(); Section("Options"); });
 		Assert.DoesNotContain("Exception", log);
 		Assert.True(Scene.Shows("UI Zoom: 100%"));
+		Assert.InRange(Host.Screen.Single(d => d.Style == "Popup").Rect.x, 0, 1024);
+		Host.Key(KeyCode.Escape);
+		Assert.False(Scene.Shows("Where the stove operators work"));
 	}
 
 	[Fact]

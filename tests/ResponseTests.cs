@@ -65,7 +65,7 @@ public class ResponseTests
 		Host.Frame();
 		Assert.True(fan3.animation.IsPlaying("Fan Run Down"));
 		Host.Run(2.1f);
-		Assert.False(fan3.audio.enabled);
+		Assert.False(fan3.audio.isPlaying);
 		InteractionSystem.SetValue("Stove 3 Hot Blast Valve.Valve State", "0");
 		Host.Frame();
 		Assert.True(fan3.animation.IsPlaying("Fan Spin Up"));

@@ -193,6 +193,9 @@ public class ScriptTests
 	public void TheIntroTourPlaysWithControlLockedAndRulesOffUntilEscape()
 	{
 		Scene.Start();
+		Scene.Click("Valve View (F7)");
+		Host.Frame();
+		Assert.False(Scene.Shows("Hot Blast Main"));
 		Vector3 start = Camera.main.transform.position;
 		Host.Key(KeyCode.I);
 		Host.Run(3);

@@ -132,7 +132,7 @@ namespace UnityEngine
 		public float time;
 		bool playing;
 
-		public bool isPlaying { get { return playing; } }
+		public bool isPlaying { get { return playing && enabled; } }
 		public void Play()
 		{
 			if(clip == null) return;
