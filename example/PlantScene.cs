@@ -349,11 +349,12 @@ public static class PlantScene
 		return m;
 	}
 
-	/// <summary>Generated pipework: the cross-over main between stoves 1 and 2, a spline pipe, a replicated and a spline-replicated line.</summary>
+	/// <summary>Generated pipework: the cross-over main, which rises in front of stove 1 and runs to the hot blast main, a spline pipe, a replicated and a spline-replicated line.</summary>
 	static void Pipework()
 	{
 		Material pipe = Mat("Pipe", "_Color");
 		GameObject crossover = Obj("Crossover Main", new Vector3(-20, 0, 20));
+		crossover.transform.rotation = Quaternion.Euler(0, 180, 0);
 		DynamicPipeline line = crossover.AddComponent<DynamicPipeline>();
 		line.Radius = 0.75f;
 		line.Pieces = 8;
@@ -565,6 +566,11 @@ public static class PlantScene
 		Ident(main, "Hot Blast Main", "Carries the hot blast from the stoves to the furnace bustle pipe");
 		SharedVariable mainTemp = Var(main, "Temperature", "1500", "{0} Deg C", 800, 2000);
 		SharedVariable mainFlow = Var(main, "Flow Rate", "80", "{0} m3/h", 0, 100);
+		// Once set, it writes 0 every frame; the copy from the stove on blast, updating after it, writes over it.
+		ConditionalVariableValue noFlow = main.AddComponent<ConditionalVariableValue>();
+		noFlow.Variable = mainFlow;
+		noFlow.Value = 0;
+		noFlow.Conditions = If("Blast Status.No Stove On Blast", "Yes");
 		for(int i = 1; i <= 3; i++)
 			foreach(SharedVariable v in new[] { mainTemp, mainFlow })
 			{
@@ -696,7 +702,7 @@ public static class PlantScene
 	{
 		foreach(GameObject g in Host.Objects)
 		{
-			string s = g.name + " at " + g.transform.position;
+			string s = g.name + " at " + g.transform.position + ", rotation " + g.transform.eulerAngles;
 			Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
 			if(p.z > 0) s += ", screen (" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(Screen.height - p.y) + ")";
 			MeshFilter f = g.GetComponent<MeshFilter>();

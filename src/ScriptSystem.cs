@@ -427,10 +427,11 @@ public class ScriptSystem : MonoBehaviour
 		}
 
 		// Depth-first walk: a node with children is entered when its step allows, pushing that
-		// step onto Parents; Assigned marks that CurrentNode is already the next one to run.
+		// step onto Parents; Assigned marks that CurrentNode is already the next one to run, so
+		// its children wait until its step has run.
 		while(CurrentNode != null)
 		{
-			if(CurrentNode.HasChildNodes && ThisStep.AllowChildren())
+			if(!Assigned && CurrentNode.HasChildNodes && ThisStep.AllowChildren())
 			{
 				Parents.Add(ThisStep);
 				CurrentNode = CurrentNode.ChildNodes[0];

@@ -85,6 +85,7 @@ public class SimulatedVariableFlowAll : MonoBehaviour
 		}
 
 		ToSet = ToVars.ToArray();
+		Camera.main.GetComponent<InteractionSystem>().UpdateList();
 	}
 	
 	// Update is called once per frame

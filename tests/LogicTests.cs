@@ -33,7 +33,7 @@ public class LogicTests
 		Assert.Equal("No", Scene.Value("Blast Status.No Stove On Blast"));
 		Assert.Equal("55", Scene.Value("Cold Blast Gauge.Flow Rate"));
 		Assert.Equal("33", Scene.Value("Positioner Gauge.Cold Air Mix"));
-		Assert.Equal("1999", Scene.Object("Stove 1 Panel").GetComponent<SharedVariable>().Value);
+		Assert.Equal("1999", Scene.Value("Stove 1 Panel.Temperature"));
 		Valves("1", "1", "1");
 		Assert.Equal("Yes", Scene.Value("Blast Status.All Stoves On Blast"));
 		Assert.Equal("Yes", Scene.Value("Blast Status.Stove 3 Has Been On Blast"));
@@ -45,6 +45,7 @@ public class LogicTests
 		Assert.Equal("Yes", Scene.Value("Blast Status.No Stove On Blast"));
 		Assert.Equal("Yes", Scene.Value("Blast Status.Stove 3 Has Been On Blast"));
 		Assert.Equal("1", Scene.Value("Alarms.Blast Lost"));
+		Assert.Equal("0", Scene.Value("Hot Blast Main.Flow Rate"));
 		InteractionSystem.SetValue("Stove 1 Hot Blast Valve.Valve State", "1");
 		Host.Run(0.1f);
 		Assert.Equal("0", Scene.Value("Alarms.Stove 1 Off Blast"));

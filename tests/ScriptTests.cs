@@ -44,6 +44,13 @@ public class ScriptTests
 		Host.Run(1.2f);
 		Assert.False(script.Playing);
 		Assert.False(Scene.Shows("Third"));
+
+		Run("<comment text=\"Around\"><delay duration=\"0.5\"/></comment><comment text=\"After\"/><waitforclick/>");
+		Host.Run(0.2f);
+		Assert.True(Scene.Shows("Around"));
+		Host.Run(0.5f);
+		Assert.False(Scene.Shows("Around"));
+		Assert.True(Scene.Shows("After"));
 	}
 
 	[Fact]
