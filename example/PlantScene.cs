@@ -566,7 +566,8 @@ public static class PlantScene
 		Ident(main, "Hot Blast Main", "Carries the hot blast from the stoves to the furnace bustle pipe");
 		SharedVariable mainTemp = Var(main, "Temperature", "1500", "{0} Deg C", 800, 2000);
 		SharedVariable mainFlow = Var(main, "Flow Rate", "80", "{0} m3/h", 0, 100);
-		// Once set, it writes 0 every frame; the copy from the stove on blast, updating after it, writes over it.
+		// Once set, it writes 0 every frame; the copy from the stove on blast, updating after it,
+		// writes over it.
 		ConditionalVariableValue noFlow = main.AddComponent<ConditionalVariableValue>();
 		noFlow.Variable = mainFlow;
 		noFlow.Value = 0;
