@@ -77,16 +77,12 @@ public class CameraAndMovement : MonoBehaviour
     float maximumY = 60f;
 
     /// <summary>
-    /// Records the rect only when the main camera's controller is in MouseClick mode; in any other
-    /// mode the call is ignored.
+    /// Records the rect on the main camera's controller, in every mode.
     /// </summary>
     public static void BlockoutRect(Rect Rct)
     {
         CameraAndMovement NCam = Camera.main.GetComponent<CameraAndMovement>();
-        if (NCam.Mode == ControlMethod.MouseClick)
-        {
-                NCam.Deadzones.Add(Rct);
-        }
+        NCam.Deadzones.Add(Rct);
     }
 
     /// <summary>

@@ -40,7 +40,7 @@ public class IntroDisplay : MonoBehaviour,EscapableAction {
 
 	void OnGUI () {
 		GUI.skin=Skin;
-		CameraAndMovement.BlockoutRect(new Rect(10,Screen.height-60-Controls.Length*35,200,Controls.Length*35));
+		CameraAndMovement.BlockoutRect(new Rect(10,Screen.height-55-Controls.Length*35,200,Controls.Length*35-5));
 		for (int i=0;i<Controls.Length;i++) {
 			if (GUI.Button(new Rect(10,60+i*35,200,30),Controls[i].Name+" ("+Controls[i].Key+")")) ButtonPress(Controls[i].Name);
 		}

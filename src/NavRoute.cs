@@ -37,7 +37,10 @@ public class NavRoute : MonoBehaviour, EscapableAction {
 			Tmr.Update();
 			Camera.main.transform.rotation = 
 				Quaternion.Slerp(FromRotation,ToRotation,Mathf.SmoothStep(0f,1f,Tmr.Percentage));
-			if (Tmr.HasFinished)Tmr=null;
+			if (Tmr.HasFinished) {
+				Tmr=null;
+				Camera.main.GetComponent<CameraAndMovement>().Tare();
+			}
 		}
 		if (Obj!=null) {
 			// Scrolls the line texture by one full tile per second to animate the route.

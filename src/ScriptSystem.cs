@@ -456,10 +456,12 @@ public class ScriptSystem : MonoBehaviour
 			System.Type ST = System.Type.GetType(ClassName);	// Code Class/Type
 			
 			// Unknown element names, including comments and text nodes, are skipped with a
-			// warning.
+			// warning, together with their children.
 			if(ST == null)
 			{
 				Debug.LogWarning ("Type Not Found: "+ClassName+" - Step Will Be Skipped");
+				CurrentNode = GetNextNode(CurrentNode);
+				Assigned = true;
 				continue;
 			}
 			

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Standard Assets CharacterMotor script, which cannot be had: it moves its transform each frame along inputMoveDirection at a walking speed; unless flying, it falls by movement.gravity until its CharacterController stands on what lies below it.
+// Stand-in for Unity's Standard Assets CharacterMotor script, which cannot be had: it moves its transform each frame along inputMoveDirection at a walking speed; unless flying, it falls by movement.gravity until its CharacterController stands on what lies below it, and is put there at once with no vertical speed.
 using UnityEngine;
 
 public class CharacterMotor : MonoBehaviour
@@ -29,7 +29,10 @@ public class CharacterMotor : MonoBehaviour
 			RaycastHit below;
 			float feet = GetComponent<CharacterController>().height / 2;
 			if(Physics.Raycast(transform.position, Vector3.down, out below) && below.distance - feet <= -step.y * Time.deltaTime)
-				step.y = (feet - below.distance) / Time.deltaTime;
+			{
+				transform.position += Vector3.up * (feet - below.distance);
+				step.y = 0;
+			}
 		}
 		movement.velocity = step;
 		transform.position += step * Time.deltaTime;

@@ -73,6 +73,15 @@ public class CameraTests
 		Assert.Equal(10, Camera.main.GetComponent<CharacterMotor>().movement.gravity);
 		Host.Run(2);
 		Assert.Equal(2, Cam.position.y, 3);
+		Cam.position = new Vector3(-26, 2, 18);
+		Cam.rotation = Quaternion.identity;
+		Move.Tare();
+		Host.Key(KeyCode.W, 1);
+		Host.Run(1);
+		Assert.Equal(3.25f, Cam.position.y, 2);
+		Host.Key(KeyCode.W, 2);
+		Host.Run(1);
+		Assert.Equal(2, Cam.position.y, 2);
 	}
 
 	[Fact]

@@ -184,7 +184,7 @@ public class InteractionTests
 	}
 
 	[Fact]
-	public void ClicksOnThePopupDoNotReachTheScene()
+	public void ClicksOnThePopupAndTheButtonsDoNotReachTheScene()
 	{
 		Scene.Start();
 		Scene.ClickOn("Stove 2 Hot Blast Valve");
@@ -193,6 +193,14 @@ public class InteractionTests
 		Host.Click(popup.x + popup.width - 3, popup.y + 3);
 		Host.Frame();
 		Assert.True(Scene.Shows("Stove 2 Hot Blast Valve"));
+
+		Scene.Start(new PlantScene.Settings { Touchscreen1 = true });
+		Scene.Click("Valve View (F7)");
+		Host.Frame();
+		Assert.False(Scene.Shows("Hot Blast Main"));
+		Host.Click(113, 304);
+		Host.Frame();
+		Assert.True(Scene.Shows("Cold Blast Bleeder"));
 	}
 
 	[Fact]

@@ -134,6 +134,10 @@ public class MenuTests
 		Assert.True(line.GetComponent<MeshFilter>().sharedMesh.vertexCount >= 4);
 		Assert.NotEqual(before, Camera.main.transform.rotation);
 		Assert.False(Scene.Shows("Overview"));
+		float pitch = Camera.main.transform.eulerAngles.x;
+		Host.Click(400, 600);
+		Host.Frame();
+		Assert.Equal(pitch, Camera.main.transform.eulerAngles.x, 1);
 		Search("stove 2 hot blast v");
 		Scene.Click("Stove 2 Hot Blast Valve");
 		Scene.Click("Find");

@@ -51,6 +51,11 @@ public class ScriptTests
 		Host.Run(0.5f);
 		Assert.False(Scene.Shows("Around"));
 		Assert.True(Scene.Shows("After"));
+
+		Run("<comment text=\"Before\"/><nosuchstep><comment text=\"Skipped\"/></nosuchstep><comment text=\"Next\"/><waitforclick/>");
+		Host.Run(0.2f);
+		Assert.False(Scene.Shows("Skipped"));
+		Assert.True(Scene.Shows("Next"));
 	}
 
 	[Fact]
