@@ -95,7 +95,7 @@ public class Appear : Interaction {
             // The value is flipped only after the clip ends, so readers see the new state once the
             // motion finishes.
             if (WasAnimating) {
-                if (Prop.Value == DisappearValue) {
+                if (Prop.Value != AppearValue) {
                     Name = DisappearText;
                     Prop.Set(AppearValue);
                     State = null;

@@ -19,6 +19,8 @@ public class BindingReflectionOptions
 		BindingReflectionOptions BRO = new BindingReflectionOptions();
 		
 	
+		if (Obj == null)
+			return null;
 		BRO.Parent = Obj;
 		
 		

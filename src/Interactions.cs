@@ -75,7 +75,8 @@ public abstract class Interaction : MonoBehaviour
             // Accu counts the conditions that pass, so none is true only when every condition fails.
             if (Accu == 0) return true;
         }
-       // for remaining, we couldn't really process this until we've gone through all condition types so we ignore it!
+        // remaining is judged by the interactor once it has gone through all the others.
+        if (Action == ConditionType.remaining) return true;
        
 
         return false; // anyway...

@@ -32,8 +32,7 @@ public class Interactor {
             if (Inter.isRunning())
                 Count++;
         }
-        // RunningCount is reset to zero and never raised, so any running interaction triggers a
-        // rebuild.
+        // A rebuild follows whenever the number of running interactions on the chain changes.
         if (Count != RunningCount) {
             GetInteractions(G);
         }
@@ -93,6 +92,15 @@ public class Interactor {
         RunningCount = 0;
 
         AddInteractions(GO);
+
+        List<Interaction> All = new List<Interaction>();
+        for (Transform T = GO.transform; T != null; T = T.parent)
+            All.AddRange(T.GetComponents<Interaction>());
+        I = All.ToArray();
+        foreach (Interaction Inter in I) {
+            if (Inter.isRunning())
+                RunningCount++;
+        }
 
         // 'Remaining' is offered only when nothing else is.
         if (IList.Count == 0 && Remaining != null) {

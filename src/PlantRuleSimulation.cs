@@ -237,9 +237,12 @@ public class PlantRuleSimulation : MonoBehaviour
 
 
 				// Subscribes this rule so PropertyUpdated re-evaluates the condition when the
-				// property changes.
+				// property changes; an unknown property reads as empty text.
 				SharedProperty SP = InteractionSystem.Depend(Parent.gameObject,this,Tag);
-				Properties.Add(SP);
+				if (SP != null)
+					Properties.Add(SP);
+				else
+					NewTag = "''";
 
 				Mod = Mod.Substring(0, loc) + NewTag + Mod.Substring(tag2 + 1);
 

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Fades to black over one second, sets the variable under full black, then fades back over one
-/// second.
+/// Fades to black over one second, sets the variable under full black, then, with AndBackAgain,
+/// fades back over one second.
 /// </summary>
 public class ScreenFade : Interaction {
 
@@ -53,7 +53,8 @@ public class ScreenFade : Interaction {
 
         // Checked before step 1 so each frame advances at most one step in this order.
         if (Step == 2) {
-            Step = 3;
+            if (AndBackAgain)
+                Step = 3;
             GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), Black);
             if (Prop != null) {
                 Prop.Set(VariableValue);

@@ -14,8 +14,9 @@ public class ScriptAndSet : Interaction {
     private ScriptSystem Current;
 
     public override void Interact( Interactor I ) {
-        // Connects on every use, so each interaction adds another writer entry.
-        Prop = InteractionSystem.Connect(gameObject, Variable);
+        if (Prop == null)
+            Prop = InteractionSystem.Connect(gameObject, Variable);
+        Stage = 0;
 
         if (Before != string.Empty) {
             // Script text is wrapped in a script element before it runs.

@@ -46,8 +46,9 @@ public class VariableIndicator : MonoBehaviour, ISharedPropertyUser {
         {
             if (ForceFormat != string.Empty)
             {
-                float f = float.Parse(Var.Value);
-                Value.text = string.Format(ForceFormat,string.Format("{0:0}", f));
+                float f;
+                if (float.TryParse(Var.Value, out f))
+                    Value.text = string.Format(ForceFormat,string.Format("{0:0}", f));
             }
             else
             {

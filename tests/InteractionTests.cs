@@ -93,6 +93,12 @@ public class InteractionTests
 		Host.Run(1.1f);
 		Assert.Equal("0", Scene.Value("Maintenance Platform.Guard Rail"));
 		Assert.Null(Scene.Object("Guard Rail"));
+		InteractionSystem.SetValue("Maintenance Platform.Guard Rail", "");
+		platform.GetInteractions(Scene.Object("Maintenance Platform"));
+		platform.Interact("Raise Guard Rail");
+		Host.Run(1.1f);
+		Assert.Equal("1", Scene.Value("Maintenance Platform.Guard Rail"));
+		Assert.NotNull(Scene.Object("Guard Rail"));
 
 		new Interactor(Scene.Object("Stove 2 Cold Blast Valve")).Interact("Turn Off");
 		Assert.Equal("0", Scene.Value("Stove 2 Cold Blast Valve.Valve State"));
@@ -122,6 +128,12 @@ public class InteractionTests
 		Host.Run(1);
 		Assert.Equal("Yes", Scene.Value("Positioner.Calibrated"));
 		Assert.True(Scene.Shows("Positioner calibrated"));
+		Host.Run(1);
+		InteractionSystem.SetValue("Positioner.Calibrated", "No");
+		positioner.GetInteractions(Scene.Object("Positioner"));
+		positioner.Interact("Calibrate Positioner");
+		Host.Run(1.5f);
+		Assert.Equal("Yes", Scene.Value("Positioner.Calibrated"));
 	}
 
 	[Fact]

@@ -83,7 +83,7 @@ public class PlantTests
 			PlantScene.Var(test, name, "0", "", 0, 100);
 		Camera.main.GetComponent<InteractionSystem>().UpdateList();
 		test.AddComponent<PlantRuleSimulation>().RuleFile = "Rules/branches";
-		Host.Frame();
+		Assert.DoesNotContain("Exception", Scene.Log(() => Host.Frame()));
 		Host.Frame();
 		Assert.Equal(0.4f, Scene.Number("Test.Slow"), 3);
 		Host.Run(1);

@@ -154,9 +154,10 @@ public class ScriptTests
 			"<animateproperty target=\"Stove 1.Temperature\" value=\"1000\" duration=\"1\"/>" +
 			"<animatepropertysmooth target=\"Stove 2.Temperature\" value=\"1000\" duration=\"1\"/>" +
 			"<setvalue target=\"Cold Blast Bleeder\" property=\"layer\" value=\"2\"/><setvalue target=\"Cold Blast Bleeder\" property=\"renderer.enabled\" value=\"no\"/>" +
+			"<setvalue target=\"Cold Blast Bleeder\" property=\"light.enabled\" value=\"no\"/>" +
 			"<pinproperty target=\"Stove 3.Temperature\"/><pinproperty target=\"Cold Blast.Flow Rate\"/><unpinproperty target=\"Cold Blast.Flow Rate\"/>" +
 			"<indicators on=\"no\"/><visionmode name=\"Temperature\"/><disablevision target=\"Stove 2\"/><refreshvision/><block/>");
-		Host.Run(0.5f);
+		Assert.DoesNotContain("Exception", Scene.Log(() => Host.Run(0.5f)));
 		Assert.Equal("Yes", Scene.Value("Positioner.Calibrated"));
 		Assert.InRange(Scene.Number("Stove 1.Temperature"), 1200, 1300);
 		Assert.True(Scene.Number("Stove 2.Temperature") > 1250);
