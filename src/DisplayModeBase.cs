@@ -363,8 +363,8 @@ public class DisplayModeBase : MonoBehaviour {
 					}
 					
 					// Normalised level within the current view range, e.g. V=1400 with range
-					// 800..2000 gives 0.5; a zero span divides by zero.
-					I.R.material.SetFloat("_Level", (V - ViewMinimum)/Span);
+					// 800..2000 gives 0.5; a zero span gives 0.
+					I.R.material.SetFloat("_Level", Span == 0 ? 0 : (V - ViewMinimum)/Span);
 					if(ActiveMode != null && ActiveMode.Slide != DisplayModeInfo.TextureSlide.none)
 					{
 						Vector2 TexOff = I.R.material.GetTextureOffset("_MainTex");
@@ -633,6 +633,7 @@ public class DisplayModeBase : MonoBehaviour {
 			}
 						
 			// The update list is rebuilt from scratch for the new mode on every transition.
+			List< UpdateInfo > Previous = new List< UpdateInfo >(ToUpdate);
 			ToUpdate.Clear();
 			
 			if(ModeName != "" && ModeName != "None")
@@ -658,7 +659,7 @@ public class DisplayModeBase : MonoBehaviour {
 				SharedVariable[] Variables = List[i].GetComponents<SharedVariable>();
 				
 				bool Present = false;
-				if(Variables != null && ActiveMode != null)
+				if(Variables != null && ActiveMode != null && Renderer != null)
 				{
 					foreach(SharedVariable Variable in Variables)
 					{
@@ -693,10 +694,10 @@ public class DisplayModeBase : MonoBehaviour {
 						}
 					}
 				}
-				else if(Variables != null)
+				else if(Variables != null && Renderer != null)
 				{
 					bool Found = false;
-					foreach(UpdateInfo UI in ToUpdate)
+					foreach(UpdateInfo UI in Previous)
 					{
 						foreach(SharedVariable Variable in Variables)
 						{
@@ -962,6 +963,7 @@ public class DisplayModeBase : MonoBehaviour {
 				R.materials = QM;
 			}
 		}
+		BackupNeeded = false;
 	}
 	
 	// Used to increase the transparency on other surfaces 

@@ -46,9 +46,10 @@ public class HeatMap : MonoBehaviour
 
     void OnDisable()
     {
-        // Restores the uv2 saved in Start; Msh is null if the component is disabled before Start
-        // runs.
-        Msh.uv2 = BackupValues;
+        // Restores the uv2 saved in Start; nothing is saved if the component is disabled before
+        // Start runs.
+        if (Msh != null)
+            Msh.uv2 = BackupValues;
 
     }
 
@@ -66,11 +67,11 @@ public class HeatMap : MonoBehaviour
             {
                 Sum += Layers[Loop];
             }
-            // Any shortfall or excess from 1 is forced into the last slot, so 0.3 and 0.5 with a
-            // last slot of 0.1 becomes 0.3, 0.5 and 0.2.
-            if (Sum!=1.0f)
+            // Any shortfall from 1 is added to the last slot, so 0.3 and 0.5 with a last slot of
+            // 0.1 becomes 0.3, 0.5 and 0.2; an excess is scaled away below.
+            if (Sum<1.0f)
             {
-                Layers[Layers.Length - 1] = 1.0f - Sum;
+                Layers[Layers.Length - 1] += 1.0f - Sum;
                 Sum = 1.0f;
             }
             if (Sum!=0.0f)
@@ -213,8 +214,8 @@ public class HeatMap : MonoBehaviour
                 // figure out mixing values, apply ambient on bonus layer
             }
             // Maps into the range and keeps clear of the texture edges; a span of zero, with all
-            // values equal, divides by zero.
-            OurValues[Loop] = new Vector2(Mathf.Clamp((Accu-ViewMinimum) / ViewMaximum,0.001f,0.999f), 0.0f);
+            // values equal, maps to the bottom.
+            OurValues[Loop] = new Vector2(Mathf.Clamp(ViewMaximum == 0 ? 0 : (Accu-ViewMinimum) / ViewMaximum,0.001f,0.999f), 0.0f);
            
         }
         Msh.uv2 = OurValues; // update model 

@@ -25,6 +25,7 @@ public class LenticularSnapshot : MonoBehaviour {
     /// to capture.
     /// </summary>
     private int SnapNumber = -2;
+    private bool Captured = false;
     public int Shots=12;
     // Use this for initialization
     void Start () {
@@ -68,7 +69,13 @@ public class LenticularSnapshot : MonoBehaviour {
                 NextSnapshot();
             }
         }
-        // One shot is captured and the camera moved on every frame until the set is done.
+        // One shot is captured every frame until the set is done; the camera moves on in the frame
+        // after each capture, since the image is taken at the end of the frame.
+        if (Captured)
+        {
+            Captured = false;
+            NextSnapshot();
+        }
         if (SnapNumber >= 0)
         {
             string Fun = Folder;
@@ -92,7 +99,7 @@ public class LenticularSnapshot : MonoBehaviour {
             Fun = Fun + (SnapNumber+1);
             Fun += ".png";
             Application.CaptureScreenshot(Fun,2);
-            NextSnapshot(); // auto move to next position
+            Captured = true; // auto move to next position next frame
         }
 	}
 

@@ -11,10 +11,15 @@ public class VisionTests
 	[Fact]
 	public void TheThermalHotkeyRecoloursTaggedObjectsFadesTheRestAndTheNormalViewRestoresThem()
 	{
-		Scene.Start();
+		PlantScene.Options = new PlantScene.Settings();
+		PlantScene.Build();
+		GameObject gauge = new GameObject("Blast Gauge");
+		gauge.tag = "Visualisation";
+		PlantScene.Var(gauge, "Temperature", "1500", "{0} Deg C", 800, 2000);
+		Host.Frame();
 		Scene.Object("Plant Rules").SetActive(false);
-		Host.Key(KeyCode.F5);
-		Host.Run(1);
+		Scene.Object("Stove 1 Hot Blast Outlet").renderer.receiveShadows = false;
+		Assert.DoesNotContain("Exception", Scene.Log(() => { Host.Key(KeyCode.F5); Host.Run(1); }));
 		Assert.True(Scene.Shows("Thermal View"));
 		Assert.Equal("1400 Deg C - 2000 Deg C", Range);
 		Assert.Equal("Thermal (Instance)", Material("Stove 1"));
@@ -29,12 +34,20 @@ public class VisionTests
 		InteractionSystem.SetValue("Stove 1.Temperature", "900");
 		Host.Run(2.5f);
 		Assert.Equal("900 Deg C - 2000 Deg C", Range);
-		Host.Key(KeyCode.F5);
-		Host.Run(1);
+		Assert.DoesNotContain("Exception", Scene.Log(() => { Host.Key(KeyCode.F5); Host.Run(1); }));
 		Assert.False(Scene.Shows("Thermal View"));
 		Assert.Equal("Refractory Brick (Instance)", Material("Stove 1"));
 		Assert.Equal("Steel (Instance)", Material("Stove 1 Hot Blast Valve"));
+		Assert.False(Scene.Object("Stove 1 Hot Blast Outlet").renderer.receiveShadows);
 		Assert.False(Camera.main.GetComponent<GlowEffect>().enabled);
+
+		Host.Key(KeyCode.F5);
+		Host.Run(1);
+		new Interactor(Scene.Object("Stove 2")).Interact("Show Connections");
+		Host.Run(1.2f);
+		Scene.Click("Return");
+		Host.Run(1.2f);
+		Assert.Equal("Steel (Instance)", Material("Stove 1 Hot Blast Valve"));
 	}
 
 	[Fact]
@@ -85,6 +98,7 @@ public class VisionTests
 		Host.Key(KeyCode.F6);
 		Host.Run(1);
 		Assert.Equal("40 m3/h", Range);
+		Assert.Equal(0, Scene.Object("Cold Blast").renderer.sharedMaterial.GetFloat("_Level"));
 		Camera.main.transform.rotation = Quaternion.Euler(0, 180, 0);
 		Host.Frame();
 		Assert.Equal("No Objects Visible", Range);
@@ -138,6 +152,16 @@ public class VisionTests
 		Vector2[] uv = mesh.uv;
 		for(int i = 0; i < uv.Length; i++)
 			Assert.Equal(Mathf.Clamp(uv[i].x < 0.5f ? 0f : 1f, 0.001f, 0.999f), mesh.uv2[i].x, 3);
+		map.Points[0].Value = map.Points[1].Value = 1500;
+		Host.Frame();
+		Assert.All(mesh.uv2, v => Assert.Equal(0.001f, v.x));
+
+		HeatMap overlap = GameObject.CreatePrimitive(PrimitiveType.Cube).AddComponent<HeatMap>();
+		overlap.Points = new[] { new HeatMapLayer { Tex = new Texture2D(1, 1), Value = 1000 }, new HeatMapLayer { Tex = new Texture2D(1, 1), Value = 2000 } };
+		overlap.FixedRange = true;
+		overlap.ViewMaximum = 4000;
+		Host.Frame();
+		Assert.All(overlap.GetComponent<MeshFilter>().sharedMesh.uv2, v => Assert.Equal(0.375f, v.x, 3));
 	}
 
 	[Fact]
