@@ -116,7 +116,7 @@ public class DynamicPipeline : MonoBehaviour
 		F.spin = 0.0f;
 		F.size = 1.0f;
 		
-		if(PipePoints==null || PipePoints.Length == 0) return;
+		if(PipePoints==null || PipePoints.Length == 0) { TargetMesh.Clear(); return; }
 		
 		PipePointInfo Point = PipePoints[0];
 		

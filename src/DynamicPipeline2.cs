@@ -128,7 +128,7 @@ public class DynamicPipeline2 : MonoBehaviour
 			}
 
 		Mesh TargetMesh = MyMesh.sharedMesh;
-		if(TargetMesh==null) 
+		if(TargetMesh==null || TargetMesh.name != this.gameObject.name + " Pipeline") 
 		{
 			MyMesh.sharedMesh = new Mesh();
 			TargetMesh = MyMesh.sharedMesh;
@@ -295,8 +295,7 @@ public class DynamicPipeline2 : MonoBehaviour
 		if(PipePoints==null || PipePoints.Length < 2 ) return;
 		if(PipePoints[0]==null)
 		{
-			// A missing first point empties the list so later draws stop early.
-			PipePoints = new DynamicPipeworkPoint[0];
+			// A missing first point draws nothing.
 			return;
 			}
 

@@ -86,7 +86,7 @@ public class DynamicPipeworkPoint : MonoBehaviour
 		Gizmos.color = Color.yellow;
 
 		// The yellow line shows local +X, the direction the spline uses as this point's tangent.
-		Matrix4x4 Mat = Matrix4x4.TRS(this.transform.position, this.transform.localRotation, new Vector3(1,1,1)); 
+		Matrix4x4 Mat = Matrix4x4.TRS(this.transform.position, this.transform.rotation, new Vector3(1,1,1)); 
 		Vector3 A = new Vector3(1,0,0);
 		A = Mat.MultiplyPoint(A);
 

@@ -331,9 +331,9 @@ public class DynamicReplication : MonoBehaviour
 						
 						bool Match = false;
 						
-						// The offset is added to the top vertex's z here, while Create shifts each
-						// following copy by +Offset in Z.
-						if (CloseEnough(SVertices[i].x, SVertices[i].z, SVertices[j].x, (SVertices[j].z + Offset)))
+						// The top vertex's z less the offset meets the bottom one, as Create shifts
+						// each following copy by +Offset in Z.
+						if (CloseEnough(SVertices[i].x, SVertices[i].z, SVertices[j].x, (SVertices[j].z - Offset)))
 						{
 							Match = true;
 						}
@@ -378,9 +378,9 @@ public class DynamicReplication : MonoBehaviour
 		}
 		
 		// The existing shared mesh is reused and cleared, so repeated Create calls rewrite one
-		// asset instead of making a new mesh each time.
+		// asset instead of making a new mesh each time; the source mesh itself is never reused.
 		Mesh NewMesh = MF.sharedMesh;
-		if (NewMesh == null)
+		if (NewMesh == null || NewMesh == MeshToReplicate)
 		{
 			NewMesh = new Mesh();
 			
@@ -547,11 +547,10 @@ public class DynamicReplication : MonoBehaviour
 					}
 					
 					//Is Weld Point (2)
-					if (WeldLookup.ContainsKey(vIndex))
+					if (WeldLookup.ContainsKey(vIndex) && ReplicationCount >= 1)
 					{
-						// A kept bottom-seam vertex reuses the previous copy's top-seam vertex;
-						// for the first point, with no whole copy before it, this index can fall
-						// before this mesh's own vertices.
+						// A kept bottom-seam vertex reuses the previous whole copy's top-seam
+						// vertex; with no whole copy at this point it keeps its own.
 						Conversion.Add(vIndex, OriginalSize - SVertices.Length + WeldLookup[vIndex]);
 					}
 					else
@@ -597,21 +596,21 @@ public class DynamicReplication : MonoBehaviour
 					if (Match == 3)
 					{
 						int AddItem = Conversion[Tris[tIndex]];
-						if (WeldLookup.ContainsKey(Tris[tIndex]))
+						if (WeldLookup.ContainsKey(Tris[tIndex]) && ReplicationCount >= 1)
 						{
 							AddItem = OriginalSize - SVertices.Length + WeldLookup[Tris[tIndex]];
 						}
 						Triangles.Add(AddItem);
 						
 						AddItem = Conversion[Tris[tIndex + 1]];
-						if (WeldLookup.ContainsKey(Tris[tIndex + 1]))
+						if (WeldLookup.ContainsKey(Tris[tIndex + 1]) && ReplicationCount >= 1)
 						{
 							AddItem = OriginalSize - SVertices.Length + WeldLookup[Tris[tIndex + 1]];
 						}
 						Triangles.Add(AddItem);
 						
 						AddItem = Conversion[Tris[tIndex + 2]];
-						if (WeldLookup.ContainsKey(Tris[tIndex + 2]))
+						if (WeldLookup.ContainsKey(Tris[tIndex + 2]) && ReplicationCount >= 1)
 						{
 							AddItem = OriginalSize - SVertices.Length + WeldLookup[Tris[tIndex + 2]];
 						}
@@ -809,8 +808,8 @@ public class DynamicReplication : MonoBehaviour
 									Normals.Add(SNormals[C]);
 									int GoodD = Vertices.Count - 1;
 									
-									Triangles.Add(GoodC);
 									Triangles.Add(GoodD);
+									Triangles.Add(GoodC);
 									Triangles.Add(B);
 									
 									Triangles.Add(A);
@@ -914,7 +913,7 @@ public class DynamicReplication : MonoBehaviour
 			//--------------
 			
 			//Update to the next spot
-			Matrix4x4 New = Matrix4x4.TRS(new Vector3(0, remain, 0), Quaternion.identity, Scale);
+			Matrix4x4 New = Matrix4x4.TRS(new Vector3(0, remain * ItemLength, remain * Offset), Quaternion.identity, Scale);
 			
 			Mat = Mat * New;
 			

@@ -78,7 +78,7 @@ public class DynamicReplicationPoint : MonoBehaviour
 		Gizmos.color = Color.yellow;
 		
 		// Yellow line one unit along the point's local X, showing its orientation.
-		Matrix4x4 Pos = Matrix4x4.TRS(transform.position, transform.localRotation, new Vector3(1, 1, 1));
+		Matrix4x4 Pos = Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1, 1, 1));
 		
 		Vector3 DrawPoint = new Vector3(1, 0, 0);
 		

@@ -232,7 +232,7 @@ public class DynamicSplineReplication : MonoBehaviour
         if (Math.Round(MaxLowS1 - MinLowS1,EdgeEnvelope) == Math.Round(MaxHighS1 - MinHighS1,EdgeEnvelope))
         {
             // The offset is the z shift between the two edges' lowest points. Top vertices are
-            // compared at z+Offset.
+            // compared at z-Offset.
             Offset = MinHighS1 - MinLowS1;
             Debug.Log("Weld Offset: " + Offset);
 
@@ -259,7 +259,7 @@ public class DynamicSplineReplication : MonoBehaviour
 
 
                         //CLAMP X + Z
-                        if (CloseEnough(SVertices[i].x, SVertices[i].z, SVertices[j].x, SVertices[j].z+Offset))
+                        if (CloseEnough(SVertices[i].x, SVertices[i].z, SVertices[j].x, SVertices[j].z-Offset))
                         {
                             m = true;
                         }
@@ -593,11 +593,11 @@ public class DynamicSplineReplication : MonoBehaviour
         }
 
         //Generate Partials
-        DrawPoint Last = DPs[DPs.Count - 1];
+        DrawPoint Last = DPs.Count > 0 ? DPs[DPs.Count - 1] : null;
         // PartialAddition scales Last.A.Strength twice. Example: segment length 10, strength 1,
         // item length 2 gives 10*0.1/2 = 0.5 added to the last draw parameter.
-        float PartialAddition = (((Last.B.transform.position - Last.A.transform.position).magnitude * (0.05f * (Last.A.Strength + Last.A.Strength))) / ItemLength);
-        float PartialIndex = Last.Perc + PartialAddition;
+        float PartialAddition = Last == null ? 0 : (((Last.B.transform.position - Last.A.transform.position).magnitude * (0.05f * (Last.A.Strength + Last.A.Strength))) / ItemLength);
+        float PartialIndex = Last == null ? 0 : Last.Perc + PartialAddition;
 
         // Parameters above 1 would extrapolate past the segment end, so the value is clamped.
         if (PartialIndex > 1)
@@ -605,7 +605,7 @@ public class DynamicSplineReplication : MonoBehaviour
             PartialIndex = 1;
         }
 
-        if (GeneratePartials == true)
+        if (GeneratePartials == true && Last != null)
         {
 
 
@@ -631,7 +631,7 @@ public class DynamicSplineReplication : MonoBehaviour
             }
             else
             {
-                Angle = Quaternion.LookRotation(Loc1 - Loc2, base.transform.up);
+                Angle = Quaternion.LookRotation(Loc2 - Loc1, base.transform.up);
             }
             
             
@@ -649,8 +649,9 @@ public class DynamicSplineReplication : MonoBehaviour
 
 
             float CutDistance = DPs[DPs.Count - 1].Perc;
-            // HelperE is always 0 here, so CutHeight equals the mesh's min.y. Only vertices on the
-            // bottom edge pass the cut test below.
+            // HelperE is the share of an item left after the last draw point, so the partial copy
+            // keeps the vertices up to that height.
+            HelperE = (TotalCut - CutPos) / ItemLength;
             float CutHeight = (HelperE * ItemLength) + MeshToReplicate.bounds.min.y;
 
             Vector3 Cut1 = SplineSolver(Point1.transform, Point1.Strength, A.transform, A.Strength, CutDistance);

@@ -7,6 +7,18 @@ public class MeshTests
 	static Mesh MeshOf(string name) { return Scene.Object(name).GetComponent<MeshFilter>().sharedMesh; }
 	static int DistinctPositions(Mesh m) { return m.vertices.Select(v => v.ToString("F3")).Distinct().Count(); }
 
+	/// <summary>The pipe section twice as long, its top seam shifted 0.5 along z, each side's first triangle starting at its top corner.</summary>
+	static Mesh Slanted()
+	{
+		Mesh slanted = PlantScene.Section(8, 0.4f);
+		slanted.vertices = slanted.vertices.Select(v => new Vector3(v.x, v.y * 2, v.z + v.y * 0.5f)).ToArray();
+		int[] t = slanted.triangles;
+		for(int i = 0; i < t.Length; i += 6)
+			t = t.Take(i).Concat(new[] { t[i + 2], t[i], t[i + 1] }).Concat(t.Skip(i + 3)).ToArray();
+		slanted.triangles = t;
+		return slanted;
+	}
+
 	[Fact]
 	public void DynamicPipelineSweepsRingsAlongStraightAndNinetyPoints()
 	{
@@ -35,6 +47,9 @@ public class MeshTests
 		Host.Frame();
 		m = MeshOf("Bypass Pipe");
 		Assert.InRange(m.bounds.max.x, 34, 36);
+		GameObject copy = (GameObject)Object.Instantiate(Scene.Object("Bypass Pipe"));
+		Host.Frame();
+		Assert.NotSame(m, copy.GetComponent<MeshFilter>().sharedMesh);
 	}
 
 	[Fact]
@@ -49,6 +64,27 @@ public class MeshTests
 		Assert.Equal(0, m.bounds.max.z, 3);
 		Assert.Equal(8 * (8 + 1), DistinctPositions(m));
 		Assert.Equal(m.vertexCount, m.uv.Length);
+
+		Mesh slanted = Slanted();
+		GameObject g = new GameObject("Slanted Main");
+		rep = g.AddComponent<DynamicReplication>();
+		rep.MeshToReplicate = slanted;
+		g.AddComponent<MeshFilter>().sharedMesh = slanted;
+		rep.RepPoint = new[] { new ReplicationPoint { size = 1 }, new ReplicationPoint { size = 2 }, new ReplicationPoint { size = 3 } };
+		Assert.DoesNotContain("Exception", Scene.Log(() => Host.Frame()));
+		Assert.Equal(8, rep.WeldLookup.Count);
+		m = g.GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(16, slanted.vertexCount);
+		Assert.Equal(-6, m.bounds.min.z, 3);
+		Assert.All(m.triangles, i => Assert.InRange(i, 0, m.vertexCount - 1));
+		Vector3[] mv = m.vertices;
+		int[] mt = m.triangles;
+		for(int i = 0; i < mt.Length; i += 3)
+		{
+			Vector3 a = mv[mt[i]], b = mv[mt[i + 1]], c = mv[mt[i + 2]];
+			Vector3 mid = (a + b + c) / 3, n = Vector3.Cross(b - a, c - a);
+			Assert.True(n.magnitude < 0.001f || Vector3.Dot(n, new Vector3(mid.x, mid.y + mid.z * 0.25f, 0)) > 0, "triangle " + i / 3 + " faces inward");
+		}
 	}
 
 	[Fact]
@@ -62,6 +98,19 @@ public class MeshTests
 		Scene.Object("Air Point 3").transform.position = new Vector3(-15, 1, 45);
 		Host.Frame();
 		Assert.InRange(MeshOf("Combustion Air Main").bounds.max.x, -15.5f, -14);
+		Mesh air = MeshOf("Combustion Air Main");
+		Vector3[] av = air.vertices;
+		int[] at = air.triangles;
+		for(int i = 0; i < at.Length; i += 3)
+			Assert.True(Vector3.Cross(av[at[i + 1]] - av[at[i]], av[at[i + 2]] - av[at[i]]).magnitude > 0.001f, "triangle " + i / 3 + " is flat");
+
+		DynamicSplineReplication srep = Scene.Object("Combustion Air Main").GetComponent<DynamicSplineReplication>();
+		srep.MeshToReplicate = Slanted();
+		srep.Rebuild();
+		Assert.Equal(8, srep.WeldLookup.Count);
+		Scene.Object("Air Point 2").transform.position = new Vector3(-35, 1, 30.5f);
+		Scene.Object("Air Point 3").transform.position = new Vector3(-35, 1, 31);
+		Assert.DoesNotContain("Exception", Scene.Log(() => Host.Frame()));
 	}
 
 	[Fact]
