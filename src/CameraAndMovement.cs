@@ -788,9 +788,9 @@ public class CameraAndMovement : MonoBehaviour
         if (Mode == ControlMethod.Touchscreen2)
         {
 
-            // Integer division: both screen sizes are ints, so the ratio is truncated. Example:
-            // 1920/1080 gives 1.
-            float Ratio = Screen.width / Screen.height;
+            // Integer division: both screen sizes are ints, so the ratio is truncated, and held at
+            // 1 or more so a portrait screen keeps its pads. Example: 1920/1080 gives 1.
+            float Ratio = Mathf.Max(1, Screen.width / Screen.height);
 
             // Pad size comes from screen height. Example: a height of 1080 gives Zone 180, XMod
             // 90, YMod 45 and Inset 135.

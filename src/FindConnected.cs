@@ -98,7 +98,7 @@ public class FindConnected : Interaction
 						Vector2 Size = new Vector2(GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name)).x, GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name)).y);
 						// GUI.Label uses screen space with y down, while WorldToScreenPoint gives
 						// y up, so y is flipped and the label sits 20 pixels above the point.
-						GUI.Label(new Rect(P.x - Size.x / 2, Screen.height - (P.y + 20 + Size.y), Size.x, Size.y), IPO[i].Name, Skin.GetStyle("IsolationPoint"));
+						GUI.Label(new Rect(P.x - Size.x / 2, Screen.height - (P.y + 20 + Size.y), Size.x, Size.y), IPO[i].Name, GUI.skin.GetStyle("IsolationPoint"));
 					}
 				}
 			}

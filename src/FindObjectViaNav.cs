@@ -29,9 +29,9 @@ public class FindObjectViaNav : Interaction
 	
 	public override void Interact (Interactor I)
 	{
-		// A previous route from this component exists, so the old marker object is removed and the
-		// menu starts over.
-		if (Route != null)
+		// A previous route from this component exists, so on the first click the old marker object
+		// is removed and the menu starts over.
+		if (Route != null && I.ActiveSubItem == -1)
 		{
 			Name = "Find...";
 			
@@ -97,6 +97,8 @@ public class FindObjectViaNav : Interaction
 		// teleporter or route holder.
 		if (GO != null)
 		{
+			if (FRoute != null)
+				FRoute.Cancel();
 			Destroy(GO);
 		}
 		GO = new GameObject("Teleporter");
@@ -113,6 +115,8 @@ public class FindObjectViaNav : Interaction
 	{
 		if (GO != null)
 		{
+			if (FRoute != null)
+				FRoute.Cancel();
 			Destroy(GO);
 		}
 		GO = new GameObject("Navigation");
@@ -139,6 +143,8 @@ public class FindObjectViaNav : Interaction
 	{
 		if (GO != null)
 		{
+			if (Route != null)
+				Route.Cancel();
 			Destroy(GO);
 		}
 		GO = new GameObject("Navigation");

@@ -32,8 +32,8 @@ public class FlyRoute : MonoBehaviour, EscapableAction
 	// Use this for initialization
 	void Start () {
 		
-		// CreatePath leaves PathToFollow non-null even when no route is found, so the guard below
-		// does not stop a failed search; only a found path also locks camera control.
+		// CreatePath leaves PathToFollow null when no route is found; only a found path also locks
+		// camera control.
 		CreatePath(Destination);
 		if (PathToFollow ==null)return;
 		// The height of the camera above the ground is taken from its world y here and added to
@@ -66,6 +66,7 @@ public class FlyRoute : MonoBehaviour, EscapableAction
 	
 	// Update is called once per frame
 	void Update () {
+		if (PathToFollow == null) return;
 		// Distance is in world units along the current segment; Speed is units per second.
 		Distance += Speed * Time.deltaTime;
 		
@@ -203,6 +204,7 @@ public class FlyRoute : MonoBehaviour, EscapableAction
 	
 	public void Cancel() {
 		CameraAndMovement.UnlockControl (this.gameObject);	
+		Escapable.RemoveEscapable (this);
 	}
 	
 	//Create the path from various sources.  First...does it exist, second, use approx, and 
@@ -214,6 +216,7 @@ public class FlyRoute : MonoBehaviour, EscapableAction
 		PathToFollow = new NavMeshPath();
 		if (!GetPathTo(PathToFollow,Destination)) {
 			Debug.LogError("Unable To Find Route!");
+			PathToFollow = null;
 			return;
 		}
 		

@@ -755,7 +755,7 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
 			Rect R = new Rect(PopupRect.x * ZoomLevel, Screen.height - PopupRect.y * ZoomLevel - (PopupRect.height * ZoomLevel), PopupRect.width * ZoomLevel, PopupRect.height * ZoomLevel); 
 			Cam.Blockout(R);
 
-            if(Int.Subs.Count != 0)
+            if(Int != null && Int.Subs.Count != 0)
             {
                 R = new Rect(SubMenuRect.x * ZoomLevel, Screen.height - SubMenuRect.y * ZoomLevel - (SubMenuRect.height * ZoomLevel), SubMenuRect.width * ZoomLevel, SubMenuRect.height * ZoomLevel);
                 Cam.Blockout(R);

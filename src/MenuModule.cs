@@ -492,6 +492,8 @@ public class MenuSearch : MenuModule
 							IsInteractive = true;
 							Int = new Interactor(Chosen.gameObject);
 						}
+						else
+							ShowInteractionMenu = false;
 					}
 					GUI.Label (new Rect(Screen.width-(width+20)-200,y,195,30),I.Description, r2);
 					y+= 30;
@@ -601,6 +603,11 @@ public class MenuSearch : MenuModule
 					{
 						Route.Cancel();
 						Object.Destroy(Route.gameObject);
+					}
+					if(FRoute != null)
+					{
+						FRoute.Cancel();
+						Object.Destroy(FRoute.gameObject);
 					}
 					
 					FRoute = Nav.AddComponent<FlyRoute>();

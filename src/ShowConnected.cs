@@ -178,7 +178,7 @@ public class ShowConnected : Interaction, EscapableAction
 						{
 							GUI.color = Color.black;
 							Vector2 Size = new Vector2(GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name)).x, GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name)).y);
-							GUI.Label(new Rect(P.x - Size.x / 2, Screen.height - (P.y + 20 + Size.y), Size.x, Size.y), IPO[i].Name, Skin.GetStyle("IsolationPoint"));
+							GUI.Label(new Rect(P.x - Size.x / 2, Screen.height - (P.y + 20 + Size.y), Size.x, Size.y), IPO[i].Name, GUI.skin.GetStyle("IsolationPoint"));
 							GUI.DrawTexture(new Rect(P.x - 15, Screen.height - (P.y + 20), 30, 20), DetailPointer);
 						}
 					}

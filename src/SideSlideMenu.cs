@@ -85,12 +85,11 @@ public class SideSlideMenu : MonoBehaviour {
 		//Check block out
 		if(SlideInTimer != null)
 		{
-			// The panel box is placed with the raw timer percentage, but the tab uses the smoothed
-			// value to match where OnGUI draws it.
-			Rect Box = new Rect(Screen.width-Width*SlideInTimer.Percentage,0,Width+10,Screen.height);
+			// The panel box and the tab use the smoothed value to match where OnGUI draws them.
+			float p = Mathf.SmoothStep(0,1, SlideInTimer.Percentage);
+			Rect Box = new Rect(Screen.width-Width*p,0,Width+10,Screen.height);
 			Cam.Blockout(Box);
 
-			float p = Mathf.SmoothStep(0,1, SlideInTimer.Percentage);
 			Rect Lever = new Rect ((Screen.width-Tab.width)-Width*p,(Screen.height-Tab.height),Tab.width,Tab.height);
 			Cam.Blockout(Lever);
 		}
@@ -160,11 +159,10 @@ public class SideSlideMenu : MonoBehaviour {
 				if(Mod.IsActive())
 				{
 					//Add title height
+					// Each active module adds 40 for its title row; collapsed bodies add nothing.
+					Height += 40;
 					if(Mod.Timer != null)
 					{
-						// Each active module with a timer adds 40 for its title row; collapsed
-						// bodies add nothing.
-						Height += 40;
 						if(Mod.Timer != null && Mod.Timer.State != Timer.TimerState.low)
 						{
 							Height += Mod.GetHeight();

@@ -235,11 +235,6 @@ public class ReverseLinearTimer : Timer {
 //Smoothstep based timer
 public class SmoothTimer : Timer {
 	
-	/// <summary>
-	/// Hide the base fields; code reading the timer through a Timer reference sees the base
-	/// Percentage, not this one.
-	/// </summary>
-	public float			Percentage;
 	public bool				Done;
 	
 	public	SmoothTimer(float Dur) {
@@ -247,8 +242,6 @@ public class SmoothTimer : Timer {
 		StartTime = Time.time;
 	}
 	
-	public float			StartTime= -1;
-	public float			Duration = 1.0f;
 	public override bool Update () {
 		
 		if (StartTime == -1)return false;

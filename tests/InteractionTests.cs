@@ -37,6 +37,8 @@ public class InteractionTests
 		Assert.False(Host.QuitRequested);
 		Host.Key(KeyCode.Escape);
 		Assert.True(Host.QuitRequested);
+		Camera.main.GetComponent<IndustrialUI>().ColliderLayer = Physics.DefaultRaycastLayers;
+		Assert.DoesNotContain("Exception", Scene.Log(() => { Scene.ClickOn("Floor"); Host.Frame(); }));
 	}
 
 	[Fact]

@@ -18,9 +18,9 @@ public class MenuTests
 		Host.Run(0.6f);
 	}
 
-	static void Search(string text)
+	static void Search(string text, bool open = true)
 	{
-		OpenMenu();
+		if(open) OpenMenu();
 		if(!Host.Screen.Any(d => d.Kind == "TextField")) Section("Search");
 		GUI.Drawn field = Host.Screen.Single(d => d.Kind == "TextField");
 		Host.Click(field.Rect.center.x, field.Rect.center.y);
@@ -163,6 +163,11 @@ public class MenuTests
 		Host.Run(3);
 		Assert.False(Camera.main.GetComponent<CharacterMotor>().enabled);
 		Assert.True(Camera.main.transform.position.z > -25 + 5);
+		Search("stove 1 hot blast v");
+		Scene.Click("Stove 1 Hot Blast Valve");
+		Scene.Click("Find");
+		Scene.Click("Walk To");
+		Assert.Single(Object.FindObjectsOfType(typeof(FlyRoute)));
 		Host.Run(20);
 		Assert.True(Camera.main.GetComponent<CharacterMotor>().enabled);
 		Vector3 p = Camera.main.transform.position;
@@ -211,6 +216,15 @@ public class MenuTests
 		Assert.True(Scene.Shows("Vents cold blast to atmosphere"));
 		Assert.True(Scene.Shows("Position = Open"));
 		Assert.DoesNotContain(Host.Screen, d => d.Text.StartsWith("Temperature = "));
+		Host.Key(KeyCode.Escape);
+		Host.Run(1);
+		Search("bleeder");
+		Scene.Click("Cold Blast Bleeder");
+		Scene.Click("Interact");
+		Assert.True(Scene.Shows("Close Bleeder"));
+		Search("control room", false);
+		Scene.Click("Control Room");
+		Assert.False(Scene.Shows("Close Bleeder"));
 	}
 
 	[Fact]
@@ -229,9 +243,10 @@ public class MenuTests
 	public void ShowConnectedHighlightsFeedsLabelsIsolationPointsAndReturns()
 	{
 		Scene.Start();
+		Scene.Object("Stove 2").GetComponent<ShowConnected>().Skin = null;
 		Interactor stove = new Interactor(Scene.Object("Stove 2"));
 		stove.Interact("Show Connections");
-		Host.Run(1.2f);
+		Assert.DoesNotContain("Exception", Scene.Log(() => Host.Run(1.2f)));
 		Assert.True(Scene.Shows("View Connections To Stove 2"));
 		Assert.Equal("Connection", Scene.Object("Cold Blast").renderer.sharedMaterial.name);
 		Assert.Equal("Connection", Scene.Object("Stove 2 Hot Blast Valve").renderer.sharedMaterial.name);
@@ -257,8 +272,9 @@ public class MenuTests
 	public void FindConnectedFadesIsolationPointLabelsInAndOutWithTheUILocked()
 	{
 		Scene.Start();
+		Scene.Object("Stove 2").GetComponent<FindConnected>().Skin = null;
 		new Interactor(Scene.Object("Stove 2")).Interact("Show Isolation Points");
-		Host.Run(0.5f);
+		Assert.DoesNotContain("Exception", Scene.Log(() => Host.Run(0.5f)));
 		Assert.True(Scene.Shows("Hot Blast Valve"));
 		Assert.True(CameraAndMovement.isUIActive());
 		Host.Run(2);
@@ -293,5 +309,22 @@ public class MenuTests
 		stove.Interact("Find...");
 		Host.Run(0.5f);
 		Assert.NotNull(Scene.Object("Navigation Line Renderer"));
+		Camera.main.transform.position = new Vector3(0, 2, -20);
+		stove.Interact("Find...");
+		stove.ActiveSubItem = 0;
+		stove.Interact("Find...");
+		stove.ActiveSubItem = 1;
+		stove.Interact("Find...");
+		Host.Run(0.5f);
+		Assert.False(Camera.main.GetComponent<CharacterMotor>().enabled);
+		stove.Interact("Find...");
+		stove.ActiveSubItem = 0;
+		stove.Interact("Find...");
+		stove.ActiveSubItem = 2;
+		stove.Interact("Find...");
+		Host.Run(1.5f);
+		Assert.True(Camera.main.GetComponent<CharacterMotor>().enabled);
+		Host.Key(KeyCode.Escape);
+		Assert.True(Host.QuitRequested);
 	}
 }
