@@ -208,6 +208,7 @@ public class MoveToWithFocus : MonoBehaviour {
 	
 	private void Finish () {
 		if (WasLookEnabled) CameraAndMovement.Enable();
+		if (WasMovementEnabled) CameraAndMovement.EndControl();
 		StartTime = -1;
 	}
 	

@@ -157,9 +157,10 @@ public class focus : ScriptStep {
 	
 	public override void Begin ()
 	{
-		// An empty or "none" target clears focus without finishing the step.
+		// An empty or "none" target clears focus.
 		if (Target == string.Empty || Target == "none") {
 			Parent.FocusedObject = null;
+			Finished();
 			return;
 		}
 		Parent.FocusedObject = GameObject.Find(Target);

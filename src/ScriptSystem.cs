@@ -348,7 +348,9 @@ public class ScriptSystem : MonoBehaviour
 			Camera.main.animation.Stop();
 		}
 		
-		Destroy(CameraOrigin);
+		// A walk back still heads for the origin, so it is kept then.
+		if(!CameraControl || CameraReturn != CameraOnFinish.walkback)
+			Destroy(CameraOrigin);
 		
 	}
 	
@@ -370,7 +372,7 @@ public class ScriptSystem : MonoBehaviour
 			
 			scriptDoc.LoadXml(ScriptName.Substring(1));
 			
-			StepList = scriptDoc.ChildNodes[0].ChildNodes;
+			StepList = scriptDoc.DocumentElement.ChildNodes;
 			return;
 		}
 		
@@ -401,10 +403,10 @@ public class ScriptSystem : MonoBehaviour
 		{
 			XmlElement BlockDummy = doc.CreateElement("block");
 			
-			doc.ChildNodes[0].AppendChild(BlockDummy);	
+			doc.DocumentElement.AppendChild(BlockDummy);	
 		}
 		
-		StepList = doc.ChildNodes[0].ChildNodes;
+		StepList = doc.DocumentElement.ChildNodes;
 	}
 	
 	// Proceed To The Next Step (or Stop?)

@@ -17,6 +17,7 @@ public class playanimation : ScriptStep {
 	/// A hidden target is shown for the animation and hidden again on Reset.
 	/// </summary>
 	public override void Begin () {
+		State = 0;
 		TargetObject = Parent.GetObjectByName(Target);
 		if (TargetObject == null) {
 			Debug.LogWarning("Object '" + Target + "' Could Not Be Found");

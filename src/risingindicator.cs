@@ -39,7 +39,7 @@ public class risingindicator : ScriptStep
 		// of rise.
 		float Range = Extent.y - Extent.x;
 		
-		PositionFrom = Targ.renderer.bounds.center;
+		PositionFrom = Targ.renderer != null ? Targ.renderer.bounds.center : Targ.transform.position;
 		PositionTo = new Vector3(PositionFrom.x,PositionFrom.y+Range,PositionFrom.z);
 		Clone.transform.position = PositionFrom;
 		

@@ -56,6 +56,10 @@ public class ScriptTests
 		Host.Run(0.2f);
 		Assert.False(Scene.Shows("Skipped"));
 		Assert.True(Scene.Shows("Next"));
+
+		ScriptSystem.RunScript("<?xml version=\"1.0\"?><script><comment text=\"Declared\"/><waitforclick/></script>").CameraControl = false;
+		Host.Run(0.2f);
+		Assert.True(Scene.Shows("Declared"));
 	}
 
 	[Fact]
@@ -95,6 +99,12 @@ public class ScriptTests
 		Host.Run(0.1f);
 		lost.Stop();
 		Assert.False(lost.Playing);
+
+		Run("<movecamera target=\"Stove 1\" offset=\"0,2,-10\"/><delay duration=\"60\"/>");
+		Host.Run(0.5f);
+		Assert.False(Camera.main.GetComponent<CharacterMotor>().enabled);
+		Host.Run(30);
+		Assert.True(Camera.main.GetComponent<CharacterMotor>().enabled);
 	}
 
 	[Fact]
@@ -124,6 +134,7 @@ public class ScriptTests
 		Assert.False(marks.Playing);
 		Assert.Equal(1, Host.Objects.Count(g => g.name.StartsWith("Arrow")));
 		Assert.Equal(0, Scene.Object("Stove 1 Hot Blast Valve").renderer.material.color.a);
+		Assert.DoesNotContain("Exception", Scene.Log(() => { Run("<risingindicator target=\"Stove Area\" with=\"Markers/Arrow\" duration=\"1\"/><waitforclick/>"); Host.Run(0.5f); }));
 
 		Run("<deactivate target=\"Maintenance Platform\"/><disable target=\"Cold Blast Bleeder\"/>" +
 			"<behaviour target=\"Positioner\" script=\"Documentation\" enable=\"no\"/>");
