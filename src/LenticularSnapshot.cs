@@ -25,7 +25,6 @@ public class LenticularSnapshot : MonoBehaviour {
     /// to capture.
     /// </summary>
     private int SnapNumber = -2;
-    private bool Captured = false;
     public int Shots=12;
     // Use this for initialization
     void Start () {
@@ -34,6 +33,12 @@ public class LenticularSnapshot : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
+        // A shot was captured last frame; the camera moves on only now, since the image is taken
+        // at the end of the frame.
+        if (SnapNumber >= 0)
+        {
+            NextSnapshot();
+        }
 		if (Input.GetKeyDown(KeyCode.F1))
 		{
 			
@@ -69,13 +74,7 @@ public class LenticularSnapshot : MonoBehaviour {
                 NextSnapshot();
             }
         }
-        // One shot is captured every frame until the set is done; the camera moves on in the frame
-        // after each capture, since the image is taken at the end of the frame.
-        if (Captured)
-        {
-            Captured = false;
-            NextSnapshot();
-        }
+        // One shot is captured every frame until the set is done.
         if (SnapNumber >= 0)
         {
             string Fun = Folder;
@@ -99,7 +98,7 @@ public class LenticularSnapshot : MonoBehaviour {
             Fun = Fun + (SnapNumber+1);
             Fun += ".png";
             Application.CaptureScreenshot(Fun,2);
-            Captured = true; // auto move to next position next frame
+            // The move to the next position follows at the start of the next frame.
         }
 	}
 
