@@ -29,6 +29,17 @@ public class MenuTests
 		Host.Frame();
 	}
 
+	/// <summary>Opens the Find... list, then picks each sub item in turn.</summary>
+	static void Find(Interactor stove, params int[] subItems)
+	{
+		stove.Interact("Find...");
+		foreach(int item in subItems)
+		{
+			stove.ActiveSubItem = item;
+			stove.Interact("Find...");
+		}
+	}
+
 	/// <summary>No two of the menu's buttons lie over each other.</summary>
 	static void NothingOverlaps()
 	{
@@ -302,26 +313,14 @@ public class MenuTests
 		Assert.Equal(2, p.y, 3);
 		Assert.InRange(Vector2.Distance(new Vector2(p.x, p.z), new Vector2(0, 15)), 1, 5);
 		Assert.True(Vector3.Angle(Camera.main.transform.forward, new Vector3(0, 3, 15) - p) < 1);
-		stove.Interact("Find...");
-		stove.ActiveSubItem = 1;
-		stove.Interact("Find...");
-		stove.ActiveSubItem = 0;
-		stove.Interact("Find...");
+		Find(stove, 1, 0);
 		Host.Run(0.5f);
 		Assert.NotNull(Scene.Object("Navigation Line Renderer"));
 		Camera.main.transform.position = new Vector3(0, 2, -20);
-		stove.Interact("Find...");
-		stove.ActiveSubItem = 0;
-		stove.Interact("Find...");
-		stove.ActiveSubItem = 1;
-		stove.Interact("Find...");
+		Find(stove, 0, 1);
 		Host.Run(0.5f);
 		Assert.False(Camera.main.GetComponent<CharacterMotor>().enabled);
-		stove.Interact("Find...");
-		stove.ActiveSubItem = 0;
-		stove.Interact("Find...");
-		stove.ActiveSubItem = 2;
-		stove.Interact("Find...");
+		Find(stove, 0, 2);
 		Host.Run(1.5f);
 		Assert.True(Camera.main.GetComponent<CharacterMotor>().enabled);
 		Host.Key(KeyCode.Escape);
