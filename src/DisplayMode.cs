@@ -40,6 +40,8 @@ public class DisplayMode : MonoBehaviour
 	void Start () 
 	{
 		MeshRenderer mr = this.GetComponent<MeshRenderer>();
+		if(mr == null)
+			return;
 
 		// Stores the renderer's own materials so they can be restored after a mode change.
 		Normal= mr.materials;

@@ -768,7 +768,7 @@ public class DisplayModeBase : MonoBehaviour {
 						if(M.Name == ModeName && M.enabled)
 						{
 							D = M;
-							GetRegion(Renderer.transform);
+							GetRegion(List[i].transform);
 							break;
 						}	
 					}

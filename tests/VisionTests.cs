@@ -16,7 +16,8 @@ public class VisionTests
 		GameObject gauge = new GameObject("Blast Gauge");
 		gauge.tag = "Visualisation";
 		PlantScene.Var(gauge, "Temperature", "1500", "{0} Deg C", 800, 2000);
-		Host.Frame();
+		gauge.AddComponent<DisplayMode>().Name = "Temperature";
+		Assert.DoesNotContain("Exception", Scene.Log(() => Host.Frame()));
 		Scene.Object("Plant Rules").SetActive(false);
 		Scene.Object("Stove 1 Hot Blast Outlet").renderer.receiveShadows = false;
 		Assert.DoesNotContain("Exception", Scene.Log(() => { Host.Key(KeyCode.F5); Host.Run(1); }));
