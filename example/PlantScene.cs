@@ -213,7 +213,7 @@ public static class PlantScene
 		return g.transform;
 	}
 
-	static DisplayMode Mode(GameObject g, string name, DisplayMode.Visibility visible, Material mat = null)
+	public static DisplayMode Mode(GameObject g, string name, DisplayMode.Visibility visible, Material mat = null)
 	{
 		g.tag = "Visualisation";
 		DisplayMode m = g.AddComponent<DisplayMode>();

@@ -14,9 +14,8 @@ public class VisionTests
 		PlantScene.Options = new PlantScene.Settings();
 		PlantScene.Build();
 		GameObject gauge = new GameObject("Blast Gauge");
-		gauge.tag = "Visualisation";
 		PlantScene.Var(gauge, "Temperature", "1500", "{0} Deg C", 800, 2000);
-		gauge.AddComponent<DisplayMode>().Name = "Temperature";
+		PlantScene.Mode(gauge, "Temperature", DisplayMode.Visibility.always);
 		Assert.DoesNotContain("Exception", Scene.Log(() => Host.Frame()));
 		Scene.Object("Plant Rules").SetActive(false);
 		Scene.Object("Stove 1 Hot Blast Outlet").renderer.receiveShadows = false;
