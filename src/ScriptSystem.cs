@@ -80,7 +80,7 @@ public class ScriptSystem : MonoBehaviour
 			Host = Camera.main.gameObject;
 		}
 		
-		ScriptSystem script = Host.AddComponent<ScriptSystem>() as ScriptSystem;
+		ScriptSystem script = Host.AddComponent<ScriptSystem>();
 	
 		script.FocusedObject = Target;
 		script.ScriptName = ScriptName;
@@ -100,7 +100,7 @@ public class ScriptSystem : MonoBehaviour
 	{
 		GameObject Host = Camera.main.gameObject;
 		
-		ScriptSystem script = Host.AddComponent<ScriptSystem>() as ScriptSystem;
+		ScriptSystem script = Host.AddComponent<ScriptSystem>();
 	
 		script.FocusedObject = null;
 		script.ScriptName = "*"+ScriptContent;
@@ -120,7 +120,7 @@ public class ScriptSystem : MonoBehaviour
 	{
 		GameObject Host = Camera.main.gameObject;
 		
-		ScriptSystem script = Host.AddComponent<ScriptSystem>() as ScriptSystem;
+		ScriptSystem script = Host.AddComponent<ScriptSystem>();
 	
 		script.FocusedObject = null;
 		script.StepList = Node.ChildNodes;

@@ -31,14 +31,14 @@ public class disablevision : ScriptStep
 	/// </summary>
 	private void DisableVision(GameObject GO)
 	{
-		SharedVariable[] Comps = (SharedVariable[])GO.GetComponents<SharedVariable>();
+		SharedVariable[] Comps = GO.GetComponents<SharedVariable>();
 		
 		foreach(SharedVariable S in Comps)
 		{
 			S.Visible = false;
 		}
 		
-		DisplayMode[] M = (DisplayMode[])GO.GetComponents<DisplayMode>();
+		DisplayMode[] M = GO.GetComponents<DisplayMode>();
 		
 		foreach(DisplayMode Mo in M)
 		{

@@ -26,14 +26,14 @@ public class enablevision : ScriptStep
 	
 	private void EnableVision(GameObject GO)
 	{
-		SharedVariable[] Comps = (SharedVariable[])GO.GetComponents<SharedVariable>();
+		SharedVariable[] Comps = GO.GetComponents<SharedVariable>();
 		
 		foreach(SharedVariable S in Comps)
 		{
 			S.Visible = true;
 		}
 		
-		DisplayMode[] M = (DisplayMode[])GO.GetComponents<DisplayMode>();
+		DisplayMode[] M = GO.GetComponents<DisplayMode>();
 		
 		foreach(DisplayMode Mo in M)
 		{
