@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using System.Collections.Generic;
-using UnityEngine;
 
 [AddComponentMenu("Camera-Control/iiiSite Camera Control")]
 public class CameraAndMovement : MonoBehaviour

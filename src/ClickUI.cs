@@ -82,7 +82,7 @@ public class ClickUI : MonoBehaviour
 				}
 			}
 		 
-        	Rect PopupArea = new Rect((int)(Screen.width/3*2), 0, (int)(Screen.width/3), Screen.height);
+        	Rect PopupArea = new Rect(Screen.width/3*2, 0, Screen.width/3, Screen.height);
         	GUI.color = new Color(1f,1f,1f,0.2f * AlphaVal); 
         	GUI.DrawTexture(PopupArea, Black); 
 			GUI.color = new Color(1f,1f,1f,1f * AlphaVal); 

@@ -2,7 +2,7 @@ using UnityEngine;
 /*
  * Classification: World Visualization
  * 
- * Descriptipon:Utilizing Navigation, Fade any possible collision object
+ * Description:Utilizing Navigation, Fade any possible collision object
  * in the world that is within the desired path...this will help
  * to alone for a fader!
  */

@@ -3,9 +3,9 @@ using UnityEngine;
 /*
  * Classification: World Rendering
  * 
- * Descriptipon:Create a route to the desired target
+ * Description:Create a route to the desired target
  * from the camera.  Determine if the target is actually 
- * reachable.  Approxemate (by using the closest parent object) 
+ * reachable.  Approximate (by using the closest parent object) 
  * when target not reachable
  */
 public class FlyRoute : MonoBehaviour, EscapableAction
@@ -50,9 +50,9 @@ public class FlyRoute : MonoBehaviour, EscapableAction
 		FromRotation = Camera.main.transform.rotation;
 		
 		StartPos = new Vector3(PathToFollow.corners[0].x,PathToFollow.corners[0].y+CameraHeight,PathToFollow.corners[0].z);
-		EndPos = new Vector3(PathToFollow.corners[1].x,PathToFollow.corners[1].y+CameraHeight,PathToFollow.corners[1].z);;
+		EndPos = new Vector3(PathToFollow.corners[1].x,PathToFollow.corners[1].y+CameraHeight,PathToFollow.corners[1].z);
 		if (PathToFollow.corners.Length > Segment+2) {
-			NextPos = new Vector3(PathToFollow.corners[Segment+2].x,PathToFollow.corners[Segment+2].y+CameraHeight,PathToFollow.corners[Segment+2].z);;
+			NextPos = new Vector3(PathToFollow.corners[Segment+2].x,PathToFollow.corners[Segment+2].y+CameraHeight,PathToFollow.corners[Segment+2].z);
 		} else {
 			NextPos = Destination.transform.position;
 		}
@@ -83,7 +83,7 @@ public class FlyRoute : MonoBehaviour, EscapableAction
 			}
 			
 			StartPos = new Vector3(PathToFollow.corners[Segment].x,PathToFollow.corners[Segment].y+CameraHeight,PathToFollow.corners[Segment].z);
-			EndPos = new Vector3(PathToFollow.corners[Segment+1].x, PathToFollow.corners[Segment+1].y+CameraHeight,PathToFollow.corners[Segment+1].z);;
+			EndPos = new Vector3(PathToFollow.corners[Segment+1].x, PathToFollow.corners[Segment+1].y+CameraHeight,PathToFollow.corners[Segment+1].z);
 			
 			Distance = 0;
 			SegmentDistance = (EndPos - StartPos).magnitude;

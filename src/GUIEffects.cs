@@ -3,7 +3,7 @@ using UnityEngine;
 /*
  * Classification: Core Code
  * 
- * Descriptipon:This is a timer-specific GUI Effect
+ * Description:This is a timer-specific GUI Effect
  */
 
 

@@ -655,9 +655,8 @@ public class MenuSearch : MenuModule
 				float magnitude = (v1-v2).magnitude;
 				float Dist = 2.5f	;
 				float mult = Dist/magnitude;
-				Vector3 outt = v1;
-				outt = v1 + (v1-v2)*mult;
-				if(NavMesh.SamplePosition(outt, out hit, 1, 1 << 0))
+				Vector3 Back = v1 + (v1-v2)*mult;
+				if(NavMesh.SamplePosition(Back, out hit, 1, 1 << 0))
 				{
 					Camera.main.transform.position = new Vector3(hit.position.x, hit.position.y+2,hit.position.z);
 

@@ -2,9 +2,9 @@ using UnityEngine;
 /*
  * Classification: World Rendering
  * 
- * Descriptipon:Create a route to the desired target
+ * Description:Create a route to the desired target
  * from the camera.  Determine if the target is actually 
- * reachable.  Approxemate (by using the closest parent object) 
+ * reachable.  Approximate (by using the closest parent object) 
  * when target not reachable
  */
 public class NavRoute : MonoBehaviour, EscapableAction {

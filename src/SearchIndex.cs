@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /*
  * Classification: Search
  * 
- * Descriptipon:Looks at all objects for Identity objects and inspects it
+ * Description:Looks at all objects for Identity objects and inspects it
  * for names and descriptions.  Make certain all the objects have the 
  * Identity object!
  *

@@ -177,7 +177,7 @@ public class ShowConnected : Interaction, EscapableAction
 						if (P.z > 0)
 						{
 							GUI.color = Color.black;
-							Vector2 Size = new Vector2(GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name)).x, GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name)).y);
+							Vector2 Size = GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name));
 							GUI.Label(new Rect(P.x - Size.x / 2, Screen.height - (P.y + 20 + Size.y), Size.x, Size.y), IPO[i].Name, GUI.skin.GetStyle("IsolationPoint"));
 							GUI.DrawTexture(new Rect(P.x - 15, Screen.height - (P.y + 20), 30, 20), DetailPointer);
 						}

@@ -35,8 +35,7 @@ public class Teleport : MonoBehaviour {
 					Vector3 End = new Vector3(Dest.transform.position.x,Hit.position.y,Dest.transform.position.z);
 					float D = (Start - End).magnitude;
 					float SC = 2.5f/D;
-					Vector3 Dest2 = Start;
-					Dest2 = (Start) + ((Start - End)*SC);
+					Vector3 Dest2 = Start + (Start - End)*SC;
 					
 					if (NavMesh.SamplePosition(Dest2,out Hit,1f, 1)) {
 						Camera.main.transform.position = new Vector3(Hit.position.x,Hit.position.y+2,Hit.position.z);

@@ -6,7 +6,7 @@ using System;
 /*
  * Classification: Core Code
  * 
- * Descriptipon:This is a set of timers, each named and easily accessible.
+ * Description:This is a set of timers, each named and easily accessible.
  * it makes animation and setting up simple..if a little slow.
  */
 public class TimerSet {
@@ -104,7 +104,7 @@ public class TimerSet {
 /*
  * Classification: Core Code
  * 
- * Descriptipon:This is a die timer.  basically, per frame a pseudo "percentage" is
+ * Description:This is a die timer.  basically, per frame a pseudo "percentage" is
  * calculated for smoothstep functions and linear formulas
  */
 
