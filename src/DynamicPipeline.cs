@@ -52,10 +52,10 @@ public class DynamicPipeline : MonoBehaviour
 			Corrected = 2;
 			}
 		Base = new Vector3[ Corrected ];
-		float Angle = Mathf.PI*2.0f / (float)Corrected;
+		float Angle = Mathf.PI*2.0f / Corrected;
 		for(int i = 0 ; i < Pieces ; i++)
 		{
-			float MyAngle = Angle * (float)i;
+			float MyAngle = Angle * i;
 			float X = Radius * Mathf.Cos(MyAngle);
 			float Y = Radius * Mathf.Sin(MyAngle);
 			Base[i] = new Vector3(X,Y,0.0f);
@@ -128,8 +128,8 @@ public class DynamicPipeline : MonoBehaviour
 		{
 			Vertexes.Add(Mat.MultiplyPoint(Base[i]));
 
-			UVs.Add(new Vector2((float)i / (float)Base.Length,0.0f));
-			UVs2.Add(new Vector2((float)i / (float)Base.Length,0.0f));
+			UVs.Add(new Vector2((float)i / Base.Length,0.0f));
+			UVs2.Add(new Vector2((float)i / Base.Length,0.0f));
 
 			}
 
@@ -165,7 +165,7 @@ public class DynamicPipeline : MonoBehaviour
 				CurTwist = CurTwist + Point.spin;
 				CurTwist = CurTwist % 360.0f;
 				// Bends are split into CornerPieces steps; straight segments use one step.
-				PieceFactor = 1.0f / (float)CornerPieces;
+				PieceFactor = 1.0f / CornerPieces;
 				}
 				
 
@@ -177,7 +177,7 @@ public class DynamicPipeline : MonoBehaviour
 			{
 				// Twist is turned into a whole shift of ring vertices, e.g. 6 pieces at 120
 				// degrees gives 2.
-				ShiftOn = (int)((float)Base.Length * ( CurTwist / 360.0f) );
+				ShiftOn = (int)(Base.Length * ( CurTwist / 360.0f) );
 				}
 
 
@@ -224,7 +224,7 @@ public class DynamicPipeline : MonoBehaviour
 
 				Mat = Mat * A;
 
-				int OrginalCount = Vertexes.Count;
+				int OriginalCount = Vertexes.Count;
 				int PreviousBaseStart = Vertexes.Count - Base.Length;
 
 				for(int i = 0 ; i < Base.Length ; i++)
@@ -242,18 +242,18 @@ public class DynamicPipeline : MonoBehaviour
 
 				for(int i = 0 ; i < Base.Length ; i++)
 				{
-					int P0 = OrginalCount + i;
-					int P1 = OrginalCount + ((i+1));
+					int P0 = OriginalCount + i;
+					int P1 = OriginalCount + ((i+1));
 					// ShiftOn offsets which previous-ring vertex each new one joins, putting the
 					// twist into the faces.
 					int PP0 = PreviousBaseStart + i + ShiftOn;
 					int PP1 = PreviousBaseStart + ((i+1)) + ShiftOn;
-					if(PP0 >= OrginalCount) PP0-=Base.Length;
-					if(PP1 >= OrginalCount) PP1-=Base.Length;
+					if(PP0 >= OriginalCount) PP0-=Base.Length;
+					if(PP1 >= OriginalCount) PP1-=Base.Length;
 
 					if(i==Base.Length-1)
 					{
-						P1 = OrginalCount;
+						P1 = OriginalCount;
 						}
 
 					Indices.Add(P0);

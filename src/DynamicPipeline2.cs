@@ -4,7 +4,6 @@ using System.Linq ;
 
 
  
-using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
 
@@ -44,10 +43,10 @@ public class DynamicPipeline2 : MonoBehaviour
 			Corrected = 2;
 			}
 		Base = new Vector3[ Corrected ];
-		float Angle = Mathf.PI*2.0f / (float)Corrected;
+		float Angle = Mathf.PI*2.0f / Corrected;
 		for(int i = 0 ; i < Pieces ; i++)
 		{
-			float MyAngle = Angle * (float)i;
+			float MyAngle = Angle * i;
 			float X = Radius * Mathf.Cos(MyAngle);
 			float Y = Radius * Mathf.Sin(MyAngle);
 			Base[i] = new Vector3(X,Y,0.0f);
@@ -166,7 +165,7 @@ public class DynamicPipeline2 : MonoBehaviour
 				// the last span to avoid duplicate rings.
 				if(k==Grain && j!=PipePoints.Length-1  ) continue;
 
-				float ratio = (float)k / (float)Grain;
+				float ratio = (float)k / Grain;
 				// StraightFactor pulls every sample toward the span end: with 0.1, k/Grain of 0
 				// becomes 0.1 and 0.5 becomes 0.55.
 				ratio += (1.0f - ratio) * StraightFactor;
@@ -232,10 +231,10 @@ public class DynamicPipeline2 : MonoBehaviour
 				Vertexes.Add(Mat.MultiplyPoint(Base[i]));
 				// U goes around the ring and V is distance travelled, so the texture repeats once
 				// per world unit.
-				UVs.Add(new Vector2((float)i / (float)Base.Length ,cur));
+				UVs.Add(new Vector2((float)i / Base.Length ,cur));
 				// Second UV set divides by E, the sum of point-to-point straight distances, so it
 				// only approximates 0..1 along the curve.
-				UVs2.Add(new Vector2((float)i / (float)Base.Length , cur / E ));
+				UVs2.Add(new Vector2((float)i / Base.Length , cur / E ));
 				}
 
 
@@ -314,7 +313,7 @@ public class DynamicPipeline2 : MonoBehaviour
 			for(int i = 0 ; i <=20 ; i++)
 			{
 
-				float s = (float)i / 20.0f;
+				float s = i / 20.0f;
 				float h1 = 2.0f * (s*s*s) - 3.0f * (s*s) + 1.0f ;
 				float h2 = -2.0f * (s*s*s) + 3.0f * (s*s) ;
 				float h3 = s*s*s - 2.0f * (s*s) + s ;

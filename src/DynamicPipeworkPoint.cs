@@ -25,13 +25,13 @@ public class DynamicPipeworkPoint : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-		Pop();
+		StoreTransform();
 		}
 
 	/// <summary>
 	/// Caches transform values so Update can detect edits.
 	/// </summary>
-	void Pop()
+	void StoreTransform()
 	{
 		Pos = this.transform.position;
 		Scale = this.transform.localScale;
@@ -50,7 +50,7 @@ public class DynamicPipeworkPoint : MonoBehaviour
 			{
 				Parent.Create();
 				}
-			Pop();
+			StoreTransform();
 			return;
 			}
 		if(Scale != this.transform.localScale)
@@ -59,7 +59,7 @@ public class DynamicPipeworkPoint : MonoBehaviour
 			{
 				Parent.Create();
 				}
-			Pop();
+			StoreTransform();
 			return;
 			}
 
@@ -69,7 +69,7 @@ public class DynamicPipeworkPoint : MonoBehaviour
 			{
 				Parent.Create();
 				}
-			Pop();
+			StoreTransform();
 			return;
 			}
 

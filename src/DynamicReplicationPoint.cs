@@ -5,12 +5,12 @@ public class DynamicReplicationPoint : MonoBehaviour
 {
 	void Start()
 	{
-		Pop();
+		StoreTransform();
 	}
 	
 	
 	//Store/Track any Changes
-	void Pop()
+	void StoreTransform()
 	{
 		Pos = transform.position;
 		Scale = transform.localScale;
@@ -41,7 +41,7 @@ public class DynamicReplicationPoint : MonoBehaviour
 				Parent.Create();
 			}
 			
-			Pop();
+			StoreTransform();
 			return;
 			
 		}
@@ -53,7 +53,7 @@ public class DynamicReplicationPoint : MonoBehaviour
 				Parent.Create();
 			}
 			
-			Pop();
+			StoreTransform();
 			return;
 		}
 		
@@ -66,7 +66,7 @@ public class DynamicReplicationPoint : MonoBehaviour
 				Parent.Create();
 			}
 			
-			Pop();
+			StoreTransform();
 			return;
 		}
 	}
@@ -78,11 +78,11 @@ public class DynamicReplicationPoint : MonoBehaviour
 		Gizmos.color = Color.yellow;
 		
 		// Yellow line one unit along the point's local X, showing its orientation.
-		Matrix4x4 Pos = Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1, 1, 1));
+		Matrix4x4 Mat = Matrix4x4.TRS(transform.position, transform.rotation, new Vector3(1, 1, 1));
 		
 		Vector3 DrawPoint = new Vector3(1, 0, 0);
 		
-		DrawPoint = Pos.MultiplyPoint(DrawPoint);
+		DrawPoint = Mat.MultiplyPoint(DrawPoint);
 		
 		Gizmos.DrawLine(transform.position, DrawPoint);
 	}

@@ -81,8 +81,8 @@ public class DynamicSplineReplication : MonoBehaviour
         // The edge band is EdgeEnvelope * 0.0001 in mesh units. Example: EdgeEnvelope 4 gives a
         // 0.0004 band above the lowest y and below the highest y. The same value is the tolerance
         // in CloseEnough.
-        float A = Bnd.min.y + ((float)EdgeEnvelope * 0.0001f);  //We use the value of EdgeEnvelope for offset
-        float B = Bnd.max.y - ((float)EdgeEnvelope * 0.0001f);
+        float A = Bnd.min.y + (EdgeEnvelope * 0.0001f);  //We use the value of EdgeEnvelope for offset
+        float B = Bnd.max.y - (EdgeEnvelope * 0.0001f);
 
         for (int i = 0; i < SVertices.Length; i++)
         {
@@ -141,7 +141,7 @@ public class DynamicSplineReplication : MonoBehaviour
 
             }
             // The mesh's y extent is the length of one copy along the path.
-            ItemLength = (float)Bnd.size.y;
+            ItemLength = Bnd.size.y;
         }
 
         // If no straight x/z matches exist, the fallback tries matching after shifting top-edge z
@@ -190,8 +190,8 @@ public class DynamicSplineReplication : MonoBehaviour
 
         Bounds Bnd = MeshToReplicate.bounds;
 
-        float A = Bnd.min.y + ((float)EdgeEnvelope * 0.0001f);  //We use the value of EdgeEnvelope for offset
-        float B = Bnd.max.y - ((float)EdgeEnvelope * 0.0001f);
+        float A = Bnd.min.y + (EdgeEnvelope * 0.0001f);  //We use the value of EdgeEnvelope for offset
+        float B = Bnd.max.y - (EdgeEnvelope * 0.0001f);
 
 
         for (int i = 0; i < SVertices.Length; i++)
@@ -281,7 +281,7 @@ public class DynamicSplineReplication : MonoBehaviour
                         }
                     }
                 }
-                ItemLength = (float)Bnd.size.y;
+                ItemLength = Bnd.size.y;
             }
 
         }
@@ -296,7 +296,7 @@ public class DynamicSplineReplication : MonoBehaviour
     {
         // The tolerance is per axis (a box, not a distance). Both coordinates must lie within
         // ±EdgeEnvelope*0.0001.
-        float Decimal = ((float)EdgeEnvelope * 0.0001f);
+        float Decimal = (EdgeEnvelope * 0.0001f);
 
         if (X1 - Decimal <= X2 && X1 + Decimal >= X2)
         {
@@ -310,7 +310,7 @@ public class DynamicSplineReplication : MonoBehaviour
 
     private bool CloseEnough(float X1, float Y1, float Z1, float X2, float Y2, float Z2)
     {
-        float Decimal = ((float)EdgeEnvelope * 0.0001f);
+        float Decimal = (EdgeEnvelope * 0.0001f);
 
         if (X1 - Decimal <= X2 && X1 + Decimal >= X2)
         {
@@ -426,7 +426,7 @@ public class DynamicSplineReplication : MonoBehaviour
 
         float TotalCut = 0; //The total length to split into specified CUTS
         float CutPos = 0;
-        ItemLength = (float)MeshToReplicate.bounds.size.y;
+        ItemLength = MeshToReplicate.bounds.size.y;
 
         Debug.Log("Item Total Length: " + this.ItemLength);
 
@@ -444,12 +444,12 @@ public class DynamicSplineReplication : MonoBehaviour
             // so 0.05 is kept.
             float hStep = 0.05f;
 
-            float InitialItterationStep = (1f / (Point2.transform.position - Point1.transform.position).magnitude);
-            InitialItterationStep = InitialItterationStep / (ItemLength / 2);
+            float InitialIterationStep = (1f / (Point2.transform.position - Point1.transform.position).magnitude);
+            InitialIterationStep = InitialIterationStep / (ItemLength / 2);
 
-            if (InitialItterationStep < hStep)
+            if (InitialIterationStep < hStep)
             {
-                hStep = InitialItterationStep;
+                hStep = InitialIterationStep;
             }
 
 
@@ -582,7 +582,7 @@ public class DynamicSplineReplication : MonoBehaviour
                         // vertices (B). Each copy's bottom is stitched onto the previous copy's
                         // top, so the bottom vertex added for this copy stays in the vertex list
                         // but no triangle references it.
-                        p = start - SVertices.Length + (int)WeldLookup[Tris[i]];
+                        p = start - SVertices.Length + WeldLookup[Tris[i]];
                     }
 
                     tris.Add(p);
@@ -696,7 +696,7 @@ public class DynamicSplineReplication : MonoBehaviour
                     {
                         try
                         {
-                            VertTranslator.Add(i, offset - SVertices.Length + (int)WeldLookup[i]);  //WELD BASED ON PREVIOUS VERTS
+                            VertTranslator.Add(i, offset - SVertices.Length + WeldLookup[i]);  //WELD BASED ON PREVIOUS VERTS
                         }
                         catch
                         {
@@ -741,7 +741,7 @@ public class DynamicSplineReplication : MonoBehaviour
                         // for full copies.
                         if (WeldLookup.ContainsKey(Tris[i + 0]))
                         {
-                            p = offset - SVertices.Length + (int)WeldLookup[(Tris[i + 0])];
+                            p = offset - SVertices.Length + WeldLookup[(Tris[i + 0])];
                         }
 
                         tris.Add(p);
@@ -749,7 +749,7 @@ public class DynamicSplineReplication : MonoBehaviour
 
                         if (WeldLookup.ContainsKey(Tris[i + 1]))
                         {
-                            p = offset - SVertices.Length + (int)WeldLookup[(Tris[i + 1])];
+                            p = offset - SVertices.Length + WeldLookup[(Tris[i + 1])];
                         }
 
                         tris.Add(p);
@@ -758,7 +758,7 @@ public class DynamicSplineReplication : MonoBehaviour
 
                         if (WeldLookup.ContainsKey(Tris[i + 2]))
                         {
-                            p = offset - SVertices.Length + (int)WeldLookup[(Tris[i + 2])];
+                            p = offset - SVertices.Length + WeldLookup[(Tris[i + 2])];
                         }
                         tris.Add(p);
 

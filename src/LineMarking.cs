@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /*
  * Classification: World Rendering
  * 
- * Descriptipon:Build a line utilizing 2 tri in quad
+ * Description:Build a line utilizing 2 tri in quad
  */
 [ExecuteInEditMode]
 public class LineMarking : MonoBehaviour {
@@ -36,8 +36,8 @@ public class LineMarking : MonoBehaviour {
 		if (Points == null) return;
 		// A line needs at least two points; otherwise the existing mesh is kept.
 		if (Points.Length <= 1) return;
-		float			WThis;
-		WThis = this.Width/2;
+		float			HalfWidth;
+		HalfWidth = this.Width/2;
 		
    		List<Vector3> Vertices = new List<Vector3>();
    		List<Vector2> UVs = new List<Vector2>();
@@ -63,10 +63,10 @@ public class LineMarking : MonoBehaviour {
 			// Frame at the segment start facing along it with up as world up, so the quad lies
 			// flat.
 			Mtx *= Matrix4x4.TRS(Points[i-1],Quaternion.LookRotation(Dn,Normal), new Vector3(1f,1f,1f));
-			Vertices.Add(Mtx.MultiplyPoint(new Vector3(-WThis,0f,0f)));
+			Vertices.Add(Mtx.MultiplyPoint(new Vector3(-HalfWidth,0f,0f)));
 			UVs.Add(new Vector2(0,V));	
 			
-			Vertices.Add(Mtx.MultiplyPoint(new Vector3(WThis,0f,0f)));
+			Vertices.Add(Mtx.MultiplyPoint(new Vector3(HalfWidth,0f,0f)));
 			UVs.Add(new Vector2(1,V));
 			// From the second segment on, a joint quad links the previous segment's end edge to
 			// this segment's start edge.
@@ -83,9 +83,9 @@ public class LineMarking : MonoBehaviour {
 			V+= (D.magnitude);
 			// Moves the frame along its local z by the segment length to reach the segment end.
 			Mtx *= Matrix4x4.TRS(new Vector3(0f,0f,(D.magnitude)),Q, new Vector3(1f,1f,1f));
-			Vertices.Add(Mtx.MultiplyPoint(new Vector3(-WThis,0f,0f)));
+			Vertices.Add(Mtx.MultiplyPoint(new Vector3(-HalfWidth,0f,0f)));
 			UVs.Add(new Vector2(0,V));	
-			Vertices.Add(Mtx.MultiplyPoint(new Vector3(WThis,0f,0f)));
+			Vertices.Add(Mtx.MultiplyPoint(new Vector3(HalfWidth,0f,0f)));
 			UVs.Add(new Vector2(1,V));
 			Indices.Add(Vertices.Count-3);
 			Indices.Add(Vertices.Count-4);
