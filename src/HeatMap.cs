@@ -167,7 +167,7 @@ public class HeatMap : MonoBehaviour
         }
         if (AverageAmbient)
         {
-            Ambient = Accu / (float)(Points.Length);
+            Ambient = Accu / Points.Length;
         }
       
         if (Ambient < Minimum) Minimum = Ambient;

@@ -135,8 +135,8 @@ public class IndicatorVis : MonoBehaviour {
         {
             if (IB.GO.renderer.material.HasProperty("_MainColor"))
             {
-                Color Fun = IB.GO.renderer.material.GetColor("_MainColor");
-                IB.GO.renderer.material.SetColor("_MainColor", new Color(Fun.r, Fun.g, Fun.b, IB.Amount * Alph));
+                Color Col = IB.GO.renderer.material.GetColor("_MainColor");
+                IB.GO.renderer.material.SetColor("_MainColor", new Color(Col.r, Col.g, Col.b, IB.Amount * Alph));
             }
         }
     }
@@ -146,11 +146,11 @@ public class IndicatorVis : MonoBehaviour {
         {
             if (GO.renderer.material.HasProperty("_MainColor"))
             {
-                Color Fun = GO.renderer.material.GetColor("_MainColor");
+                Color Col = GO.renderer.material.GetColor("_MainColor");
                 IndicatorBackup Bk;
                 Bk = new IndicatorBackup();
                 Bk.GO = GO;
-                Bk.Amount = Fun.a;
+                Bk.Amount = Col.a;
                 Backups.Add(Bk);
             }
         }
@@ -164,8 +164,8 @@ public class IndicatorVis : MonoBehaviour {
     {
         if (GO.renderer != null)
         {
-            Color Fun = GO.renderer.material.GetColor("_MainColor");
-            GO.renderer.material.SetColor("_MainColor", new Color(Fun.r, Fun.g, Fun.b, Alph));
+            Color Col = GO.renderer.material.GetColor("_MainColor");
+            GO.renderer.material.SetColor("_MainColor", new Color(Col.r, Col.g, Col.b, Alph));
         }
         for (int Loop = 0; Loop < GO.transform.GetChildCount(); Loop++)
         {

@@ -77,27 +77,27 @@ public class LenticularSnapshot : MonoBehaviour {
         // One shot is captured every frame until the set is done.
         if (SnapNumber >= 0)
         {
-            string Fun = Folder;
+            string ShotFile = Folder;
             // Ensures a trailing backslash before the name is added; an empty Folder would throw
             // here.
-            if (Fun[Fun.Length - 1] != '\\')
+            if (ShotFile[ShotFile.Length - 1] != '\\')
             {
-                Fun = Fun + "\\";
+                ShotFile = ShotFile + "\\";
             }
             if (FileName != string.Empty)
             {
-                Fun += FileName;
+                ShotFile += FileName;
             }
             else
             {
-                Fun += Application.loadedLevelName;
+                ShotFile += Application.loadedLevelName;
             }
-            Fun += "-";
+            ShotFile += "-";
             // Pads to two digits, so shot index 8 gives "-09" and index 9 gives "-10".
-            if (SnapNumber < 9) Fun += "0";
-            Fun = Fun + (SnapNumber+1);
-            Fun += ".png";
-            Application.CaptureScreenshot(Fun,2);
+            if (SnapNumber < 9) ShotFile += "0";
+            ShotFile = ShotFile + (SnapNumber+1);
+            ShotFile += ".png";
+            Application.CaptureScreenshot(ShotFile,2);
             // The move to the next position follows at the start of the next frame.
         }
 	}
@@ -124,7 +124,7 @@ public class LenticularSnapshot : MonoBehaviour {
         }
         // Index over Shots-1 puts the first shot at From and the last at To; with Shots of 12 the
         // step is 1/11. Shots of 1 divides by zero.
-        Camera.main.transform.position = Vector3.Lerp(From, To, ((float)SnapNumber) / (float)(Shots-1));
+        Camera.main.transform.position = Vector3.Lerp(From, To, (float)SnapNumber / (Shots-1));
         Camera.main.transform.LookAt(Center.transform);
     }
 
