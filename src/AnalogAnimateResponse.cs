@@ -28,14 +28,14 @@ public class AnalogAnimateResponse : MonoBehaviour, ISharedPropertyUser {
         float F = float.Parse(Prop.Value);
 
         // E.g. value 25 with range 0 to 100 gives 0.25; equal Minimum and Maximum divide by zero.
-        float Time = (F - Prop.Minimum) / (Prop.Maximum - Prop.Minimum);
+        float NormalizedTime = (F - Prop.Minimum) / (Prop.Maximum - Prop.Minimum);
         // Speed zero freezes the clip at the chosen frame.
         ActiveAnim.speed = 0f;
         if (Reverse) {
-            ActiveAnim.normalizedTime = 1f - Time;
+            ActiveAnim.normalizedTime = 1f - NormalizedTime;
         }
         else {
-            ActiveAnim.normalizedTime = Time;
+            ActiveAnim.normalizedTime = NormalizedTime;
         }
     }
 }

@@ -38,41 +38,41 @@ public class BasicLogic : MonoBehaviour, ISharedPropertyUser {
 
     public void PropertyUpdated() {
         if (Conditions != null) {
-            bool SingleAnd = false;
-            bool MultAnd = true;
-            bool MultOr = true;
+            bool AnyHolds = false;
+            bool AllHold = true;
+            bool NoneHolds = true;
             // A condition holds when its property's value equals the expected string exactly.
             foreach (BasicCondition Condition in Conditions) {
                 // A condition whose property was not found throws here, since Depend returned
                 // null.
                 if (Condition.Property.Value != Condition.Value) {
-                    MultAnd = false;
+                    AllHold = false;
                 }
                 else {
-                    SingleAnd = true;
-                    MultOr = false;
+                    AnyHolds = true;
+                    NoneHolds = false;
                 }
             }
 
             bool ExpressionTrue = false;
             switch (Comparison) {
                 case Expression.and:
-                    if (MultAnd)
+                    if (AllHold)
                         ExpressionTrue = true;
                     break;
                 case Expression.or:
-                    if (SingleAnd)
+                    if (AnyHolds)
                         ExpressionTrue = true;                
                     break;
                 // Nor is true only when no condition holds, which includes an empty list.
                 case Expression.nor: // Either no conditions, or it's the other way around.
-                    if (MultOr)
+                    if (NoneHolds)
                         ExpressionTrue = true;
                     break;
                 case Expression.xor: 
                     // Xor here means some but not all hold, so with three conditions two true
                     // still counts as true.
-                    if (SingleAnd && !MultAnd)
+                    if (AnyHolds && !AllHold)
                         ExpressionTrue = true;
                     break;
             }

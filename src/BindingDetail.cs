@@ -32,7 +32,7 @@ public class BindingDetail
 					return float.Parse(S);
 				}
 				catch {
-					return (float)(0);
+					return 0f;
 				}
 
 		}
@@ -42,7 +42,7 @@ public class BindingDetail
 					return int.Parse(S);
 				}
 				catch {
-					return (int)(0);
+					return 0;
 				}
 		}
 		else if (T == typeof(short))
@@ -78,11 +78,11 @@ public class BindingDetail
 				// Find Property
 				FieldInfo[] Fields = T.GetFields();
 			
-				bool IsProp=false;
+				bool Found=false;
 				
 				foreach (FieldInfo fi in Fields){
 				if (fi.Name == Property) {
-					IsProp=true;
+					Found=true;
 						TargetField = fi;
 						// Saves the member's first value once, before the binding ever writes to
 						// it.
@@ -102,7 +102,7 @@ public class BindingDetail
 				foreach (PropertyInfo Prop in Properties)
 				{
 					if (Prop.Name == Property) {
-							IsProp=true;
+							Found=true;
 						TargetProperty = Prop;
 						if (ErrorValue==string.Empty) {
 							ErrorValue =Prop.GetValue(Target,null).ToString();
@@ -115,7 +115,7 @@ public class BindingDetail
 				
 				// With no matching member, the owning behaviour is disabled and the available
 				// names are logged.
-				if (IsProp == false) {
+				if (Found == false) {
 					
 					// Disable Binding
 

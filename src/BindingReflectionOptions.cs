@@ -24,15 +24,15 @@ public class BindingReflectionOptions
 		BRO.Parent = Obj;
 		
 		
-		string ValValue=string.Empty;
+		string ChildPath=string.Empty;
 		
 		Type Target= Obj.GetType();
 
-        int So = Value.IndexOf(".");
-        if (So > -1) {
-            ValValue=Value.Substring(So+1);
-            Value=   Value.Substring(0,So);
-            Debug.LogWarning("Attempting To Locate Member "+Value+" With Children "+ValValue);
+        int Dot = Value.IndexOf(".");
+        if (Dot > -1) {
+            ChildPath=Value.Substring(Dot+1);
+            Value=   Value.Substring(0,Dot);
+            Debug.LogWarning("Attempting To Locate Member "+Value+" With Children "+ChildPath);
         }
 		
 		// Find Property
@@ -65,12 +65,12 @@ public class BindingReflectionOptions
 
         // The value of the intermediate member is read once, here; a later change to it is not
         // followed.
-        if (ValValue != string.Empty) {
+        if (ChildPath != string.Empty) {
 
             if (BRO.Field != null)
-                return Get(BRO.Field.GetValue(Obj), ValValue);
+                return Get(BRO.Field.GetValue(Obj), ChildPath);
             else
-                return Get(BRO.Property.GetValue(Obj, null), ValValue);
+                return Get(BRO.Property.GetValue(Obj, null), ChildPath);
         }
 
 		return BRO;

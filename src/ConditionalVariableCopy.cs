@@ -17,11 +17,11 @@ public class ConditionalVariableCopy : ComplexResponse
 		// nothing.
 		SharedVariable[] Vars = Source.GetComponents<SharedVariable>();
 		
-		for (int f=0;f<Vars.Length;f++)
+		for (int i=0;i<Vars.Length;i++)
 		{
-			if (SourceVariable == Vars[f].Name)
+			if (SourceVariable == Vars[i].Name)
 			{
-				Src = Vars[f];
+				Src = Vars[i];
 				break;
 			}
 		}

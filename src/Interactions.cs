@@ -41,7 +41,7 @@ public abstract class Interaction : MonoBehaviour
         if (Conditions.Length==0) return true; // no conditions so always true
         bool Result=true;
 
-        int Accu = 0;
+        int PassCount = 0;
         foreach (InteractionLink IL in Conditions)
         {
             if (IL.Prop == null) // if we don't have a target to compare, allow it and return a warning [this shouldn't happen but you might forget stuff]
@@ -63,7 +63,7 @@ public abstract class Interaction : MonoBehaviour
             {
                 if (Pass) return true; // we only need to return true once
             }
-            if (Pass) Accu++;
+            if (Pass) PassCount++;
         }
         // With all, one failure anywhere makes this false.
         if (Action == ConditionType.all)
@@ -72,8 +72,8 @@ public abstract class Interaction : MonoBehaviour
         }
         if (Action == ConditionType.none) // if we've never navigated a variable where the result is true, that must be our result
         {
-            // Accu counts the conditions that pass, so none is true only when every condition fails.
-            if (Accu == 0) return true;
+            // PassCount counts the conditions that pass, so none is true only when every condition fails.
+            if (PassCount == 0) return true;
         }
         // remaining is judged by the interactor once it has gone through all the others.
         if (Action == ConditionType.remaining) return true;

@@ -98,8 +98,7 @@ public class PlantRuleSimulation : MonoBehaviour
 					Parent.ActiveActions.Add(Act);
 				}
 
-				Act.Added()
-					;
+				Act.Added();
 			}
 			
 			Parent.ActiveActions.Sort();
@@ -228,10 +227,10 @@ public class PlantRuleSimulation : MonoBehaviour
 			{
 				// Searches from the start of the string, so the first '}' must close the current
 				// '{'.
-				int tag2 = Mod.IndexOf('}');
-				if (tag2 == -1) { break; }
+				int close = Mod.IndexOf('}');
+				if (close == -1) { break; }
 
-				string Tag = Mod.Substring(loc + 1, tag2 - (loc + 1));
+				string Tag = Mod.Substring(loc + 1, close - (loc + 1));
 
 				string NewTag= "["+Tag.Replace(" ","_").Replace(".","_")+"]";
 
@@ -244,7 +243,7 @@ public class PlantRuleSimulation : MonoBehaviour
 				else
 					NewTag = "''";
 
-				Mod = Mod.Substring(0, loc) + NewTag + Mod.Substring(tag2 + 1);
+				Mod = Mod.Substring(0, loc) + NewTag + Mod.Substring(close + 1);
 
 				Cnt++;
 				loc = Mod.IndexOf('{');
@@ -316,10 +315,10 @@ public class PlantRuleSimulation : MonoBehaviour
 
 
 
-				int tag2 = Mod.IndexOf('}');
-				if (tag2 == -1) { break; }
+				int close = Mod.IndexOf('}');
+				if (close == -1) { break; }
 
-				string Tag = Mod.Substring(loc + 1, tag2 - (loc + 1));
+				string Tag = Mod.Substring(loc + 1, close - (loc + 1));
 
 
 				string NewTag= "["+Tag.Replace(" ","_").Replace(".","_")+"]";
@@ -330,7 +329,7 @@ public class PlantRuleSimulation : MonoBehaviour
 				{
 					Properties.Add(SP);
 				}
-				Mod = Mod.Substring(0, loc) + NewTag + Mod.Substring(tag2 + 1);
+				Mod = Mod.Substring(0, loc) + NewTag + Mod.Substring(close + 1);
 
 				Cnt++;
 				loc = Mod.IndexOf('{');
@@ -587,11 +586,11 @@ public class PlantRuleSimulation : MonoBehaviour
 		if (Numeric)
 		{
 			
-			float Div =0;
+			float Current =0;
 			try
 			{
 				// A non-numeric or unreadable current value ramps from 0.
-				Div =float.Parse(InteractionSystem.GetValue(Targ));
+				Current =float.Parse(InteractionSystem.GetValue(Targ));
 			}
 			catch
 			{
@@ -601,18 +600,18 @@ public class PlantRuleSimulation : MonoBehaviour
 			
 			// Averages contributions, e.g. two actions giving 40 and 60 aim for 50.
 			float Avg = TargetValue / TargetInstances;
-			float Rel = Avg  - Div;
+			float Rel = Avg  - Current;
 			
 			// Limits the change per frame; at speed 10 and 0.02 s a frame, a step is at most 0.2.
 			if ( Mathf.Abs(Rel) > Speed * Time.deltaTime )
 			{
 				if (Rel > 0)
 				{
-					Avg = Div + Speed * Time.deltaTime;
+					Avg = Current + Speed * Time.deltaTime;
 				}
 				else
 				{
-					Avg = Div - Speed * Time.deltaTime;
+					Avg = Current - Speed * Time.deltaTime;
 				}
 			}
 			

@@ -91,11 +91,11 @@ public class SimulatedVariableFlowAll : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{	
-		for (int f=0;f<ToSet.Length;f++)
+		for (int i=0;i<ToSet.Length;i++)
 		{
 			// Relies on the index pairing built in Start; variables added to the source later are
 			// not mirrored.
-			ToSet[f].Value=FromSet[f].Value;
+			ToSet[i].Value=FromSet[i].Value;
 		}
 	}
 }
