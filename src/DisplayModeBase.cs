@@ -669,9 +669,9 @@ public class DisplayModeBase : MonoBehaviour {
 							{
 								// Ok ready to visualise,
 								Material[] M = new Material[Renderer.materials.Length];
-								for(var AL = 0 ; AL < Renderer.materials.Length ; AL ++)
+								for(var j = 0 ; j < Renderer.materials.Length ; j ++)
 								{
-									M[AL] = Mat;
+									M[j] = Mat;
 								}
 								
 								GetRegion(Renderer.transform);
@@ -841,9 +841,9 @@ public class DisplayModeBase : MonoBehaviour {
 						if(D.Mat != null)
 						{
 							Material[] QM = new Material[Renderer.materials.Length];
-							for(var AL = 0 ; AL < Renderer.materials.Length ; AL ++)
+							for(var j = 0 ; j < Renderer.materials.Length ; j ++)
 							{
-								QM[AL] = D.Mat;
+								QM[j] = D.Mat;
 							}
 							// The flare parameter is set on the shared material, so it affects
 							// every object using it.
@@ -938,8 +938,8 @@ public class DisplayModeBase : MonoBehaviour {
 			}
 		}
 		
-		GameObject[] AL = (GameObject[])GameObject.FindObjectsOfType(typeof(GameObject));
-		foreach(GameObject A in AL)
+		GameObject[] All = (GameObject[])GameObject.FindObjectsOfType(typeof(GameObject));
+		foreach(GameObject A in All)
 		{
 			// Only the camera object is skipped; the tagged objects are re-coloured again during
 			// the same transition.
@@ -956,9 +956,9 @@ public class DisplayModeBase : MonoBehaviour {
 				}
 				// And set
 				Material[] QM = new Material[R.materials.Length];
-				for(var AM = 0 ; AM < R.materials.Length ; AM ++)
+				for(var j = 0 ; j < R.materials.Length ; j ++)
 				{
-					QM[AM] = M;
+					QM[j] = M;
 				}
 				R.materials = QM;
 			}

@@ -130,9 +130,9 @@ public class HeatMap : MonoBehaviour
         for (int Loop = 0; Loop < Msh.vertexCount; Loop++)
         {
             float Accu = 0.0f;
-            for (int Another = 0; Another < Points.Length;Another++)
+            for (int Layer = 0; Layer < Points.Length;Layer++)
             {
-                Accu += Vertexes[Loop].Layers[Another];
+                Accu += Vertexes[Loop].Layers[Layer];
             }
             // Whatever the layers leave uncovered goes to ambient; a vertex above 1 gets corrected
             // in Normalise.
@@ -192,22 +192,22 @@ public class HeatMap : MonoBehaviour
            
             
             Accu = 0.0f;
-            for (int Another = 0; Another < Points.Length + 1; Another++)
+            for (int Layer = 0; Layer < Points.Length + 1; Layer++)
             {
                 if (Vertexes[Loop] != null)
                 {
-                    if (Another < Points.Length)
+                    if (Layer < Points.Length)
                     {
-                        if (Vertexes[Loop].Layers[Another] != 0.0f)
+                        if (Vertexes[Loop].Layers[Layer] != 0.0f)
                         {
-                            Accu += Vertexes[Loop].Layers[Another] * Points[Another].Value;
+                            Accu += Vertexes[Loop].Layers[Layer] * Points[Layer].Value;
                         }
                     }
                     else
                     {
-                        if (Vertexes[Loop].Layers[Another] != 0.0f)
+                        if (Vertexes[Loop].Layers[Layer] != 0.0f)
                         {
-                            Accu += Vertexes[Loop].Layers[Another] * Ambient;
+                            Accu += Vertexes[Loop].Layers[Layer] * Ambient;
                         }
                     }
                 }
