@@ -440,8 +440,8 @@ public class IndustrialUI : MonoBehaviour, EscapableAction
             {
                 // Measures every line first so all pinned boxes share the widest and tallest size,
                 // with a 100 by 10 minimum.
-                string unquote = Pinned[i].gameObject.name + " " + Pinned[i].Name + " - " + Pinned[i].AsString();
-                Vector2 S = GUI.skin.box.CalcSize(new GUIContent(unquote));
+                string PinText = Pinned[i].gameObject.name + " " + Pinned[i].Name + " - " + Pinned[i].AsString();
+                Vector2 S = GUI.skin.box.CalcSize(new GUIContent(PinText));
 
                 if (S.y > Border.y)
                 {
