@@ -36,11 +36,11 @@ public class rotatecamera : ScriptStep {
 	
 	public override void OnUpdate () {
 		// Fraction of the turn done; for example 0.5 seconds into a 2 second turn gives 0.25.
-		float O = (Time.time - StartTime) / RealDuration;
-		if (O > 1) {
+		float Fraction = (Time.time - StartTime) / RealDuration;
+		if (Fraction > 1) {
 			Camera.main.transform.rotation = FinalRotation;
 			Finished();
 		}
-		Camera.main.transform.rotation = Quaternion.Slerp(InitialRotation,FinalRotation,O);
+		Camera.main.transform.rotation = Quaternion.Slerp(InitialRotation,FinalRotation,Fraction);
 	}
 }

@@ -4,7 +4,7 @@ public class unpinproperty : ScriptStep
 {
 
 
-    // Set Custom Script Arguments Heres
+    // Set Custom Script Arguments Here
     public string Target = string.Empty;
    
 
