@@ -95,7 +95,7 @@ public class FindConnected : Interaction
 					if ((P.y > 0) && (P.y < Screen.height))
 					{
 						GUI.color = new Color(0, 0, 0, GUI.color.a);
-						Vector2 Size = new Vector2(GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name)).x, GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name)).y);
+						Vector2 Size = GUI.skin.GetStyle("IsolationPoint").CalcSize(new GUIContent(IPO[i].Name));
 						// GUI.Label uses screen space with y down, while WorldToScreenPoint gives
 						// y up, so y is flipped and the label sits 20 pixels above the point.
 						GUI.Label(new Rect(P.x - Size.x / 2, Screen.height - (P.y + 20 + Size.y), Size.x, Size.y), IPO[i].Name, GUI.skin.GetStyle("IsolationPoint"));
